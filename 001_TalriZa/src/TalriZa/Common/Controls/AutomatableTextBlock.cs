@@ -1,0 +1,32 @@
+using System.Windows.Controls;
+using System.Windows;
+using TalriZa.ViewModels;
+
+namespace TalriZa.Common.Controls
+{
+    public class AutomatableTextBlock : TextBlock
+    {
+        protected override System.Windows.Automation.Peers.AutomationPeer OnCreateAutomationPeer()
+        {
+            return new AutomatableTextBlockAutomationPeer(this);
+        }
+
+        private class AutomatableTextBlockAutomationPeer : System.Windows.Automation.Peers.TextBlockAutomationPeer
+        {
+            public AutomatableTextBlockAutomationPeer(TextBlock owner)
+                : base(owner)
+            {
+            }
+
+            /// <summary>
+            /// Always reports the block as a control element, so UI Automation control-view clients
+            /// see it.
+            /// </summary>
+            protected override bool IsControlElementCore()
+            {
+                return true;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace TalriZa.Common
+{
+    /// <summary>
+    /// Empty class with no fields or methods.
+    /// </summary>
+    public class LicenseHelper
+    {
+
+    }
+}

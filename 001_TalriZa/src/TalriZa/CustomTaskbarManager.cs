@@ -1,0 +1,18 @@
+namespace TalriZa
+{
+    /// <summary>
+    /// Holds no state or behaviour here.
+    /// </summary>
+    public class CustomTaskbarManager
+    {
+
+        #region Constructors
+
+        public CustomTaskbarManager()
+        {
+            
+        }
+
+        #endregion
+    }
+}

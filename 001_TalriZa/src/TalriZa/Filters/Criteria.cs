@@ -1,0 +1,36 @@
+using System.Windows.Controls;
+using System.Windows;
+
+namespace TalriZa.Filters
+{
+    /// <summary>
+    /// Values are implicit. Reordering shifts the integer of every member after the change.
+    /// </summary>
+    public enum FILTER_CRITERIA_LIST_BOX_ITEM
+    {
+        ExcludeFileType,
+        IncludeFileType,
+        IncludeCreatedFile,
+        IncludeModifiedFile,
+        IncludeAccessedFile,
+        IncludeMinFileSize,
+        IncludeMaxFileSize,
+        ExcludePath,
+        ExcludeFile,
+        /// <summary>
+        /// Kept last as the no-selection marker.
+        /// </summary>
+        None,
+    }
+
+    /// <summary>
+    /// Implicit values follow declaration order.
+    /// </summary>
+    public enum DATETIME_FILTER
+    {
+        SpecialDate,
+        TimeFrame,
+        NoOfMonths,
+        NoOfDays,
+    }
+}

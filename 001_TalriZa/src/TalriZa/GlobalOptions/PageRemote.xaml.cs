@@ -1,0 +1,31 @@
+using System.Net.Sockets;
+using System.Windows;
+using System.Windows.Controls;
+
+using TalriZa.GlobalOptions.ViewModels;
+
+namespace TalriZa.GlobalOptions
+{
+    /// <summary>
+    /// PageRemoteNew.xaml 的交互逻辑
+    /// </summary>
+    public partial class PageRemoteNew : Page
+    {
+        TalriZa.GlobalOptions.ViewModels.PageRemoteNewViewModel _pageRemoteNewViewModel;
+        /// <summary>
+        /// Returns the backing field as is. The constructor sets neither it nor DataContext.
+        /// </summary>
+        public TalriZa.GlobalOptions.ViewModels.PageRemoteNewViewModel PageRemoteNewViewModel
+        {
+            get
+            {
+                return this._pageRemoteNewViewModel;
+            }
+        }
+
+        public PageRemoteNew()
+        {
+            InitializeComponent();
+        }
+    }
+}

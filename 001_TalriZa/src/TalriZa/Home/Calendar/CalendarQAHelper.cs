@@ -1,0 +1,7 @@
+using System.Windows.Controls;
+using System.Windows;
+using System.Windows.Automation.Peers;
+
+namespace TalriZa.Home.Calendar
+{
+}

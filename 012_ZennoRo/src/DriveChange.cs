@@ -1,0 +1,6 @@
+using System.Windows.Interop ;
+using System.Windows;
+
+namespace ZennoRo
+{
+}
