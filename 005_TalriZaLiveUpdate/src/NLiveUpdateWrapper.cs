@@ -178,7 +178,7 @@ namespace TalriZa.LiveUpdate
                 case enumDownloadCallback.enumDownloadCallback_ConnectUrlFinished:
                     {
                         NCONNECTURLINFO urlInfoEnd = (NCONNECTURLINFO)Marshal.PtrToStructure(pParam1, typeof(NCONNECTURLINFO));
-                        if (urlInfoEnd.eErrorCode != enumUpdateErrorCode.enumSucceeded && urlInfoEnd.eErrorCode != enumUpdateErrorCode.enumHasDownloaded)
+                        if (urlInfoEnd.eErrorCode != enumUpdateErrorCode.enumUpdateErrorCodeOK && urlInfoEnd.eErrorCode != enumUpdateErrorCode.enumHasDownloaded)
                         {
                             // Only records the result. The product is told only in the
                             // ProductDownloaded case.
