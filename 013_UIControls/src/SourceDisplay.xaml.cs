@@ -103,7 +103,7 @@ namespace UIControls
 
                             // Check for the path count and extract those path that are to be shown
                             // in the 'More' hyperlink's tooltip.
-                            for (int i = 0; i < paths.Count() - 1; i++)
+                            for (int i = 0; i < paths.Count(); i++)
                             {
                                 if (i >= maxItems)
                                 {
