@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Ellemex.CloudAccess
 {
-    public static class CloudService
+    public static partial class CloudService
     {
         public enum Type
         { 
@@ -28,7 +28,7 @@ namespace Ellemex.CloudAccess
             {
                 case Type.Pogoplug:
                     {
-                        tService = new Pogoplug.Pogoplug( hostAddress,  logPath);
+                        tService = new global::Ellemex.CloudAccess.Pogoplug.Pogoplug( hostAddress,  logPath);
                         break;
                     }
                 default:
