@@ -182,8 +182,7 @@ namespace NBNetworkLib
 
         /// <summary>
         /// The first interface method in reflection order whose verb matches and whose template
-        /// prefix occurs in the URL wins, so a broader template listed earlier can shadow a
-        /// narrower one.
+        /// path ends the URL path wins.
         /// </summary>
         private NBWebMethodInfo FindMatchedMethod(IListenerRequest request)
         {
@@ -199,16 +198,16 @@ namespace NBNetworkLib
                         WebInvokeAttribute attr = attrs[0] as WebInvokeAttribute;
                         
                         int indexOfQuestionMark = attr.UriTemplate.IndexOf('?');
-                        // Keeps the template up to and including the '?', for example
-                        // "items?id={id}" gives "items?". A template starting with '?' or having
-                        // no '?' is used whole.
-                        int count = 0 >= indexOfQuestionMark ? attr.UriTemplate.Length : indexOfQuestionMark + 1;
+                        // Keeps the template up to the '?', for example "items?id={id}" gives
+                        // "items". A template starting with '?' or having no '?' is used whole.
+                        int count = 0 >= indexOfQuestionMark ? attr.UriTemplate.Length : indexOfQuestionMark;
                         string absoluteUri = attr.UriTemplate.ToLowerInvariant().Substring(0, count);
 
                         bool isMethodMatched = 0 == String.Compare(request.HttpMethod, attr.Method, true);
-                        // This is a case-insensitive substring test on path plus query, not an
-                        // exact or anchored match.
-                        bool isUriTemplateMatched = request.Url.PathAndQuery.ToLowerInvariant().Contains(absoluteUri);
+                        // A case-insensitive test that the path (query left out) ends with the
+                        // template path as whole segments, so "/commit_chunked_upload" does not
+                        // match "chunked_upload".
+                        bool isUriTemplateMatched = request.Url.AbsolutePath.TrimEnd('/').ToLowerInvariant().EndsWith("/" + absoluteUri);
 
                         if (isMethodMatched && isUriTemplateMatched)
                         {

@@ -158,16 +158,16 @@ namespace NBWcfRestLib
                         // The profiles are checked in order: Private, then Domain, then Public. A
                         // profile counts only if it is active and its firewall is enabled.
                         isShouldAdd = HasBit(pol.CurrentProfileTypes, (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE) 
-                            && pol[NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE];
+                            && pol.get_FirewallEnabled(NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE);
                         if (!isShouldAdd)
                         {
                             isShouldAdd = pol != null && HasBit(pol.CurrentProfileTypes, (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN) 
-                                && pol[NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN];
+                                && pol.get_FirewallEnabled(NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN);
                         }
                         if (!isShouldAdd)
                         {
                             isShouldAdd = pol != null && HasBit(pol.CurrentProfileTypes, (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC)
-                                && pol[NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC];
+                                && pol.get_FirewallEnabled(NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC);
                         }
                         // No active profile has its firewall on, so no rule is needed.
                         if (!isShouldAdd)
@@ -222,7 +222,7 @@ namespace NBWcfRestLib
                     // The comparison is for exact equality, so a profile mask that combines Public
                     // with other profiles returns false here.
                     if (fwPolicy2 == null || fwPolicy2.CurrentProfileTypes != (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC
-                        || !fwPolicy2[NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC])
+                        || !fwPolicy2.get_FirewallEnabled(NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC))
                     {
                         return false;
                     }

@@ -4,8 +4,6 @@ using System.Text;
 using System.IO;
 using System.Collections.Specialized;
 
-using RALRITIA.Network.Utility;
-
 using LitJson;
 
 namespace NBWcfRestLib.Files
