@@ -301,7 +301,7 @@ namespace TalriZaUpdate
 
             switch (process.State)
             {
-                case enumLiveUpdateProcessState.CheckUpdate:
+                case enumLiveUpdateProcessState.StateCheckLiveUpdate:
                     var product = LiveUpdateManager.Instance.LiveUpdateProduct;
                     bool isSkipVersion = product != null && product.IsSkipVersion;
                     // When Creator is "talriza" (compared case-insensitively), a skipped version
@@ -345,7 +345,7 @@ namespace TalriZaUpdate
                     }
                     IsFirstTimeConnectToServer = false;
                     break;
-                case enumLiveUpdateProcessState.ConnectServer:
+                case enumLiveUpdateProcessState.StateCheckNetwork:
                     // A successful connect leaves the state unchanged; the later CheckUpdate
                     // decides it.
                     if (!process.IsSuccess)
@@ -354,12 +354,12 @@ namespace TalriZaUpdate
                         CurrentUIState = UIState.NetWorkError;
                     }
                     break;
-                case enumLiveUpdateProcessState.Downloading:
+                case enumLiveUpdateProcessState.StateDownloading:
                     CurrentUIState = UIState.Downloading;
                     // This assumes LiveUpdateProduct is set while a download is reported.
                     Progress = LiveUpdateManager.Instance.LiveUpdateProduct.Progress;
                     break;
-                case enumLiveUpdateProcessState.DownloadFinished:
+                case enumLiveUpdateProcessState.StateDownloadEnd:
                     CurrentUIState = process.IsSuccess ? UIState.Launch : UIState.DownloadFailed;
                     break;
             }

@@ -80,10 +80,14 @@ namespace TalriZa.LiveUpdate
         StateLaunch,
         StateLaunchEnd,
         /// <summary>
-        /// Cancel sits last, outside the normal sequence, so it can be reached from any earlier
+        /// Cancel sits after the normal sequence, outside it, so it can be reached from any earlier
         /// state.
         /// </summary>
-        StateUserCancel
+        StateUserCancel,
+        /// <summary>
+        /// The updater window is closing. Appended last so the values above stay as they are.
+        /// </summary>
+        StateClosingUI
     }
 
     #region CallBack derived

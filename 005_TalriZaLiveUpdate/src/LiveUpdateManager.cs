@@ -19,7 +19,11 @@ namespace TalriZa.LiveUpdate
         Automatically,
         DefineWhenToInstall,
         DefineWhenToDownload,
-        Manually
+        Manually,
+        /// <summary>
+        /// Never check for updates. Appended so the stored numbers of the options above stay.
+        /// </summary>
+        Never
     }
 
     /// <summary>
@@ -179,7 +183,7 @@ namespace TalriZa.LiveUpdate
         }
         /// <summary>
         /// Returns None when the key or value is missing or not a number; a missing value makes
-        /// ToString throw, which is caught. Any other integer is cast as is, so a value outside 0–4
+        /// ToString throw, which is caught. Any other integer is cast as is, so a value outside 0–5
         /// passes through unnamed.
         /// </summary>
         private static LiveUpdateOption GetUserOptionByRegKey(RegistryKey key)
@@ -332,6 +336,7 @@ namespace TalriZa.LiveUpdate
                 return;
             }
 
+            process.IsSuccess = true;
             process.State = enumLiveUpdateProcessState.StateLaunchEnd;
             LiveUpdateState(process);
         }

@@ -23,7 +23,7 @@ namespace TalriZaUpdate.Converter
             { UIState.Launch, "LaunchActionWrapper"},
             { UIState.TalriZaAppExist, "KillMainAppActionWrapper"},
             { UIState.UpToDate, "UpToDateWrapper"},
-            { UIState.NetWorkError, "NetWorkError"},
+            { UIState.NetWorkError, "NetWorkErrorWrapper"},
         };
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -23,7 +23,7 @@ namespace TalriZaUpdate.CustomerControl
         /// </summary>
         private WindowWebBrowserContainer windowWebBrowser;
 
-        private SetFocusControlDelegate SetFocus;
+        private WindowWebBrowserContainer.SetFocusControlDelegate SetFocus;
 
         public static readonly DependencyProperty WebBrowserVisibilityProperty =
             DependencyProperty.Register("WebBrowserVisibility",
@@ -92,7 +92,7 @@ namespace TalriZaUpdate.CustomerControl
             windowWebBrowser.webBrowserCtrl.Focusable = false;
         }
 
-        public SetFocusControlDelegate SetFocusControl
+        public WindowWebBrowserContainer.SetFocusControlDelegate SetFocusControl
         {
             set
             {
@@ -202,6 +202,14 @@ namespace TalriZaUpdate.CustomerControl
         }
 
         #endregion Methods
+
+        /// <summary>
+        /// Each page that arrives is fitted to the container by its ready state.
+        /// </summary>
+        private void webBrowserCtrl_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        {
+            docEvents_onreadystatechange();
+        }
 
         /// <summary>
         /// At "complete" it turns off page scrolling and sizes gridMain to the page's full scroll

@@ -53,7 +53,7 @@ namespace TalriZaUpdate.Strategy
 
             switch (process.State)
             {
-                case enumLiveUpdateProcessState.FindVersion: /** receive updating version */
+                case enumLiveUpdateProcessState.StateCheckLiveUpdate: /** receive updating version */
                     if (viewModel != null
                         && null != LiveUpdateManager.Instance.LiveUpdateProduct
                         && false == LiveUpdateManager.Instance.LiveUpdateProduct.IsSkipVersion)
@@ -65,13 +65,13 @@ namespace TalriZaUpdate.Strategy
                         viewModel.ExitCommand.Execute(null);
                     }
                     break;
-                case enumLiveUpdateProcessState.Check: /** checked update done */
+                case enumLiveUpdateProcessState.StateCheckNetwork: /** checked update done */
                     if (false == process.IsSuccess)
                     {
                         viewModel.ExitCommand.Execute(null);
                     }
                     break;
-                case enumLiveUpdateProcessState.Complete: /** Downloaded Done */
+                case enumLiveUpdateProcessState.StateDownloadEnd: /** Downloaded Done */
                     // A failed download exits here, so IsShowWindow stays false.
                     if (false == process.IsSuccess)
                     {

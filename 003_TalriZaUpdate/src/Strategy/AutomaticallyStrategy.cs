@@ -51,7 +51,7 @@ namespace TalriZaUpdate.Strategy
 
             switch (process.State)
             {
-                case enumLiveUpdateProcessState.FindVersion: /** receive updating version */
+                case enumLiveUpdateProcessState.StateCheckLiveUpdate: /** receive updating version */
                     // A missing product or a skipped version ends the run instead of downloading.
                     if (viewModel != null
                         && null != LiveUpdateManager.Instance.LiveUpdateProduct
@@ -64,13 +64,13 @@ namespace TalriZaUpdate.Strategy
                         viewModel.ExitCommand.Execute(null);
                     }
                     break;
-                case enumLiveUpdateProcessState.Check: /** checked update done */
+                case enumLiveUpdateProcessState.StateCheckNetwork: /** checked update done */
                     if (false == process.IsSuccess)
                     {
                         viewModel.ExitCommand.Execute(null);
                     }
                     break;
-                case enumLiveUpdateProcessState.Complete: /** Downloaded Done */
+                case enumLiveUpdateProcessState.StateDownloadEnd: /** Downloaded Done */
                     if (process.IsSuccess)
                     {
                         // The launch runs only after a successful download, with true as its

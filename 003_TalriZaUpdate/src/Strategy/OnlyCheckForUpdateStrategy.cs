@@ -53,7 +53,7 @@ namespace TalriZaUpdate.Strategy
 
             switch (process.State)
             {
-                case enumLiveUpdateProcessState.FindVersion: /** receive updating version */
+                case enumLiveUpdateProcessState.StateCheckLiveUpdate: /** receive updating version */
                     if (viewModel != null
                           && null != LiveUpdateManager.Instance.LiveUpdateProduct
                           && false == LiveUpdateManager.Instance.LiveUpdateProduct.IsSkipVersion)
@@ -69,16 +69,16 @@ namespace TalriZaUpdate.Strategy
                         viewModel.ExitCommand.Execute(null);
                     }
                     break;
-                case enumLiveUpdateProcessState.Check: /** checked update done */
+                case enumLiveUpdateProcessState.StateCheckNetwork: /** checked update done */
                     if (false == process.IsSuccess)
                     {
                         viewModel.ExitCommand.Execute(null);
                     }
                     break;
-                case enumLiveUpdateProcessState.Launch: /** check completed */
+                case enumLiveUpdateProcessState.StateLaunch: /** check completed */
                 // These states need no action, because this strategy never starts a download.
-                case enumLiveUpdateProcessState.Complete: /** Downloaded Done */
-                case enumLiveUpdateProcessState.ClosingUI: /** closing UI */
+                case enumLiveUpdateProcessState.StateDownloadEnd: /** Downloaded Done */
+                case enumLiveUpdateProcessState.StateClosingUI: /** closing UI */
                     break;
                 default:
                     break;

@@ -52,7 +52,7 @@ namespace TalriZaUpdate.Strategy
 
             switch (process.State)
             {
-                case enumLiveUpdateProcessState.Complete: /** Downloaded Done */
+                case enumLiveUpdateProcessState.StateDownloadEnd: /** Downloaded Done */
                     if (process.IsSuccess)
                     {
                         // Only a successful Complete acts; every other state is ignored.

@@ -23,15 +23,15 @@ namespace TalriZaUpdate.Utility
                         case TalriZa.LiveUpdate.LiveUpdateOption.None:
                             strategy = new NullUpdateStrategy();break;
                         // This option maps to AutomaticallyStrategy.
-                        case TalriZa.LiveUpdate.LiveUpdateOption.AskMeBeforeDownloadingUpdates:
+                        case TalriZa.LiveUpdate.LiveUpdateOption.DefineWhenToDownload:
                             strategy = new AutomaticallyStrategy();break;
-                        case TalriZa.LiveUpdate.LiveUpdateOption.DownloadUpdatesInBackground:
+                        case TalriZa.LiveUpdate.LiveUpdateOption.DefineWhenToInstall:
                             strategy = new AutoDownloadStrategy();break;
-                        case TalriZa.LiveUpdate.LiveUpdateOption.ManuallyCheckUpdate:
+                        case TalriZa.LiveUpdate.LiveUpdateOption.Manually:
                             strategy = new OnlyCheckForUpdateStrategy();break;
                         // Never checking and having no option at all both use the null strategy,
                         // which does nothing.
-                        case TalriZa.LiveUpdate.LiveUpdateOption.NeverCheckForUpdates:
+                        case TalriZa.LiveUpdate.LiveUpdateOption.Never:
                             strategy = new NullUpdateStrategy();break;
                         // An option value not listed here falls back to the fully interactive
                         // strategy.
