@@ -323,6 +323,13 @@ namespace NBFileWatcher
                 {
                     if ((drive.IsReady) && (drive.DriveType == DriveType.Fixed))
                     {
+                        // Mono watches a tree with a watch on each folder, and under the root "/"
+                        // some (/proc) cannot be read: there each top folder is watched by itself.
+                        if (drive.RootDirectory.FullName == "/")
+                        {
+                            drivePaths.AddRange(Directory.GetDirectories("/"));
+                            continue;
+                        }
                         drivePaths.Add(drive.RootDirectory.ToString());
                     }
                 }
@@ -381,7 +388,7 @@ namespace NBFileWatcher
 
                 return (
                     filePath.StartsWith(_currentDir) ||
-                    filePath.StartsWith(NBFSChangeRecord.FSChangeRecord.Instance.GetDataBaseFolderPath()) ||
+                    filePath.StartsWith(NBFSChangeRecord.FSChangeRecord.Instance.GetDataBaseFolderPath().Replace('\\', Path.DirectorySeparatorChar)) ||
                     IsSystemExcludePath(filePath)
                     );
             }
@@ -509,7 +516,9 @@ namespace NBFileWatcher
 
                     //%TEMP% (TMP) typically:
                     //%HOMEPATH%\Local Settings\Temp or %USERPROFILE%\Local Settings\Temp
-                    string strTempPath = Environment.GetEnvironmentVariable("tmp");
+                    // GetTempPath reads TMP as Windows does; a variable "tmp" is found only there, as
+                    // variable names are case-sensitive elsewhere (Mono).
+                    string strTempPath = Path.GetTempPath();
 
                     if (!string.IsNullOrEmpty(strTempPath))
                     {

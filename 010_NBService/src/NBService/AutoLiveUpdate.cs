@@ -179,7 +179,7 @@ namespace NBService
                         LiveUpdateManager.Instance.LiveUpdateProduct.DownloadedSize);
                     break;
 
-                case enumLiveUpdateProcessState.StateDownloaded:
+                case enumLiveUpdateProcessState.StateDownloadEnd:
                     if (process.IsSuccess)
                     {
                         // The updater is not launched while NBCore or TalriZa is running; it is
@@ -233,7 +233,7 @@ namespace NBService
                 try
                 {
                     LiveUpdateOption option = LiveUpdateManager.NTGetLiveUpdateOpt();
-                    if (option == LiveUpdateOption.LiveUpdateAutomatic)
+                    if (option == LiveUpdateOption.Automatically)
                     {
                         Trace.WriteLine("========xxxxxx======");
                         LiveUpdateManager.Instance.StartCheck(true);

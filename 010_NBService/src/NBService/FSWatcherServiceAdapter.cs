@@ -37,6 +37,7 @@ namespace NBService
                 }
                 // A failure to open is only traced; Start always returns true.
                 FSWatcherServiceHost.Open();
+                Trace.WriteLine("FSWatcherService hosted at " + FSWatcherServiceHost.Description.Endpoints[0].Address);
 
             }
             catch (Exception ex)

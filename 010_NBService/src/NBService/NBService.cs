@@ -263,6 +263,7 @@ namespace NBService
         public bool Start()
         {
             NBFileWatcher.FSWatcher.Instance.StartWatching();
+            Trace.WriteLine("File watcher started on the fixed drives");
 
             return true;
         }
@@ -303,8 +304,9 @@ namespace NBService
                 {
                     FileService = new NBWcfRestLib.Files.FileTransferService(ListeningPort);
                 }
-                WindowsFirewallHelper.AddPort("BiuHTTP", ListeningPort, FirewallProtocol.TCP);
+                WindowsFirewallHelper.AddPort("BiuHTTP", ListeningPort, FirewallProtocol.tcp);
                 FileService.Start();
+                Trace.WriteLine("Wifi file service started on port " + ListeningPort);
 
                 result = true;
             }
@@ -325,7 +327,7 @@ namespace NBService
                 FileService.Close();
             }
 
-            WindowsFirewallHelper.DeletePort(ListeningPort, FirewallProtocol.TCP);
+            WindowsFirewallHelper.DeletePort(ListeningPort, FirewallProtocol.tcp);
         }
 
         public ServiceConnectionInfo GetConnectionInfo()

@@ -32,6 +32,7 @@ namespace NBService
                 }
 
                 WifiControlServiceHost.Open();
+                System.Diagnostics.Trace.WriteLine("WifiControlService hosted at " + WifiControlServiceHost.Description.Endpoints[0].Address);
             }
             catch(Exception e)
             {
