@@ -46,13 +46,24 @@ namespace NBEngineLib
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(7)][return: ComAliasName("NBEngineLib.DRIVE_RESULT")]
         DRIVE_RESULT Commit();
+        /// <summary>
+        /// Takes the same arguments as Create and reports whether Create would succeed.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(9)][return: ComAliasName("NBEngineLib.DRIVE_RESULT")]
+        DRIVE_RESULT CanCreate([In, MarshalAs(UnmanagedType.Interface)] JobData pIJobData, [In, MarshalAs(UnmanagedType.Interface)] DriveBackupItem pISrcDriveItem, [In, MarshalAs(UnmanagedType.Interface)] DriveBackupItem pITrgDriveItem);
+        [DispId(10), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        bool Initialize2();
     }
 
     [ComImport, Guid("D91E1B11-8DB7-49A8-BC24-3ABF0E332E29"), TypeLibType((short) 0x10c0)]
     public interface IPreferences
     {
+        /// <summary>
+        /// Returned as dynamic: the application uses the value without a cast, as it could with the
+        /// embedded interop types it was built against.
+        /// </summary>
         [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)][return: MarshalAs(UnmanagedType.Struct)]
-        object GetProperty([In] NB_PREFERENCES_PROPERTY_TYPE eType);
+        dynamic GetProperty([In] NB_PREFERENCES_PROPERTY_TYPE eType);
         [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void SetProperty([In] NB_PREFERENCES_PROPERTY_TYPE eType, [In, MarshalAs(UnmanagedType.Struct)] object vValue);
         [DispId(3), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)][return: MarshalAs(UnmanagedType.IUnknown)]
@@ -73,8 +84,12 @@ namespace NBEngineLib
     [ComImport, Guid("8EE44C8E-A0D6-4080-9D51-808DE536F290"), TypeLibType((short) 0x10c0)]
     public interface ISCSIDeviceInfo
     {
+        /// <summary>
+        /// Returned as dynamic: the application uses the value without a cast, as it could with the
+        /// embedded interop types it was built against.
+        /// </summary>
         [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)][return: MarshalAs(UnmanagedType.Struct)]
-        object GetProperty([In] NB_SCSIDEVICEINFO_PROPERTY_TYPE eType);
+        dynamic GetProperty([In] NB_SCSIDEVICEINFO_PROPERTY_TYPE eType);
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(2)]
         void SetProperty([In] NB_SCSIDEVICEINFO_PROPERTY_TYPE eType, [In, MarshalAs(UnmanagedType.Struct)] object vValue);
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(3)][return: MarshalAs(UnmanagedType.IUnknown)]
@@ -127,6 +142,10 @@ namespace NBEngineLib
         bool HasExpired();
         [DispId(3), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void ShowExpiredAdvertiseDialog();
+        [DispId(4), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void ShowSplashScreen();
+        [DispId(5), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+        void HideSplashScreen();
     }
 
     /// <summary>
@@ -136,6 +155,14 @@ namespace NBEngineLib
     [ComImport, ClassInterface((short) 0), Guid("F433A195-8A60-42ED-8D12-E0BD0B7965C1"), ComSourceInterfaces("NBEngineLib._IInstanceManagerEvents\0NBEngineLib._IInstanceManagerEvents2\0\0"), TypeLibType(TypeLibTypeFlags.FCanCreate)]
     public class InstanceManagerClass : IInstanceManager, _IInstanceManagerEvents_Event, _IInstanceManagerEvents2_Event, InstanceManager, IHideWindowManager
     {
+        public virtual extern event _IInstanceManagerEvents_SetJobStatusEventHandler SetJobStatus;
+        public virtual extern event _IInstanceManagerEvents_SetOverallProgressEventHandler SetOverallProgress;
+        public virtual extern event _IInstanceManagerEvents_SelectPathListEventHandler SelectPathList;
+        public virtual extern event _IInstanceManagerEvents_SetForegroundWindowEventHandler SetForegroundWindow;
+        public virtual extern event _IInstanceManagerEvents_ExecuteCommandEventHandler ExecuteCommand;
+        public virtual extern event _IInstanceManagerEvents_GetActiveWizardEventHandler GetActiveWizard;
+        public virtual extern event _IInstanceManagerEvents_GetActivePageEventHandler GetActivePage;
+        public virtual extern event _IInstanceManagerEvents2_SetRunningJobProgressEventHandler SetRunningJobProgress;
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(1)][return: MarshalAs(UnmanagedType.Struct)]
         public virtual extern object GetProperty([In] NB_INSTANCE_MANAGER_PROPERTY_TYPE eType);
         [DispId(3), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)][return: MarshalAs(UnmanagedType.IUnknown)]
@@ -188,12 +215,14 @@ namespace NBEngineLib
     [ComImport, ClassInterface((short) 0), Guid("933A7BCF-163B-4E1C-9ACF-D192585F918F"), TypeLibType((short) 2), ComSourceInterfaces("NBEngineLib._INBJobEvents\0\0")]
     public class JobDataClass : IJobData, _INBJobEvents_Event, JobData
     {
+        public virtual extern event _INBJobEvents_PreOpenBackupEventHandler PreOpenBackup;
+        public virtual extern event _INBJobEvents_PostOpenBackupEventHandler PostOpenBackup;
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(1)][return: MarshalAs(UnmanagedType.Struct)]
-        public virtual extern object GetProperty([In] NB_JOBDATA_PROPERTY_TYPE eType);
+        public virtual extern dynamic GetProperty([In] NB_JOBDATA_PROPERTY_TYPE eType);
         [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void SetProperty([In] NB_JOBDATA_PROPERTY_TYPE eType, [MarshalAs(UnmanagedType.Struct), In] object vValue);
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(3)][return: MarshalAs(UnmanagedType.IUnknown)]
-        public virtual extern object GetCollection([In] NB_JOBDATA_COLLECTION_TYPE eType);
+        public virtual extern dynamic GetCollection([In] NB_JOBDATA_COLLECTION_TYPE eType);
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(4)]
         public virtual extern void SetCollection([In] NB_JOBDATA_COLLECTION_TYPE eType, [MarshalAs(UnmanagedType.IUnknown), In] object pCollection);
         /// <summary>
@@ -201,13 +230,23 @@ namespace NBEngineLib
         /// NB_ERROR_CODE value, not an exception.
         /// </summary>
         [DispId(5), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-        public virtual extern NB_ERROR_CODE Load([In] READ_DATA_TYPES eType, [MarshalAs(UnmanagedType.Struct), In] object vValue, [MarshalAs(UnmanagedType.Struct), In] object vCreateThread);
+        public virtual extern NB_ERROR_CODE Load([In] READ_DATA_TYPES eType, [MarshalAs(UnmanagedType.Struct), In] object vValue, [MarshalAs(UnmanagedType.Struct), In] object vCreateThread, [MarshalAs(UnmanagedType.Struct), In, Optional] object vReadTree);
         /// <summary>
         /// Takes the same READ_DATA_TYPES selector as Load, so data saved with one type is read
         /// back with the same type.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(6)]
         public virtual extern void Save([In] READ_DATA_TYPES eType, [MarshalAs(UnmanagedType.Struct), In] object vValue);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(7)]
+        public virtual extern bool IsPopupRestrictionDialog([In] long i64MaxFileSize, [MarshalAs(UnmanagedType.BStr), In] string bstrPath);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(8)][return: MarshalAs(UnmanagedType.Struct)]
+        public virtual extern dynamic GetPatchProperty([In] NB_BACKUP_PATCH_PROPERTY eType);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(9)]
+        public virtual extern void SetPatchProperty([In] NB_BACKUP_PATCH_PROPERTY eType, [MarshalAs(UnmanagedType.Struct), In] object vValue);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(10)][return: MarshalAs(UnmanagedType.Struct)]
+        public virtual extern object Abort([In] bool isBlock);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(11)]
+        public virtual extern void LoadOnlineDefaultData();
     }
 
     /// <summary>
@@ -220,7 +259,14 @@ namespace NBEngineLib
         eJobStarted,
         eJobCompleted,
         eJobFailed,
-        eJobMissed
+        eJobMissed,
+        eJobRetry,
+        JOBSTATUS_RUNNING = eJobStarted,
+        JS_RUNNING = eJobStarted,
+        NBJOBSTATUS_RUNNING = eJobStarted,
+        JOBSTATUS_SUCCESSFUL = eJobCompleted,
+        JS_COMPLETED = eJobCompleted,
+        JOBSTATUS_FAILED = eJobFailed
     }
 
     /// <summary>
@@ -255,7 +301,66 @@ namespace NBEngineLib
         eJobCreateAutoBackupClient,
         eJobImport,
         eJobExport,
-        eJobOnPlugDeviceIn
+        eJobOnPlugDeviceIn,
+        eJobMergeDriveBackup,
+        eJobOneClickBackup,
+        eJobContinuousFileBackup,
+        eJobHourly,
+        eJobMonthlyDOW,
+        JT_IMMEDIATE,
+        JT_REAL_TIME,
+        JT_NO_SCHEDULE,
+        JOB_TP_FULL,
+        JOB_TP_MIRROR,
+        JOB_TP_SINGLEVHD,
+        JOB_TP_MULTISHOT,
+        JOB_TP_STARTUP,
+        JOB_TP_STARTXP,
+        JOB_TP_STARTCUSTWE,
+        JOB_TP_VTLEXPORT,
+        JOB_TP_BACKUPNOW,
+        JOB_TP_SMARTIMAGE,
+        JOB_TP_AUTOSAVE,
+        JOB_TP_AUTOSAVE_POOL,
+        JOB_TP_AUTOSAVE_BURN,
+        JOB_TP_ARCHIVE,
+        JOB_TP_RUNPROGRAM,
+        JOB_TP_RUNBATCH,
+        JOB_TP_BACKUPNOWP2V,
+        JOB_TP_SINGLEP2V,
+        JOB_TP_BKUPP2VNOW,
+        BackupFiles,
+        BackupOnly,
+        RunFromTime,
+        FromDateTime,
+        WeekDays,
+        DATE_TIME,
+        NO_CHANGE,
+        NBJOBTYPE_ONLINE_RESTORE,
+        NBJOBTYPE_REMOTE_FILERESTORE,
+        /// <summary>
+        /// Other spellings of the types above, with the same values.
+        /// </summary>
+        JOB_TYPE_NULL = eJobNoType,
+        JOB_TP_NONE = eJobNoType,
+        SINGLE = eJobOnce,
+        DAILY = eJobDaily,
+        JT_DAILY = eJobDaily,
+        JOB_TP_DAILY = eJobDaily,
+        WEEKLY = eJobWeekly,
+        JT_WEEKLY = eJobWeekly,
+        JOB_TP_WEEKLY = eJobWeekly,
+        MONTHLY = eJobMonthly,
+        Monthly = eJobMonthly,
+        JT_MONTHLY = eJobMonthly,
+        JOB_TP_MONTHLY = eJobMonthly,
+        JT_SYSTEM_IDLE = eJobOnIdle,
+        JT_AT_STARTUP = eJobAtSystemStart,
+        JT_AT_LOGON = eJobAtLogon,
+        CONTINUOUS = eJobContinuousFileBackup,
+        NB_JOB_TYPE_DRIVE_RESTORE = eJobDriveRestore,
+        NB_JOB_FILE_VERIFY = eJobFileVerify,
+        NB_JOB_IMAGE_VERIFY = eJobDriveVerify
     }
 
     /// <summary>
@@ -305,11 +410,25 @@ namespace NBEngineLib
         eTape,
         eOnlineStorage,
         eNetwork,
-        eRemoveable
+        eRemoveable,
+        MEDIUM_TYPE_EXTERNAL_DEVICE,
+        /// <summary>
+        /// Other spellings of the media above, with the same values.
+        /// </summary>
+        eHardDrive = eHDD,
+        NBMEDIUM_HARDDISK = eHDD,
+        MEDIUM_TYPE_LOCAL_DISK = eHDD,
+        NBMEDIUM_CD = eCD,
+        NBMEDIUM_FTP = eFTP,
+        MEDIUM_TYPE_USER_FTP = eFTP,
+        NBMEDIUM_ONLINE_STORAGE = eOnlineStorage,
+        MEDIUM_TYPE_USER_ONLINE = eOnlineStorage,
+        MEDIUM_TYPE_USER_NETWORK = eNetwork,
+        eRemovable = eRemoveable
     }
 
     /// <summary>
-    /// eNoBackup sits between drive and smart backup at value 6; only append new types after
+    /// eNoBackup sits between drive and smart backup at value 7; only append new types after
     /// eFileSmartBackup or stored values will be read as the wrong type.
     /// </summary>
     public enum NBBackupType
@@ -319,9 +438,33 @@ namespace NBEngineLib
         eFileUpdateBackup,
         eFileDifferentialBackup,
         eDriveNormalBackup,
+        eDriveIncrementalBackup,
         eFileSync,
         eNoBackup,
-        eFileSmartBackup
+        eFileSmartBackup,
+        eFileBackup,
+        eBackupToCloud,
+        eBackup,
+        BACKUP_TYPE_FILE_FOLDER_BACKUP,
+        NBBACKUP_ALL,
+        NBBACKUP_BACKUPNOW,
+        NB_BACKUP_MAIL,
+        NB_BACKUP_ONLINE,
+        NBBACKUP_TYPE_FILE,
+        NBBACKUP_TYPE_DRIVE,
+        NBBACKUP_TYPE_FULL,
+        NBBACKUP_TYPE_INCREMENTAL,
+        NBBACKUP_TYPE_REVERSE_INCREMENTAL,
+        NBBACKUP_TYPE_SELF_BACKUP,
+        NBBackupTypeLast60Days,
+        NBBackupTypeSaveSet,
+        /// <summary>
+        /// Other spellings of the types above, with the same values.
+        /// </summary>
+        eFilesAndFoldersNormalBackup = eFileNormalBackup,
+        NBBACKUP_INC = eFileIncrementalBackup,
+        NBBACKUP_DIFF = eFileDifferentialBackup,
+        BACKUPTYPE_NULL = eNoBackup
     }
 
     /// <summary>
@@ -338,7 +481,7 @@ namespace NBEngineLib
         /// filled with.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(2)][return: MarshalAs(UnmanagedType.Struct)]
-        public virtual extern object At([In] ulong uIndex);
+        public virtual extern dynamic At([In] ulong uIndex);
         [DispId(3), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void Add([MarshalAs(UnmanagedType.Struct), In] object vValue);
         /// <summary>
@@ -366,7 +509,10 @@ namespace NBEngineLib
         eNBDeleteContents = 2,
         eNBDeleteAllDays = 4,
         eNBDeleteDependents = 8,
-        eNBDeleteThisDay = 16
+        eNBDeleteThisDay = 16,
+        NBJobAndHistory = 32,
+        DeleteType_WholeJob = 64,
+        DeleteType_Backup = 128
     }
 
     /// <summary>

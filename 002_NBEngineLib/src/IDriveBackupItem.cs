@@ -15,10 +15,14 @@ namespace NBEngineLib;
 ]
 public interface IDriveBackupItem
 {
+	/// <summary>
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
+	/// </summary>
 	[DispId(1)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[return: MarshalAs(UnmanagedType.Struct)]
-	object GetProperty([In] NB_DRIVEBACKUPITEM_PROPERTY_TYPE eType);
+	dynamic GetProperty([In] NB_DRIVEBACKUPITEM_PROPERTY_TYPE eType);
 
 	/// <summary>
 	/// The value is passed as a VARIANT, so its runtime type must be what the native side expects

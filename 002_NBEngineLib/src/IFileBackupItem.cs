@@ -15,10 +15,14 @@ namespace NBEngineLib;
 ]
 public interface IFileBackupItem
 {
+	/// <summary>
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
+	/// </summary>
 	[DispId(1)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[return: MarshalAs(UnmanagedType.Struct)]
-	object GetProperty([In] NB_FILEBACKUPITEM_PROPERTY_TYPE eType);
+	dynamic GetProperty([In] NB_FILEBACKUPITEM_PROPERTY_TYPE eType);
 
 	[DispId(2)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
@@ -26,9 +30,11 @@ public interface IFileBackupItem
 
 	/// <summary>
 	/// Returns a raw IUnknown; cast it to INBCollection before use.
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
 	/// </summary>
 	[DispId(3)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[return: MarshalAs(UnmanagedType.IUnknown)]
-	object GetCollection([In] NB_FILEBACKUPITEM_COLLECTION_TYPE eType);
+	dynamic GetCollection([In] NB_FILEBACKUPITEM_COLLECTION_TYPE eType);
 }

@@ -35,4 +35,24 @@ public interface IHistoryList
 		[In][MarshalAs(UnmanagedType.Interface)] JobData pData, 
 		[In] NBDeleteType eDeleteType
 	);
+
+	/// <summary>
+	/// The newer type library has another layout under the same IID (ReleaseCollection 1, Delete 2,
+	/// ImportBackUps 4, GetCollection 5); the application calls members of both, so both are here.
+	/// </summary>
+	[DispId(1), MethodImpl(MethodImplOptions.InternalCall)]
+	bool ReleaseCollection([In] NBHistoryListType eListType);
+
+	/// <summary>
+	/// Failure comes back as the error code; the thread option travels as a VARIANT.
+	/// </summary>
+	[DispId(4), MethodImpl(MethodImplOptions.InternalCall)]
+	NB_ERROR_CODE ImportBackUps(
+		[In][MarshalAs(UnmanagedType.Interface)] NBEngine pEngineInterface, 
+		[In] NBHistoryListType eListType, 
+		[In, MarshalAs(UnmanagedType.Struct)] object vCreateThread
+	);
+
+	[DispId(5), MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.IUnknown)]
+	object GetCollection([In] NBHistoryListType eListType);
 }

@@ -20,11 +20,13 @@ public interface INBCollection
 
 	/// <summary>
 	/// The index is a 64-bit unsigned value; it should stay below GetCount.
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
 	/// </summary>
 	[DispId(2)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[return: MarshalAs(UnmanagedType.Struct)]
-	object At([In] ulong uIndex);
+	dynamic At([In] ulong uIndex);
 
 	[DispId(3)]
 	[MethodImpl(MethodImplOptions.InternalCall)]

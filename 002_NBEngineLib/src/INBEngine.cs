@@ -22,10 +22,14 @@ public interface INBEngine
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	bool ExitInstance();
 
+	/// <summary>
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
+	/// </summary>
 	[DispId(3)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[return: MarshalAs(UnmanagedType.Struct)]
-	object GetProperty([In] NB_ENGINE_PROPERTY_TYPE eType);
+	dynamic GetProperty([In] NB_ENGINE_PROPERTY_TYPE eType);
 
 	[DispId(4)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
@@ -73,10 +77,14 @@ public interface INBEngine
 	[DispId(11), MethodImpl(MethodImplOptions.InternalCall)]
 	void ShowMainWindow([In] ulong hMainWnd, [In] bool bShow);
 
+	/// <summary>
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
+	/// </summary>
 	[DispId(12)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[return: MarshalAs(UnmanagedType.Struct)]
-	object ExecuteQuery([In] QUERY_TYPE eType, [In][MarshalAs(UnmanagedType.Struct)] object vParam);
+	dynamic ExecuteQuery([In] QUERY_TYPE eType, [In][MarshalAs(UnmanagedType.Struct)] object vParam);
 
 	/// <summary>
 	/// Both strings are in and out BStrs; pass initialised variables, and read results after the
@@ -84,7 +92,7 @@ public interface INBEngine
 	/// </summary>
 	[DispId(13), MethodImpl(MethodImplOptions.InternalCall)]
 	void GetLinkID(
-		[In] NBLinkIDType eType, 
+		[In] WebLinkId eType, 
 		[In, Out, MarshalAs(UnmanagedType.BStr)] ref string pbstrURL, 
 		[In, Out, MarshalAs(UnmanagedType.BStr)]ref string pbstrMsg
 	);
@@ -98,4 +106,29 @@ public interface INBEngine
 	[DispId(15), 
 	 MethodImpl(MethodImplOptions.InternalCall)]
 	bool CreateProcess([In, MarshalAs(UnmanagedType.Interface)] JobData pData);
+
+	/// <summary>
+	/// The members below come from the newer type library the application was built against;
+	/// their DispIds follow on from the ones above.
+	/// </summary>
+	[DispId(16), MethodImpl(MethodImplOptions.InternalCall)]
+	[return: MarshalAs(UnmanagedType.IUnknown)]
+	object GetDriveList([In, MarshalAs(UnmanagedType.IUnknown)] object pDriveCollection, [In] long i64FileSize);
+
+	[DispId(17), MethodImpl(MethodImplOptions.InternalCall)]
+	bool IsNetworkAlive([In] int hWnd);
+
+	[DispId(18), MethodImpl(MethodImplOptions.InternalCall)]
+	void ShowGettingStartted([In] int nType, [In] int hWnd);
+
+	/// <summary>
+	/// Like GetCollection, with a VARIANT that narrows the collection (for example a PATHLIST_TYPE).
+	/// </summary>
+	[DispId(19), MethodImpl(MethodImplOptions.InternalCall)]
+	[return: MarshalAs(UnmanagedType.IUnknown)]
+	object GetCollection2([In] NB_ENGINE_COLLECTION_TYPE eType, [In, MarshalAs(UnmanagedType.Struct)] object vParam);
+
+	[DispId(20), MethodImpl(MethodImplOptions.InternalCall)]
+	[return: MarshalAs(UnmanagedType.IUnknown)]
+	object GetUPnPDevicesInfo();
 }

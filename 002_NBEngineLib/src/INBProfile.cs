@@ -15,10 +15,14 @@ namespace NBEngineLib;
 ]
 public interface INBProfile
 {
+	/// <summary>
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
+	/// </summary>
 	[DispId(1)]
 	[MethodImpl(MethodImplOptions.InternalCall)]
 	[return: MarshalAs(UnmanagedType.Struct)]
-	object GetProperty([In] NB_PROFILE_PROPERTY_TYPE eType);
+	dynamic GetProperty([In] NB_PROFILE_PROPERTY_TYPE eType);
 
 	[DispId(2)]
 	[MethodImpl(MethodImplOptions.InternalCall)]

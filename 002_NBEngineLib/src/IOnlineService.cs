@@ -14,8 +14,12 @@ namespace NBEngineLib;
 ]
 public interface IOnlineService
 {
+	/// <summary>
+	/// Returned as dynamic: the application uses the value without a cast, as it could with the
+	/// embedded interop types it was built against.
+	/// </summary>
 	[DispId(1), MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.Struct)]
-	object GetProperty([In] NB_ONLINE_SERVICE_PROPERTY_TYPE eType);
+	dynamic GetProperty([In] NB_ONLINE_SERVICE_PROPERTY_TYPE eType);
 
 	[DispId(2), MethodImpl(MethodImplOptions.InternalCall)]
 	void SetProperty(

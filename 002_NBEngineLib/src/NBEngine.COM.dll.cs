@@ -98,12 +98,12 @@ namespace NBEngineLib {
         /// <summary>
         ///UpdateContents Method.
         ///</summary>
-        public void UpdateContents(long a, long b, long c, bool d) {
-            // The three long values and the flag are forwarded in the order the engine sends them.
+        public void UpdateContents(long a, long b, long c, long d, bool e) {
+            // The four long values and the flag are forwarded in the order the engine sends them.
             // The sink does not reorder or validate them, so the handler's parameter order has to
             // match the engine's.
             if ((this.m_UpdateContentsDelegate != null)) {
-                this.m_UpdateContentsDelegate(a, b, c, d);
+                this.m_UpdateContentsDelegate(a, b, c, d, e);
                 return;
             }
         }
@@ -195,6 +195,14 @@ namespace NBEngineLib {
         COMPRESSION_LEVEL_NORMAL = 1,
         
         COMPRESSION_LEVEL_HIGH = 2,
+        
+        COMPRESSION_COPY_FILES = 3,
+        
+        COMPRESSION_LEVEL_UNKNOW = 4,
+        
+        COMPRESSION_LEVEL_FASTEST = COMPRESSION_LEVEL_LOW,
+        
+        COMPRESSION_LEVEL_MEDIUM = COMPRESSION_LEVEL_NORMAL,
     }
     
     /// <summary>
@@ -215,6 +223,8 @@ namespace NBEngineLib {
         CRYPT_ALGO_AES = 3,
         
         CRYPT_ALGO_MD5 = 4,
+        
+        ALGO_NONE = CRYPT_ALGO_NONE,
     }
     
     /// <summary>
@@ -339,6 +349,18 @@ namespace NBEngineLib {
         /// not by name.
         /// </summary>
         DRIVE_NULL = -1,
+        
+        DRIVE_NOT_SUPPORTED_MBR_OVER_2TB = -28,
+        
+        DRIVE_RESULT_SOURCE_SIZE_GREATER_THAN_TARGET = -29,
+        
+        DRIVE_RESULT_SKIP_PE_RESTORE = -30,
+        
+        DRIVE_RESULT_CANCELLED_RESTORE = -31,
+        
+        DRIVE_RESULT_SUCCESS = DRIVE_SUCCESS,
+        
+        DRIVE_RESULT_TARGET_PARTITION_TOO_SMALL = DRIVE_TARGET_HAS_SMALLER_SIZE,
     }
     
     /// <summary>
@@ -489,7 +511,7 @@ namespace NBEngineLib {
         ///</summary>
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Struct)]
         [System.Runtime.InteropServices.DispIdAttribute(1)]
-        public virtual extern object GetProperty([System.Runtime.InteropServices.InAttribute()] NB_DRIVEBACKUPITEM_PROPERTY_TYPE eType);
+        public virtual extern dynamic GetProperty([System.Runtime.InteropServices.InAttribute()] NB_DRIVEBACKUPITEM_PROPERTY_TYPE eType);
         
         /// <summary>
         ///SetProperty Method.
@@ -519,7 +541,7 @@ namespace NBEngineLib {
         ///</summary>
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Struct)]
         [System.Runtime.InteropServices.DispIdAttribute(1)]
-        public virtual extern object GetProperty([System.Runtime.InteropServices.InAttribute()] NB_FILEBACKUPITEM_PROPERTY_TYPE eType);
+        public virtual extern dynamic GetProperty([System.Runtime.InteropServices.InAttribute()] NB_FILEBACKUPITEM_PROPERTY_TYPE eType);
         
         /// <summary>
         ///SetProperty Method.
@@ -532,7 +554,7 @@ namespace NBEngineLib {
         ///</summary>
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)]
         [System.Runtime.InteropServices.DispIdAttribute(3)]
-        public virtual extern object GetCollection([System.Runtime.InteropServices.InAttribute()] NB_FILEBACKUPITEM_COLLECTION_TYPE eType);
+        public virtual extern dynamic GetCollection([System.Runtime.InteropServices.InAttribute()] NB_FILEBACKUPITEM_COLLECTION_TYPE eType);
     }
     
     /// <summary>
@@ -568,6 +590,25 @@ namespace NBEngineLib {
         ///</summary>
         [System.Runtime.InteropServices.DispIdAttribute(4)]
         public virtual extern bool Delete([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] NBEngine pEngineInterface, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] JobData pData, [System.Runtime.InteropServices.InAttribute()] NBDeleteType eDeleteType);
+        
+        /// <summary>
+        ///ReleaseCollection Method.
+        ///</summary>
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
+        public virtual extern bool ReleaseCollection([System.Runtime.InteropServices.InAttribute()] NBHistoryListType eListType);
+        
+        /// <summary>
+        ///ImportBackUps Method.
+        ///</summary>
+        [System.Runtime.InteropServices.DispIdAttribute(4)]
+        public virtual extern NB_ERROR_CODE ImportBackUps([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] NBEngine pEngineInterface, [System.Runtime.InteropServices.InAttribute()] NBHistoryListType eListType, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Struct)] object vCreateThread);
+        
+        /// <summary>
+        ///GetCollection Method.
+        ///</summary>
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+        [System.Runtime.InteropServices.DispIdAttribute(5)]
+        public virtual extern object GetCollection([System.Runtime.InteropServices.InAttribute()] NBHistoryListType eListType);
     }
     
     /// <summary>

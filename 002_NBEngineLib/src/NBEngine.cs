@@ -9,8 +9,12 @@ namespace NBEngineLib
     /// and events arrive through the _INBEngineEvents source interface.
     /// </summary>
     [ComImport, TypeLibType((short) 2), Guid("5C5AAC9F-1B85-4AC4-95A0-04B472E12E31"), ComSourceInterfaces(typeof(_INBEngineEvents)), ClassInterface(ClassInterfaceType.None)]
-    public class NBEngineClass : INBEngine, NBEngine, _INBEngineEvents_Event, IUpgrade
+    public class NBEngineClass : INBEngine, NBEngine, _INBEngineEvents_Event, IUpgrade, IVersionControl
     {
+        public virtual extern event _INBEngineEvents_PreLoadDrivesInfoEventHandler PreLoadDrivesInfo;
+        public virtual extern event _INBEngineEvents_PostLoadDrivesInfoEventHandler PostLoadDrivesInfo;
+        public virtual extern event _INBEngineEvents_UpdateContentsEventHandler UpdateContents;
+        public virtual extern event _INBEngineEvents_ImportExportJobStatusEventHandler ImportExportJobStatus;
         [DispId(15)]
         public virtual extern bool CreateProcess([In, MarshalAs(UnmanagedType.Interface)] JobData pData);
         [DispId(2)]
@@ -20,19 +24,19 @@ namespace NBEngineLib
         /// must cast accordingly.
         /// </summary>
         [DispId(12)][return: MarshalAs(UnmanagedType.Struct)]
-        public virtual extern object ExecuteQuery([In] QUERY_TYPE eType, [In, MarshalAs(UnmanagedType.Struct)] object vParam);
+        public virtual extern dynamic ExecuteQuery([In] QUERY_TYPE eType, [In, MarshalAs(UnmanagedType.Struct)] object vParam);
         /// <summary>
         /// Both strings are in/out BSTRs and are overwritten by the engine, so any value passed in
         /// may be replaced.
         /// </summary>
         [DispId(13)]
-        public virtual extern void GetLinkID([In] NBLinkIDType eType, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string pbstrURL, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string pbstrMsg);
+        public virtual extern void GetLinkID([In] WebLinkId eType, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string pbstrURL, [In, Out, MarshalAs(UnmanagedType.BStr)] ref string pbstrMsg);
         [DispId(5)][return: MarshalAs(UnmanagedType.IUnknown)]
         public virtual extern object GetCollection([In] NB_ENGINE_COLLECTION_TYPE eType);
         [DispId(8)][return: MarshalAs(UnmanagedType.IUnknown)]
         public virtual extern object GetDrivesInfo();
         [DispId(3)][return: MarshalAs(UnmanagedType.Struct)]
-        public virtual extern object GetProperty([In] NB_ENGINE_PROPERTY_TYPE eType);
+        public virtual extern dynamic GetProperty([In] NB_ENGINE_PROPERTY_TYPE eType);
         [DispId(6)][return: MarshalAs(UnmanagedType.IUnknown)]
         public virtual extern object GetSCSIDevicesInfo();
         [DispId(7)]
@@ -64,6 +68,26 @@ namespace NBEngineLib
         public virtual extern void ShowExpiredAdvertiseDialog();
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void ShowUpgrade();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern void ShowSplashScreen();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        public virtual extern void HideSplashScreen();
+        [DispId(16)][return: MarshalAs(UnmanagedType.IUnknown)]
+        public virtual extern object GetDriveList([In, MarshalAs(UnmanagedType.IUnknown)] object pDriveCollection, [In] long i64FileSize);
+        [DispId(17)]
+        public virtual extern bool IsNetworkAlive([In] int hWnd);
+        [DispId(18)]
+        public virtual extern void ShowGettingStartted([In] int nType, [In] int hWnd);
+        [DispId(19)][return: MarshalAs(UnmanagedType.IUnknown)]
+        public virtual extern object GetCollection2([In] NB_ENGINE_COLLECTION_TYPE eType, [In, MarshalAs(UnmanagedType.Struct)] object vParam);
+        [DispId(20)][return: MarshalAs(UnmanagedType.IUnknown)]
+        public virtual extern object GetUPnPDevicesInfo();
+        [MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.BStr)]
+        public virtual extern string GetCompanyPath();
+        [MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.BStr)]
+        public virtual extern string GetApplicationName();
+        [MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.BStr)]
+        public virtual extern string GetVersion();
     }
 
     /// <summary>
@@ -77,7 +101,21 @@ namespace NBEngineLib
         eNBListFileBackup = 4,
         eNBListJob = 0x10,
         eNBListNone = 0,
-        eNBListSync = 8
+        eNBListSync = 8,
+        eNBLocalBackups = 0x20,
+        eNBCacheData = 0x40,
+        eNBOneClickBackups = 0x80,
+        eNBListDataBackups = 0x100,
+        eNBListSyncJob = 0x200,
+        NBHISTORYLISTTYPE_FILERESTORE = 0x400,
+        NBHISTORYLISTTYPE_REMOTELOCATIONS = 0x800,
+        NBHISTORYLISTTYPE_UNPROTECTEDPC = 0x1000,
+        Backup = 0x2000,
+        Task = 0x4000,
+        Job = eNBListJob,
+        NBHistoryLIST_JOBS = eNBListJob,
+        JobAndBackup = Job | Backup,
+        JobAndTask = Job | Task
     }
 
     /// <summary>
@@ -105,7 +143,7 @@ namespace NBEngineLib
         [DispId(3)][return: MarshalAs(UnmanagedType.IUnknown)]
         public virtual extern object GetCollection([In] NB_PROFILE_COLLECTION_TYPE eType);
         [DispId(1)][return: MarshalAs(UnmanagedType.Struct)]
-        public virtual extern object GetProperty([In] NB_PROFILE_PROPERTY_TYPE eType);
+        public virtual extern dynamic GetProperty([In] NB_PROFILE_PROPERTY_TYPE eType);
         [DispId(4)]
         public virtual extern void SetCollection([In] NB_PROFILE_COLLECTION_TYPE eType, [In, MarshalAs(UnmanagedType.IUnknown)] object pCollection);
         [DispId(2)]

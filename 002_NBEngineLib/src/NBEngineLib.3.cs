@@ -15,7 +15,7 @@ namespace NBEngineLib
    {
       [System.Runtime.InteropServices.DispIdAttribute((int)(1))]
       [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-      void SetJobStatus([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrJobFilePath, JobStatus eJobStatus);
+      void SetJobStatus([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrPara);
       [System.Runtime.InteropServices.DispIdAttribute((int)(2))]
       [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
       void SetOverallProgress([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrJobFilePath, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrRemainingTime, int iPercentage);
@@ -75,7 +75,7 @@ namespace NBEngineLib
    public delegate void _IInstanceManagerEvents_SetForegroundWindowEventHandler(bool bForegroundWindow);
    
    [System.Runtime.InteropServices.ComVisibleAttribute((bool)(false))]
-   public delegate void _IInstanceManagerEvents_SetJobStatusEventHandler([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrJobFilePath, JobStatus eJobStatus);
+   public delegate void _IInstanceManagerEvents_SetJobStatusEventHandler([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrPara);
    
    [System.Runtime.InteropServices.ComVisibleAttribute((bool)(false))]
    public delegate void _IInstanceManagerEvents_SetOverallProgressEventHandler([System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrJobFilePath, [System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrRemainingTime, int iPercentage);
@@ -94,7 +94,7 @@ namespace NBEngineLib
       void PostLoadDrivesInfo(LoadDrivesInfoResult eResult);
       [System.Runtime.InteropServices.DispIdAttribute((int)(3))]
       [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-      void UpdateContents(long i64TotalSize, long i64TotalFiles, long i64TotalFolders, bool bFinish);
+      void UpdateContents(long i64NoOfFiles, long i64TotalSize, long i64TotalFiles, long i64TotalFolders, bool bFinish);
       [System.Runtime.InteropServices.DispIdAttribute((int)(4))]
       [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
       void ImportExportJobStatus(long i64SuccessfulFiles, long i64FailedFiles, bool bFinish);
@@ -110,7 +110,7 @@ namespace NBEngineLib
    public delegate void _INBEngineEvents_PreLoadDrivesInfoEventHandler();
    
    [System.Runtime.InteropServices.ComVisibleAttribute((bool)(false))]
-   public delegate void _INBEngineEvents_UpdateContentsEventHandler(long i64TotalSize, long i64TotalFiles, long i64TotalFolders, bool bFinish);
+   public delegate void _INBEngineEvents_UpdateContentsEventHandler(long i64NoOfFiles, long i64TotalSize, long i64TotalFiles, long i64TotalFolders, bool bFinish);
 
    [System.Runtime.InteropServices.ComImportAttribute()]
    [System.Runtime.InteropServices.GuidAttribute("BC2883B0-2B7A-4C54-B855-6FB837D7E447")]
@@ -227,7 +227,7 @@ namespace NBEngineLib
     /// Values 1 through 11 follow the standard message box result order (1 is OK, 2 is Cancel, 11
     /// is Continue). Codes 13 to 17 and 25 belong to this engine alone.
     /// </summary>
-    public enum __MIDL___MIDL_itf_NBEngine_0001_0064_0002
+    public enum NB_DLG_RESULT_TYPE
     {
         NB_DLG_RESULT_OK = 1,
         NB_DLG_RESULT_CANCEL = 2,

@@ -473,7 +473,7 @@ namespace NBEngineLib
 		public void Dispose() {
 			// The finalizer's cleanup runs immediately, and SuppressFinalize stops the runtime
 			// from running it a second time.
-			this.Finalize();
+			typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
 			GC.SuppressFinalize(this);
 		}
 
@@ -682,7 +682,7 @@ namespace NBEngineLib
 		}
 
 		public void Dispose() {
-			this.Finalize();
+			typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
 			GC.SuppressFinalize(this);
 		}
 
@@ -832,7 +832,7 @@ namespace NBEngineLib
 		}
 
 		public void Dispose() {
-			this.Finalize();
+			typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
 			GC.SuppressFinalize(this);
 		}
 

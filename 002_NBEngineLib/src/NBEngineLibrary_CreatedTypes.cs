@@ -46,17 +46,17 @@ namespace NBEngineLib
 
 	/// <summary>
 	/// XSPEED and KBSPEED expose the same drive speed in two units; the remaining members select it
-	/// per media family.
+	/// per media family. They start at 65536, apart from the device info properties.
 	/// </summary>
 	public enum NB_SCSIDEVICESPEED_PROPERTY_TYPE
 	{
-		NB_SCSIDEVICESPEED_PROPERTY_XSPEED = 0,
-		NB_SCSIDEVICESPEED_PROPERTY_KBSPEED = 1,
-		NB_SCSIDEVICESPEED_PROPERTY_DVD_SPEED = 2,
-		NB_SCSIDEVICESPEED_PROPERTY_DDCD_SPEED = 3,
-		NB_SCSIDEVICESPEED_PROPERTY_CD_SPEED = 4,
-		NB_SCSIDEVICESPEED_PROPERTY_BLURAY_SPEED = 5,
-		NB_SCSIDEVICESPEED_PROPERTY_HDDVD_SPEED = 6
+		NB_SCSIDEVICESPEED_PROPERTY_XSPEED = 65536,
+		NB_SCSIDEVICESPEED_PROPERTY_KBSPEED = 65537,
+		NB_SCSIDEVICESPEED_PROPERTY_DVD_SPEED = 65538,
+		NB_SCSIDEVICESPEED_PROPERTY_DDCD_SPEED = 65539,
+		NB_SCSIDEVICESPEED_PROPERTY_CD_SPEED = 65540,
+		NB_SCSIDEVICESPEED_PROPERTY_BLURAY_SPEED = 65541,
+		NB_SCSIDEVICESPEED_PROPERTY_HDDVD_SPEED = 65542
 	}
 
 	public enum NB_SEARCH_BACKUP_ITEM_COLLECTION_TYPE
@@ -121,7 +121,7 @@ namespace NBEngineLib
 		[return: MarshalAs(UnmanagedType.Struct)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(1)]
-		public virtual extern object GetProperty([In] NB_ONLINE_SERVICE_PROPERTY_TYPE eType);
+		public virtual extern dynamic GetProperty([In] NB_ONLINE_SERVICE_PROPERTY_TYPE eType);
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(2)]
@@ -247,6 +247,15 @@ namespace NBEngineLib
 		[return: ComAliasName("NBEngineLib.DRIVE_RESULT")]
 		[DispId(7)]
 		public virtual extern DRIVE_RESULT Commit();
+
+		[MethodImpl(MethodImplOptions.InternalCall)]
+		[DispId(9)]
+		[return: ComAliasName("NBEngineLib.DRIVE_RESULT")]
+		public virtual extern DRIVE_RESULT CanCreate([In, MarshalAs(UnmanagedType.Interface)] JobData pIJobData, [In, MarshalAs(UnmanagedType.Interface)] DriveBackupItem pISrcDriveItem, [In, MarshalAs(UnmanagedType.Interface)] DriveBackupItem pITrgDriveItem);
+
+		[MethodImpl(MethodImplOptions.InternalCall)]
+		[DispId(10)]
+		public virtual extern bool Initialize2();
 	}
 
 	[ClassInterface(ClassInterfaceType.None)]
@@ -256,7 +265,7 @@ namespace NBEngineLib
 		[DispId(1)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.Struct)]
-		public virtual extern object GetProperty([In] NB_PREFERENCES_PROPERTY_TYPE eType);
+		public virtual extern dynamic GetProperty([In] NB_PREFERENCES_PROPERTY_TYPE eType);
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[DispId(2)]
@@ -302,7 +311,15 @@ namespace NBEngineLib
 		QUERY_GET_CURRENT_CULTURE = 13,
 		QUERY_GET_DRIVE_TYPE = 14,
 		QUERY_GET_ADVERTISING_URL = 15,
-		QUERY_GET_BIU_TEAM_LIST = 16
+		QUERY_GET_BIU_TEAM_LIST = 16,
+		QUERY_START_CONVERTING = 17,
+		QUERY_STOP_CONVERTING = 18,
+		QUERY_GET_DEVICE_TOTAL_SIZE = 19,
+		QUERY_GET_DEVICE_FREE_SIZE = 20,
+		QUERY_IS_DRIVERS_INSTALLED = 21,
+		QUERY_IS_DRIVERS_USABLE = 22,
+		QUERY_GET_NETWORK_DRIVE_LABEL = 23,
+		QUERY_START_SERVICE = 24
 	}
 
 	/// <summary>
@@ -331,7 +348,19 @@ namespace NBEngineLib
 		RD_READ_CONFIG_CREATE_FILES = 1024,
 		RD_READ_CONFIG_ONLINE_SYNCHRONIZE = 2048,
 		RD_WRITE_TEMPLATE_FILE = 4096,
-		RD_OPEN_BACKUP_FOR_RESTORE = 8192
+		RD_OPEN_BACKUP_FOR_RESTORE = 8192,
+		RD_READ_CONFIG_ONE_CLICK_BACKUP = 16384,
+		RD_READ_NO_PARTITION_LIST = 32768,
+		RD_READ_CONFIG_BACKUP_SCHEDULE = 65536,
+		NBRT_NAME = 131072,
+		READ_DATA_FROM_ALL = 262144,
+		READ_DATA_FROM_JOBFILE = 524288,
+		READ_FROM_MEMORY = 1048576,
+		READ_JOB_TYPE_FILE = 2097152,
+		READ_TYPE_FILE = 4194304,
+		READ_TYPE_JOB = 8388608,
+		USERDEFINED_JOBDATA = 16777216,
+		RD_READ_TREEINFO = RD_READ_BACKUP_TREE
 	}
 
     [ClassInterface(ClassInterfaceType.None)]
@@ -341,7 +370,7 @@ namespace NBEngineLib
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.Struct)]
 		[DispId(1)]
-		public virtual extern object GetProperty([In] NB_SCSIDEVICEINFO_PROPERTY_TYPE eType);
+		public virtual extern dynamic GetProperty([In] NB_SCSIDEVICEINFO_PROPERTY_TYPE eType);
 
 		[DispId(2)]
 		[MethodImpl(MethodImplOptions.InternalCall)]
@@ -494,7 +523,12 @@ namespace NBEngineLib
 		eModifiedDateVerify = 2,
 		eContentsVerify = 3,
 		eSectorBySectorVerify = 4,
-		eVerifyWithoutSrc = 5
+		eVerifyWithoutSrc = 5,
+		VERIFY_BACKUP_METHOD_USE_SIZE = 6,
+		VERIFY_BACKUP_METHOD_NONE = eNoneVerify,
+		VERIFY_BACKUP_METHOD_USE_CRC = eCRCVerify,
+		VERIFY_BACKUP_METHOD_USE_MODIFIED_DATE = eModifiedDateVerify,
+		VERIFY_BACKUP_METHOD_COMPARE_FILE_CONTENTS = eContentsVerify
 	}
 
 	/// <summary>
@@ -528,7 +562,19 @@ namespace NBEngineLib
 		OnlineBackup_Status = 22,
 		OnlineBackup_RestoreContent = 23,
 		OnlineBackup_DeleteContent = 24,
-		OnlineBackup_SubscriptionSetting = 25
+		OnlineBackup_SubscriptionSetting = 25,
+		TaskSelectionPage = 26,
+		Restore_SourceSelection = 27,
+		Restore_TargetSelection = 28,
+		NBWIZ_PAGE_DRIVERESTORE_PARTITION_DETAILS = 29,
+		WIZARDPAGE_FILE_SOURCE_SELECTION = 30,
+		WIZARDPAGE_DESTINATION_SELECTION = 31,
+		// Pages of the application itself, which the engine never names.
+		Waiting = 32,
+		SmartPhone_Backup = 33,
+		SmartPhone_APP_Installation = 34,
+		Upgrade_Plans = 35,
+		Upgrade_CleverBridge = 36
 	}
 
 	/// <summary>
@@ -537,16 +583,40 @@ namespace NBEngineLib
 	public enum WizardType
 	{
 		WizardTypeNone = 0,
-		Backup_File = 1,
-		Backup_Drive = 2,
-		Restore_Drive = 3,
-		Backup_System = 4,
-		Restore_File = 5,
-		Restore_System = 6,
+		TaskSelection = 1,
+		AutoBackup = 2,
+		Backup_File = 3,
+		Backup_Categories = 4,
+		Backup_Drive = 5,
+		Cloning = 6,
 		Sync_CreateNew = 7,
-		Create_BootableDisc = 8,
-		CreateStandaloneSyncClient = 9,
-		VerifyBackup = 10,
-		AutoBackup = 11
+		Restore_Drive = 8,
+		Backup_System = 9,
+		Restore_File = 10,
+		Restore_System = 11,
+		Create_BootableDisc = 12,
+		CreateStandaloneSyncClient = 13,
+		VerifyBackup = 14,
+		Restore_FileAndDrive = 15,
+		Manage_Backup = 16,
+		StartLiveBackup = 17,
+		FILES = 18,
+		DRIVE_IMAGE = 19,
+		BackupSetup = 20,
+		ImportFromHistory = 21,
+		ImportSaveSet = 22,
+		WIZARD_PCTRANSFER = 23,
+		WIZARD_REMOTE_SETUP = 24,
+		WIZARD_RESTORE_PARTITIONIMAGE_SELECTION = 25,
+		Backup_Data = 26,
+		Backup_Sync = 27,
+		JobWizard = 28,
+		JobWizardOnlineBackup = 29,
+		MiscellaneousBackup = 30,
+		// Wizards of the application itself, which the engine never names.
+		Backup_SmartPhone = 31,
+		Upgrade = 32,
+		NaviTo = 33,
+		None = WizardTypeNone
 	}
 }

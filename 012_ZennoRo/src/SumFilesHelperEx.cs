@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZennoRo.MyExtensions;
 using ZennoRo.SumFiles;
 
 namespace ZennoRo

@@ -575,8 +575,8 @@ namespace ZennoRo
         }
 
         /// <summary>
-        /// A null argument keeps the current path filter; an empty list clears it. The input is
-        /// copied with ToList.
+        /// A null or empty argument keeps the current path filter. The input is copied with
+        /// ToList.
         /// </summary>
         public void SetPathsFilterForExclude(IEnumerable<string> paths)
         {

@@ -576,8 +576,8 @@ namespace ZennoRo
             if (isFileDrop)
             {
                 // Only the first dropped path decides whether the whole drag is accepted: either
-                // an existing directory or a file whose extension is in the filter. The filter
-                // must be set through SetExtensionFilter before any file drag arrives.
+                // an existing directory or a file whose extension is in the filter. Without a
+                // filter, as in the list itself, every file is accepted.
                 var paths = (string[])e.Data.GetData(DataFormats.FileDrop);
                 var path = paths.FirstOrDefault();
 
@@ -588,7 +588,7 @@ namespace ZennoRo
                 }
 
                 var exten = System.IO.Path.GetExtension(path);
-                var isMatch = this._extensionFilter.Any(o => CommonProvider.IsEqual(o, exten));
+                var isMatch = CommonProvider.IsNull(this._extensionFilter) || this._extensionFilter.Any(o => CommonProvider.IsEqual(o, exten));
                 if (isMatch)
                 {
                     this.doDropEnter(e);
@@ -693,7 +693,7 @@ namespace ZennoRo
                 else
                 {
                     var exten = System.IO.Path.GetExtension(givenPath);
-                    var isMatch = this._extensionFilter.Any(o => CommonProvider.IsEqual(o, exten));
+                    var isMatch = CommonProvider.IsNull(this._extensionFilter) || this._extensionFilter.Any(o => CommonProvider.IsEqual(o, exten));
                     if (isMatch)
                     {
                         this.doDrop(parentPath, paths);

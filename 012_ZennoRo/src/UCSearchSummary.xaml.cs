@@ -130,8 +130,7 @@ namespace ZennoRo {
         }
 
         /// <summary>
-        /// True whenever the collection exists, which is from construction on, even when it holds
-        /// no files.
+        /// True once the search has listed at least one file.
         /// </summary>
         public bool IsHaveResult {
             get {

@@ -1,5 +1,4 @@
 using ZennoRo.Data;
-using ZennoRo.Filters;
 using ZennoRo.Model;
 using ZennoRo.Providers;
 using ZennoRo.ViewModels;
@@ -59,6 +58,16 @@ namespace ZennoRo
         /// 是否启用分析逻辑路径.
         /// </summary>
         public static readonly DependencyProperty IsEnableCheckLogicPathProperty = DependencyProperty.Register("IsEnableCheckLogicPath", typeof(bool), typeof(UserControlFilesExplorer), new PropertyMetadata(false));
+
+        /// <summary>
+        /// Shared with the source tree items (TreeViewItemInfo): whether the saved local or network
+        /// source paths open their tree nodes, and the kind of backup being edited.
+        /// </summary>
+        public static bool IsExpandLocalPath { get; set; }
+
+        public static bool IsExpandNetWork { get; set; }
+
+        public static NBEngineLib.NBBackupType BackupType { get; set; }
 
         #endregion
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using ZennoRo.Model;
+using ZennoRo.Data;
 namespace ZennoRo
 {
     /// <summary>

@@ -6,7 +6,7 @@ namespace Utilities.Extensions
 {
     public static class Extension
     {
-        public static bool IsNull<T>(this T value) where T : class
+        public static bool IsNull<T>(this T value)
         {
             return value == null;
         }
