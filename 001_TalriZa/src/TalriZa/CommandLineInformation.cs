@@ -13,7 +13,7 @@ namespace TalriZa
     /// Turns the process arguments into a StartupType, an optional backup file path, a list of
     /// paths, a JobTaskType and a login token.
     /// </summary>
-    class CommandLineInformation
+    partial class CommandLineInformation
     {
         #region Constructors
 
@@ -33,7 +33,20 @@ namespace TalriZa
             get { return backupFileName; }
         }
 
-        public StartupType StartupType { get; set; }
+        /// <summary>
+        /// Setting it also sets the wizard request the main window reads (SetWizardRequest).
+        /// </summary>
+        public StartupType StartupType
+        {
+            get { return startupType; }
+            set
+            {
+                startupType = value;
+                SetWizardRequest(value);
+            }
+        }
+
+        private StartupType startupType;
 
         public JobTaskType JobTaskType { get; set; }
 

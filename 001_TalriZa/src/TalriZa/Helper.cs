@@ -12,11 +12,12 @@ using Utilities.Extensions;
 using TalriZa.Infrastructure.Events;
 using TalriZa.Infrastructure;
 using TalriZa.Theme.CustomControl;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using System.IO;
 using TalriZa.Infrastructure.CommonUtility;
 using TalriZa.Infrastructure.EllemexAPIWrapper;
 using System.Diagnostics;
+using AnalyticsHelper = TalriZa.Common.AnalyticsHelper;
 
 namespace TalriZa
 {

@@ -42,6 +42,6 @@ namespace TalriZa
     /// Common events between UserControlHome.xaml.cs and BackupHome.xaml.cs
     /// </summary>
     /// <param name="jobViewData">Latest Job data to display<see cref="JobOverviewData"></param>
-    /// <param name="menuOptions">Menus to execute<see cref="MenuOption"></param>
-    public delegate void UpdateJobViewProc(JobOverviewData jobViewData, MenuOption menuOptions);
+    /// <param name="menuOptions">Menus to execute<see cref="TalriZa.Home.UIJobData.MenuOptions"></param>
+    public delegate void UpdateJobViewProc(JobOverviewData jobViewData, TalriZa.Home.UIJobData.MenuOptions menuOptions);
 }

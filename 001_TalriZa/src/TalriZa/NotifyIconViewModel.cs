@@ -9,16 +9,16 @@ using TalriZa.TaskbarNotification;
 using System.Windows.Threading;
 using Utilities.Extensions;
 using TalriZa.Theme;
-using BIUCore.DataManager;
+using static BIUCore.DataManager;
 using Nfx.Toolkit;
 using System.Windows.Controls;
 using TalriZa.Controls;
 using TalriZa.Theme.Events;
-using TalriZa.Theme.Models;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.ServiceLocation;
 using TalriZa.Infrastructure.EllemexAPIWrapper;
+using AnalyticsHelper = TalriZa.Common.AnalyticsHelper;
 
 namespace TalriZa
 {

@@ -9,7 +9,6 @@ using TalriZa.NLogger;
 using TalriZa.Notification;
 using TalriZa.Theme.CustomControl;
 using TalriZa.Theme.Events;
-using TalriZa.Theme.Models;
 using BIUCore.Cloud;
 using BIUCore.Event;
 using BIUCore.Models;
@@ -26,6 +25,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Utilities.Common;
 using Utilities.WindowsAPI;
+using AnalyticsHelper = TalriZa.Common.AnalyticsHelper;
 
 namespace TalriZa
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Prism.ViewModel;				
 using Microsoft.Practices.ServiceLocation; //For Service Locator
 
 //framework
@@ -26,7 +25,6 @@ using Utilities;
 using Utilities.Common;
 using TalriZa.Infrastructure.EllemexAPIWrapper;
 using TalriZa.Theme.CustomControl;
-using TalriZa.OnlineService;
 using BIUCore.Core;
 using TalriZa.Infrastructure.EllemexGuide;
 using BIUCore.Runner;

@@ -159,7 +159,7 @@ namespace TalriZa
 
         private PageWelcomeViewModel _pageWelcomeViewModel;
 
-        private UserControlInformationPanel userControlInfoPanel;
+        private UserControlInfoBar userControlInfoPanel;
         /// <summary>
         /// Only this wrapper keeps BInfomationVisible in step, hiding it for zero and showing it
         /// for any other value. A binding or a direct SetValue on InfoHeightProperty bypasses it.
@@ -324,7 +324,7 @@ namespace TalriZa
             this.userControlJobViewViewModel = new UserControlJobViewViewModel();
             this.expanderJobOverview = new NestedListBox();
             this.expanderJobOverview.DataContext = this.userControlJobViewViewModel;
-            this.userControlInfoPanel = new UserControlInformationPanel();
+            this.userControlInfoPanel = new UserControlInfoBar();
             this.pageMain = new PageMain();
 
             this.listBoxWizardSteps.Style = this.FindResource("NonSeletableListBox") as Style;
@@ -1462,12 +1462,12 @@ namespace TalriZa
         #endregion
 
         #region JobView Control
-        private void UpdateJobView(JobOverviewData jobViewData, MenuOption menuOptions)
+        private void UpdateJobView(JobOverviewData jobViewData, TalriZa.Home.UIJobData.MenuOptions menuOptions)
         {
             userControlJobViewViewModel.UpdateJobView(jobViewData, menuOptions);
         }
 
-        public void UpdateJobView(UIJobData jobData, MenuOption menuOptions)
+        public void UpdateJobView(UIJobData jobData, TalriZa.Home.UIJobData.MenuOptions menuOptions)
         {
             UpdateJobView(FillJobViewData(jobData), menuOptions);
         }

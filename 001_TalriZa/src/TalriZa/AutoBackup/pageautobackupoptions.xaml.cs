@@ -1107,12 +1107,12 @@ namespace TalriZa.AutoBackup
         {
 
             // The info panel starts on the smart backup description, whatever the license result.
-            int infoType = (int)AutoBackup.AutoBackupType.SmartBackup;
+            int infoType = (int)TalriZa.Wizard.AutoBackupType.LocalBackup;
             if (!App.NBEngine.IsFeatureAllowed(
                 NBEngineLib.NB_LICENSE_LIMITATION_TYPE.NB_LicenseLim_BIU_Autobackup_OnlineBackup,
                 NBEngineLib.NB_FEATURE_USAGE_TYPE.NB_FEATURE_USAGE_ADVERTISEMENT))
             {
-                infoType = (int)AutoBackup.AutoBackupType.SmartBackup;
+                infoType = (int)TalriZa.Wizard.AutoBackupType.LocalBackup;
             }
             Information info = new Information() { BackupType = infoType };
 
@@ -1138,7 +1138,7 @@ namespace TalriZa.AutoBackup
             buttonStartSmartBackup.Focus();
 
             // Change the Page Name for Title for TestEngine Test case.
-            ViewManager.EvaluateVariablesForTestEngine(AutoBackup.AutoBackupType.OnlineBackup, true);
+            ViewManager.EvaluateVariablesForTestEngine(4, true);
             // The descriptions are loaded last, after focus, so the job-existence checks run on
             // every load.
             CheckLicenseAndLoadDescription();
@@ -1274,7 +1274,7 @@ namespace TalriZa.AutoBackup
         private void PageAutoBackupOption_Unloaded(object sender, RoutedEventArgs e)
         {
             // Change the Page Name for Title for TestEngine Test case.
-            ViewManager.EvaluateVariablesForTestEngine(AutoBackup.AutoBackupType.OnlineBackup, false);
+            ViewManager.EvaluateVariablesForTestEngine(4, false);
         }
 
     }

@@ -9,7 +9,7 @@ using TalriZa.Backup;
 using TalriZa.Models;
 using TalriZa.UI;
 using system = System;
-using GoogleAnalytics;
+using GoogleAnalytics2;
 
 namespace TalriZa.Common
 {
@@ -315,6 +315,24 @@ namespace TalriZa.Common
                 _trackItemQueue.Enqueue(new TrackItem(category, action, TrackItem.TrackItemType.Event));
             }
             Trace.WriteLine(string.Format("AnalyticsHelper.TrackEvent({0}, {1})", category, action));
+        }
+
+        /// <summary>
+        /// Queues an event like TrackEvent(category, action); the tracker takes no label or value,
+        /// so those two go to the trace only.
+        /// </summary>
+        static public void TrackEvent(string category, string action, string label, int value)
+        {
+            TrackEvent(category, action);
+            Trace.WriteLine(string.Format("AnalyticsHelper.TrackEvent label {0}, value {1}", label, value));
+        }
+
+        /// <summary>
+        /// Queues the event of an error shown to the user, with its error code as the value.
+        /// </summary>
+        static public void TrackErrorEvent(string category, string action, int errorCode)
+        {
+            TrackEvent(category, action, "Error", errorCode);
         }
 
         /// <summary>

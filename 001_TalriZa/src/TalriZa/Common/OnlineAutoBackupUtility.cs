@@ -165,7 +165,7 @@ namespace TalriZa.Common
 			try
 			{
 				IntPtr pidl = IntPtr.Zero;
-				ShellAPI.SHGetSpecialFolderLocation(IntPtr.Zero, ShellAPI.CSIDL.CSIDL_PERSONAL, out pidl);
+				ShellAPI.SHGetSpecialFolderLocation(IntPtr.Zero, ShellAPI.CSIDL.CSIDL_PERSONAL, ref pidl);
 				if (pidl == IntPtr.Zero) throw new Exception("Memory error");
 
 				StringBuilder folderPath = new StringBuilder(256); if (folderPath == null)	throw new Exception("Memory error");

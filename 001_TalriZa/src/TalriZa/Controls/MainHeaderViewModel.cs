@@ -52,6 +52,12 @@ namespace TalriZa.Controls
 
     using Alphaleonis.Win32.Filesystem;
 
+    using AnalyticsHelper = Common.AnalyticsHelper;
+    using CloudHelper = Common.CloudHelper;
+    using CloudNotifyEventArgs = ViewModels.CloudNotifyEventArgs;
+    using UpgradeSettingInfo = Models.UpgradeSettingInfo;
+    using WindowWait = Common.WindowWait;
+
     /// <summary>
     /// MainHeaderViewModel
     /// </summary>
@@ -918,7 +924,7 @@ namespace TalriZa.Controls
         {
             AnalyticsHelper.TrackEvent("Account", "Manage%20account");
 
-            Utility.OnStartProcess(CloudHelper.GetShortenerUrl(CloudHelper.ShortenerUrlKeyword.ManageAccount, true, false));
+            Utility.OnStartProcess(CloudHelper.GetShortenerUrl(CloudHelper.ShortenerUrlKeyword.account, true, false));
         }
 
         private void OnNavigateToIAM(object parameter)
@@ -949,11 +955,22 @@ namespace TalriZa.Controls
 
         private void OnFeedback()
         {
+            // The feedback window is modal and owned by the main window, like Options.
+            try
+            {
+                var window = new global::TalriZa.Feedback.FeedbackView();
+                window.Owner = Application.Current.MainWindow;
+                window.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                NLogger.LogHelper.UILogger.Error("OnFeedback Exception:", ex);
+            }
         }
 
         private void OnOpenOnlineTutorial(object obj)
         {
-            Utility.OnStartProcess(CloudHelper.GetShortenerUrl(CloudHelper.ShortenerUrlKeyword.UserSettingsOnlineTutorial, true, false));
+            Utility.OnStartProcess(CloudHelper.GetShortenerUrl(CloudHelper.ShortenerUrlKeyword.support_tutorials, true, false));
         }
 
         private void OnOpenOptions(object obj)

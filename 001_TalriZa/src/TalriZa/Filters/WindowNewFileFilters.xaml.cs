@@ -51,7 +51,7 @@ namespace TalriZa.Filters
         public bool? DoModal()
         {
             // With the default opener, the save options stack panel (registry or job) is hidden.
-            if (NewFileFiltersViewModel.OpenedBy == default(WindowOpenedBy))
+            if (NewFileFiltersViewModel.OpenedBy == default(FilterOwner))
             {
                 NewFileFiltersViewModel.StackPanelVisibility = Visibility.Collapsed;
             }

@@ -134,7 +134,7 @@ namespace TalriZa.Home
 						break;
 					case UIJobData.MenuOptions.Copy:
 						WizardOptions _wizardCopyOptions = new WizardOptions();
-						_wizardCopyOptions.Mode = WizardOptions.WizardMode.Copy;
+						_wizardCopyOptions.Mode = WizardMode.Copy;
 						// Mail jobs use MiscellaneousBackup, online jobs the online wizard, and
 						// every other type JobWizard. Copy and Modify differ only in wizard mode.
 						WizardType _copyWizard = _jobData.BackupType == NBBackupType.NB_BACKUP_MAIL ? WizardType.MiscellaneousBackup :
@@ -144,7 +144,7 @@ namespace TalriZa.Home
 						break;
 					case UIJobData.MenuOptions.Modify:
 						WizardOptions _wizardModifyOptions = new WizardOptions();
-						_wizardModifyOptions.Mode = WizardOptions.WizardMode.Update;
+						_wizardModifyOptions.Mode = WizardMode.Update;
 						WizardType _modifyWizard = _jobData.BackupType == NBBackupType.NB_BACKUP_MAIL ? WizardType.MiscellaneousBackup :
 													_jobData.BackupType == NBBackupType.NB_BACKUP_ONLINE ? WizardType.JobWizardOnlineBackup : WizardType.JobWizard;
 						startWizard(_modifyWizard, TaskStatus.None, _jobData.JobFilePath, _wizardModifyOptions);

@@ -98,6 +98,25 @@ namespace TalriZa.Messaging
                 return actions;
             }
         }
+
+        /// <summary>
+        /// Drops every handler whose target is the given object, and the messages left without
+        /// handlers.
+        /// </summary>
+        internal void RemoveActions(object target)
+        {
+            lock (map)
+            {
+                foreach (string message in map.Keys.ToList())
+                {
+                    map[message].RemoveAll(weakAction => weakAction.Target == target);
+                    if (map[message].Count == 0)
+                    {
+                        map.Remove(message);
+                    }
+                }
+            }
+        }
         #endregion // Methods
 
         #region Fields

@@ -3,7 +3,7 @@ using NBEngineLib;
 
 namespace TalriZa.Models
 {
-    public class NBProfileWrapper : Ellemex.TalriZa.Models.ModelBase
+    public class NBProfileWrapper : ModelBase
     {
         public string UserName
         {

@@ -7,7 +7,7 @@ namespace TalriZa.Models
 	/// <summary>
 	/// Wrapper class of NBPathListItem
 	/// </summary>
-	public class PathListItemWrapper:Ellemex.TalriZa.Models.ModelBase
+	public class PathListItemWrapper:ModelBase
 	{
 		public bool IsDefault { get; set; }
 		public NBEngineLib.PATHLIST_TYPE MyFiletype { get; set; }

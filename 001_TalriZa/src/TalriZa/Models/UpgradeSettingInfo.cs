@@ -18,7 +18,7 @@ namespace TalriZa.Models
         /// </summary>
         public enum JobCreator
         {
-            Backup, Sync
+            Backup, Sync, Account
         }
 
         /// <summary>
@@ -76,6 +76,11 @@ namespace TalriZa.Models
         /// Gets or sets whether encryption or not.
         /// </summary>
         public bool IsEncryption { get { return this.isEncryption; } set { this.isEncryption = value; } }
+
+        /// <summary>
+        /// Gets or sets where the job backs up to; None when not set.
+        /// </summary>
+        public BIUCore.Models.JobTarget Target { get; set; }
 
     } // End of the class UpgradeSettingInfo
 

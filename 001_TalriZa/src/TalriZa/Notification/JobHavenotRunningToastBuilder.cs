@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
-using FileExplorer;
+using ZennoRo;
 using StringConstant = Utilities.Common.StringConstant;
 using Utilities.Common;
 using Utilities.Extensions;

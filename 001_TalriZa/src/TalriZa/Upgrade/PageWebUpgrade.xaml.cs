@@ -630,7 +630,7 @@ namespace TalriZa.Upgrade
                 {
                     url += "&utm_medium=IAM%20-%20Backup%20Options&utm_term=Continuously&utm_campaign=NBIU%20PC%20IAM";
                 }
-                else if ((isFreeAccount || !isAccountValid) && settingInfo.CompressionType != NBEngineLib.BackupCompressionType.eBackupCompressionType_None)
+                else if ((isFreeAccount || !isAccountValid) && settingInfo.CompressionType != TalriZa.Backup.PageSettingsViewModel.CompressionTypes.None)
                 {
                     url += "&utm_medium=IAM%20-%20Backup%20Options&utm_term=Compression&utm_campaign=NBIU%20PC%20IAM";
                 }

@@ -589,7 +589,7 @@ namespace TalriZa.ViewModels
                             NotifyUpdating notifyUpdating =
                                 new NotifyUpdating(jobData, ActionStatus.eDeleteABackupJob);
                         }
-                        UpdateSidePanelJobView(jobData, MenuOption.Delete);
+                        UpdateSidePanelJobView(jobData, TalriZa.Home.UIJobData.MenuOptions.Delete);
                         WindowMain parentWindow = Application.Current.MainWindow as WindowMain;
 
                         //Remove from the internal list
@@ -630,7 +630,7 @@ namespace TalriZa.ViewModels
         /// </summary>
         /// <param name="jobData"></param>
         /// <param name="menuOptions"></param>
-        private void UpdateSidePanelJobView(UIJobData jobData, MenuOption menuOptions)
+        private void UpdateSidePanelJobView(UIJobData jobData, TalriZa.Home.UIJobData.MenuOptions menuOptions)
         {
             WindowMain mainWindow = ((EllemexApplication)Application.Current).MainWindow as WindowMain;
             mainWindow.UpdateJobView(jobData, menuOptions);

@@ -14,7 +14,7 @@ namespace TalriZa.ViewModels
     /// This holds the application-wide job and backup lists stored in DataCenter. It also keeps a
     /// per-job pairing of jobs with their backups in step with add, update and remove calls.
     /// </summary>
-    internal class DataManager : IDisposable
+    internal partial class DataManager : IDisposable
     {
         #region Fields
         private TalriZa.Models.DataCenter dataCenter = null;

@@ -464,7 +464,7 @@ namespace TalriZa.ViewModels
             }
 
             Window mainWin = EllemexApplication.Current.MainWindow;
-            AboutBox aboutBox = new AboutBox();
+            WindowAboutBox aboutBox = new WindowAboutBox();
             aboutBox.Owner = mainWin;
             aboutBox.ShowDialog();
         }

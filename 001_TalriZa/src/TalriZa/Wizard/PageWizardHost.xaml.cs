@@ -74,7 +74,7 @@ namespace TalriZa.Wizard
         /// <summary>
         /// public val to hold a job information panel
         /// </summary>
-        private UserControlInformationPanel userControlInfoPanel = new UserControlInformationPanel();
+        private UserControlInfoBar userControlInfoPanel = new UserControlInfoBar();
 
         private UserControlInfoBar userControlInfoBar = new UserControlInfoBar();
 
@@ -584,7 +584,7 @@ namespace TalriZa.Wizard
         /// <summary>
         /// get the user control of information panel.
         /// </summary>
-        public UserControlInformationPanel UserControlInfoPanel
+        public UserControlInfoBar UserControlInfoPanel
         {
             get
             {

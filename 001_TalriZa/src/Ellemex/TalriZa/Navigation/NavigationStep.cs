@@ -1,5 +1,6 @@
 using TalriZa.Common;
 using Ellemex.TalriZa.Models;
+using TalriZa.Models;
 using TalriZa.Backup;
 using System.Windows;
 

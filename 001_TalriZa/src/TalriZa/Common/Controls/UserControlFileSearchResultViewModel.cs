@@ -8,7 +8,6 @@ namespace TalriZa.Common.Controls
     using TalriZa.Messaging;
     using TalriZa.ViewModels;
     using TalriZa.Wizard;
-    using Microsoft.WindowsAPICodePack.ApplicationServices;
     using Elterix.Burn;
     using Elterix.Burn.ViewModel;
     using Elterix.Wpf.UI.Views;

@@ -64,7 +64,7 @@ namespace TalriZa.Feedback.Thread
 
             // AttachmentPath is null or empty when no log was attached or compression failed, and
             // the message is sent without it.
-            ZendeskError sendResult = Infrastructure.Helper.ZendeskHelper.SendFeedback(Email, UserName, Description, AttachmentPath);
+            ZendeskError sendResult = Infrastructure.Helper.ZendeskHelper.ZendeskHelper.SendFeedback(Email, UserName, Description, AttachmentPath);
 
             LogHelper.UILogger.DebugFormat("End of posting feedback, ErrorCode: {0}, ErrorMessage: {1}", sendResult.Type.ToString(), sendResult.Message);
 

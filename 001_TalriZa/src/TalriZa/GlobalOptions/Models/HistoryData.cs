@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
-using Microsoft.Practices.Prism.ViewModel;
 using TalriZa.Infrastructure;
+using Utilities;
 using Utilities.Common;
 using Utilities.Extensions;
+using static TalriZa.Common.Extensions.FileSizeExtension;
 
 namespace TalriZa.GlobalOptions.Models
 {

@@ -5,7 +5,6 @@ using Utilities.Common;
 using Utilities.Settings;
 using Microsoft.Win32;
 using TalriZa.Infrastructure;
-using TalriZa.Theme.Models;
 using TalriZa.Infrastructure.Helpers;
 using Utilities.Extensions;
 

@@ -1,4 +1,3 @@
-using Microsoft.Practices.Prism.ViewModel;
 using TalriZa.Infrastructure;
 using TalriZa.Theme;
 using TalriZa.Theme.CustomControl;
@@ -6,7 +5,6 @@ using TalriZa.Theme.CustomControl;
 using Utilities.Common;
 using Utilities.Settings;
 using Microsoft.Win32;
-using TalriZa.Theme.Models;
 using System.Windows.Controls;
 using TalriZa.Infrastructure.Helpers;
 

@@ -7,11 +7,10 @@ using Nfx.AdvancedRegistry;
 using Nfx.Licensing;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using TalriZa.Theme.Localization;
 using System.Diagnostics;
 using System.Windows;
-using TalriZa.NLogger.LogHelper;
-using TalriZa.Helper;
+using static TalriZa.NLogger.LogHelper;
+using static TalriZa.Helper;
 
 namespace TalriZa.GlobalOptions.ViewModels
 {

@@ -1,5 +1,4 @@
 using TalriZa.Theme;
-using TalriZa.Theme.Commands;
 using TalriZa.Theme.CustomControl;
 using NLogger;
 using System;

@@ -1,11 +1,9 @@
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Win32;
 using TalriZa.GlobalOptions.PageItems;
 using TalriZa.GlobalOptions.Views;
 using TalriZa.Infrastructure;
 using TalriZa.Theme;
-using TalriZa.Theme.Commands;
 using TalriZa.Theme.CustomControl;
 using TalriZa.NLogger;
 using System;

@@ -102,7 +102,7 @@ namespace TalriZa.Home.Calendar
                         break;
                     case UIJobData.MenuOptions.Copy:
 
-                        var copyWizardOptions = new TalriZa.Wizard.WizardOptions() { Mode = Wizard.WizardOptions.WizardMode.Copy };
+                        var copyWizardOptions = new TalriZa.Wizard.WizardOptions() { Mode = Wizard.WizardMode.Copy };
 
                         // Copy and Modify choose the same wizard: last 60 days history jobs import
                         // from history, save sets import a save set, and every other type goes
@@ -116,7 +116,7 @@ namespace TalriZa.Home.Calendar
                         break;
                     case UIJobData.MenuOptions.Modify:
 
-                        var modifyWizardOptions = new TalriZa.Wizard.WizardOptions() { Mode = Wizard.WizardOptions.WizardMode.Update };
+                        var modifyWizardOptions = new TalriZa.Wizard.WizardOptions() { Mode = Wizard.WizardMode.Update };
 
                         var wizType = jobData.BackupType == NBBackupType.NBBackupTypeLast60Days ? WizardType.ImportFromHistory :
                                                   (jobData.BackupType == NBBackupType.NBBackupTypeSaveSet ? WizardType.ImportSaveSet : WizardType.BackupSetup);

@@ -707,7 +707,7 @@ namespace TalriZa.Home.ViewModels
             }
         }
         
-        public void UpdateJobView(JobOverviewData jobViewData, MenuOption menuOptions)
+        public void UpdateJobView(JobOverviewData jobViewData, TalriZa.Home.UIJobData.MenuOptions menuOptions)
         {
             
         }

@@ -1,0 +1,7 @@
+namespace Elterix.WPF.ViewModel.BackupAndRestore
+{
+    /// <summary>
+    /// Called when a background work item has finished.
+    /// </summary>
+    public delegate void AsyncDoneHandler();
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TalriZa.Infrastructure.CommonUtility
+{
+    public class EllemexGuideStatusEventArgs : EventArgs
+    {
+        public EllemexGuideStatus Status { get; set; }
+    }
+}

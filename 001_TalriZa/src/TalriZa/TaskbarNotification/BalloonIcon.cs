@@ -1,0 +1,11 @@
+namespace TalriZa.TaskbarNotification
+{
+    /// <summary>
+    /// Icon shown in a tray balloon.
+    /// </summary>
+    public enum BalloonIcon
+    {
+        Info,
+        Warning
+    }
+}
