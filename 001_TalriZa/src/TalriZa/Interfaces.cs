@@ -1,7 +1,5 @@
 using TalriZa.Home.Models;
-using TalriZa.Jobs.Models;
 using TalriZa.Models;
-using TalriZa.Settings;
 using TalriZa.Wizard;
 using NBEngineLib;
 

@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using Utilities.Extensions;
 using TalriZa.Theme;
 using static BIUCore.DataManager;
-using Nfx.Toolkit;
 using System.Windows.Controls;
 using TalriZa.Controls;
 using TalriZa.Theme.Events;

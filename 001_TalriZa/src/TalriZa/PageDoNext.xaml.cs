@@ -9,7 +9,6 @@ using NBEngineLib;
 using TalriZa.Wizard;
 using TalriZa.Common;
 using System.Windows.Forms;
-using TalriZa.Common.Restore;
 
 namespace TalriZa
 {

@@ -7,12 +7,9 @@ namespace TalriZa {
 
   using TalriZa.Commands;
   using TalriZa.Common;
-  using TalriZa.ExternalAPI.Facade;
-  using TalriZa.EllemexLicensing;
   using TalriZa.SetUpWizard;
   using NBEngineLib;
   using TalriZa.SetupWizard.ViewModels;
-  using TalriZa.Management.ViewModels;
 
   /// <summary>
   /// Interaction logic for SetUpWindowView.xaml

@@ -15,8 +15,6 @@ using TalriZa.NLogger;
 using Ellemex.License;
 using TalriZa.Infrastructure.CommonUtility;
 using TalriZa.Infrastructure.Events;
-using TalriZa.Infrastructure.LayoutModel;
-using Ellemex.BurningEngine;
 using BIUCore;
 using BIUCore.Models;
 using BIUCore.Helpers.FilterHelpers;
@@ -26,7 +24,6 @@ using Utilities.Common;
 using TalriZa.Infrastructure.EllemexAPIWrapper;
 using TalriZa.Theme.CustomControl;
 using BIUCore.Core;
-using TalriZa.Infrastructure.EllemexGuide;
 using BIUCore.Runner;
 
 namespace TalriZa

@@ -1,7 +1,4 @@
-using NFEA;
 using System.Windows;
-using Nfx.Burn.ViewModel;
-using Nfx.Wpf;
 using System.Windows.Automation;
 using System.Windows.Automation.Provider;
 using System.Windows.Automation.Peers;

@@ -40,8 +40,6 @@ namespace TalriZa
     using ContextItem = System.Collections.Generic.IEnumerable<string>;
     using MS.WindowsAPICodePack.Internal;
     using System.Windows.Threading;
-    using TalriZa.Layout;
-    using Ellemex.Schemas.Layouts;
     using Microsoft.Win32;
     using MethodInvoker = System.Windows.Forms.MethodInvoker;
 

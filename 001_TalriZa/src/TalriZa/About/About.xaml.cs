@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
-using Infrastructure.Common;
 using Utilities.Common;
 
 namespace TalriZa.About

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using TalriZa.Common;
-using TalriZa.DataModel;
 using System.Windows.Media;
 
 namespace TalriZa.AdditionalTasks

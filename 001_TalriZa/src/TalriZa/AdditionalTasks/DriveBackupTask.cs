@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using TalriZa.Common;
-using TalriZa.Common.ExtensionPointTypes;
 using TalriZa.ViewModels;
 using NBEngineLib;
 

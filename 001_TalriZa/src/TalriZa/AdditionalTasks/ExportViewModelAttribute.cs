@@ -1,8 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using Nfx.Burn.ViewModel;
-using Nfx.Burn.Model;
-using TalriZa.DataModel;
 using TalriZa.ViewModels;
 
 //-----------------------------------------------------------------------

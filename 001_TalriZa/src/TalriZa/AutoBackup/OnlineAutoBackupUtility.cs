@@ -12,8 +12,6 @@ using TalriZa.DataManager;
 using NBEngineLib;
 using NBBridgeLib;
 using TalriZa.Wizard;
-using Ellemex.Framework.Core;
-using TalriZa.ViewModels.WorkFlow;
 
 namespace TalriZa.AutoBackup
 {

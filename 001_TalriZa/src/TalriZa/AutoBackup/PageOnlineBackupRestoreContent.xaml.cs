@@ -5,7 +5,6 @@ using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
-using Ellemex.Framework.Wpf.Common;
 using System.ComponentModel;
 using System.Windows.Input;
 using System.Runtime.InteropServices;

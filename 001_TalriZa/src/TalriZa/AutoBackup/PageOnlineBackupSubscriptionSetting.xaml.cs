@@ -12,13 +12,9 @@ using System.ComponentModel;
 using TalriZa.Common;
 using Microsoft.Win32;
 
-using NBAppXmlSettings;
 using TalriZa.Wizard;
-using TalriZa.Publisher;
-using TalriZa.SourceViewer;
 using Ellemex.Framework.Wpf;
 using NBEngineLib;
-using TalriZa.CrashRestart;
 
 namespace TalriZa.AutoBackup
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 
-using NBWizard;
 using NBEngineLib;
 using NBBridgeLib;
 using TalriZa.FilesExplorer;
@@ -19,7 +18,6 @@ using TalriZa.AddressBar;
 using System.Windows.Input;
 using TalriZa.Wizard;
 using Ellemex.Framework.Wpf;
-using Ellemex.Framework.Wpf.ViewModel;
 
 namespace TalriZa.AutoBackup
 {

@@ -1,7 +1,6 @@
 using System.Windows.Media;
 
 using TalriZa.Common.Extensions;
-using Ellemex.TalriZa.ViewModels;
 namespace TalriZa.Backup
 {
     /// <summary>

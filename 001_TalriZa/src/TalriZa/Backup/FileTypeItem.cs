@@ -6,8 +6,6 @@ using NBEngineLib;
 using TalriZa.Common;
 using TalriZa.Models;
 using System.Windows.Media;
-using TalriZa.Contracts;
-using Ellemex.TalriZa.Framework;
 
 namespace TalriZa.Backup
 {

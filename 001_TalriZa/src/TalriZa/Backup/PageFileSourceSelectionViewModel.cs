@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ellemex.TalriZa.ViewModels;
-using Ellemex.Win32.Navigation;
 using ZennoRo;
 using ZennoRo.SumFiles;
 using TalriZa.Wizard;
@@ -16,7 +14,6 @@ using Ellemex.TalriZa;
 using System.Threading;
 using TalriZa.FileExplorerDatas;
 using System.IO;
-using RenderingTree;
 using TalriZa.Common;
 using TalriZa.Common.Extensions;
 using Utilities;

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using Ellemex.TalriZa.Commands;
 using Ellemex.TalriZa.Models;
 using Ellemex.TalriZa.Navigation;
-using Ellemex.TalriZa.ViewModels;
 using NBEngineLib;
 using TalriZa.Common;
 using TalriZa.Models;

@@ -1,9 +1,5 @@
-using TalriZa.JobManagement;
 using TalriZa.Common;
-using TalriZa.Common.Utilities;
 using Ellemex.TalriZa.Navigation;
-using TalriZa.UI.Views;
-using Ellemex.TalriZa.ViewModels;
 using TalriZa.FileExplorerDatas;
 using LicenseHelp = TalriZa.Common.LicenseHelper;
 using System.Windows;

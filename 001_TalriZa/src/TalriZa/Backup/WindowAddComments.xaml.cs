@@ -1,12 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using TalriZa.Common;
-using TalriZa.DataModel;
 using Microsoft.Win32;
-using Nfx.Wpf.UI;
-using Nfx.UXLibrary;
-using Nfx.Toolkit;
-using Nfx.Wpf;
 
 namespace TalriZa.Backup
 {

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using TalriZa.Backup;
 using TalriZa.Models;
-using TalriZa.UI;
 using system = System;
 using GoogleAnalytics2;
 

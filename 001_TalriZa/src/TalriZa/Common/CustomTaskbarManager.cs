@@ -4,14 +4,11 @@ using Microsoft.WindowsAPICodePack.Taskbar;
 using System.Windows.Interop;
 using System.IO;
 using TalriZa.Common;
-using NBUtilities;
 using Microsoft.WindowsAPICodePack.Shell;
 using System.Diagnostics;
 using TalriZa.DrivesExplorer;
 using TalriZa.Restore.Models;
 using NBEngineLib;
-using AdvrCntrProxy;
-using TalriZa.DataModel;
 
 namespace TalriZa.Common
 {

@@ -4,13 +4,11 @@ using System.Windows;
 using System.Runtime.InteropServices;
 using System.Text;
 
-using TalriZa.Serialization;
 using TalriZa.Wrapper;
 using TalriZa.WindowsAPI;
 using TalriZa.Wrapper.NBBridge;
 
 using NBEngineLib;
-using Ellemex.Licensing;
 using TalriZa.Wizard;
 
 namespace TalriZa.Common

@@ -8,10 +8,7 @@ using TalriZa.DrivesExplorer;
 using TalriZa.Restore.Models;
 using NBEngineLib;
 using System.ComponentModel;
-using NBEngineLib.Backup;
-using NBUtilities;
 using System.Collections.ObjectModel;
-using Nfx.Toolkit;
 
 namespace TalriZa.Common
 {

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using Nfx.Core.Common;
-using Nfx.Burn.UI.Common;
 using System.Collections.Generic;
 using UIControls;
 using ZennoRo;

@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using Nfx.UXLibrary;
 using System.Windows.Media.Media3D;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;

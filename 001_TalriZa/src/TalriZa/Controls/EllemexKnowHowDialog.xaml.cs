@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
 using TalriZa.Infrastructure.EllemexAPIWrapper;
-using Ellemex.License.Util;
 using Utilities.Common;
 
 namespace TalriZa.Controls

@@ -5,7 +5,6 @@ namespace TalriZa.Controls
     using GlobalOptions;
 
     using Infrastructure;
-    using Infrastructure.Burn;
     using Infrastructure.CommonUtility;
     using Infrastructure.Events;
     using Infrastructure.Interface;
@@ -39,7 +38,6 @@ namespace TalriZa.Controls
     using BIUCore.Models;
 
     using LocalFileRestore;
-    using LocalFileRestore.Model;
 
     using NLogger;
     using Theme;

@@ -1,9 +1,7 @@
 namespace TalriZa.DrivesExplorer
 {
     using TalriZa.Common;
-    using TalriZa.Common.Enum;
     using TalriZa.Common.Extensions;
-    using TalriZa.DataModel.UserConfirmationData;
     using TalriZa.Wizard;
     using NBEngineLib;
     using Ellemex.Framework.Wpf;

@@ -1,6 +1,5 @@
 namespace TalriZa.FileExplorerDatas
 {
-    using Nfx.Burn.Model;
     using NBEngineLib;
     using ZennoRo;
     using ZennoRo.Shell;

@@ -5,7 +5,6 @@ using DriveType = System.IO.DriveType;       // To resolve ambiguity between NBE
 using NBEngineLib;
 using Microsoft.WindowsAPICodePack.Shell;
 using System.Windows;
-using WPFFolderBrowser;
 using System.Runtime.CompilerServices;
 
 namespace TalriZa.FilesExplorer

@@ -3,10 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using TalriZa.Common;
-using TalriZa.Common.Sys;
 
-using Elterix.Burn.Model;
-using Elterix.Sys;
 using NBEngineLib;
 using System.Runtime.InteropServices;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TalriZa.DataModel;
 using TalriZa.GlobalOptions.ViewModels;
 
 namespace TalriZa.GlobalOptions

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using TalriZa.Infrastructure;
-using BIUCore.Define;
-using LiveUpdate;
 using TalriZa.GlobalOptions.ViewModels;
 
 namespace TalriZa.GlobalOptions

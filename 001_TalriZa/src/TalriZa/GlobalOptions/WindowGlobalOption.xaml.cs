@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using TalriZa.Theme.CustomControl;
-using Nfx.Licensing;
-using Nfx.Licensing.Core;
 using TalriZa.Theme;
 using TalriZa.GlobalOptions.ViewModels;
 

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using NBEngineLib;
 using NBBridgeLib;
 using TalriZa.Common;
-using TalriZa.Pages;
 
 namespace TalriZa.Home
 {

@@ -1,7 +1,6 @@
 namespace TalriZa.Home
 {
     using TalriZa.Common;
-    using TalriZa.Common.SortableListView;
     using TalriZa.Home.Calendar;
     using NBBridgeLib;
     using NBEngineLib;

@@ -1,6 +1,5 @@
 using System; using System.Collections.Generic; using System.Linq; using System.Text; using System.Windows; using System.Windows.Controls; using System.Windows.Data; using System.Windows.Documents; using System.Windows.Input; using System.Windows.Media; using System.Windows.Media.Imaging; using System.Windows.Navigation;
 using TalriZa.Common;
-using TalriZa.Scheduler;
 
 namespace TalriZa.Home
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using TalriZa.AdditionalTasks;
-using TalriZa.DataModelClasses;
 using TalriZa.Messaging;
 using TalriZa.ViewModels;
 using TalriZa.Common;

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using TalriZa.DataModel;
 
 //-----------------------------------------------------------------------
 namespace TalriZa.Home

@@ -4,15 +4,9 @@ using System.Media;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Client.DataModel.Management;
-using Nfx.Wpf;
-using Nfx.Wpf.BaseClasses;
 using System.Windows.Media.Animation;
 using TalriZa.Home;
-using Nfx.Wpf.Presentation.WpfPages.UserControls;
-using Nfx.UXLibrary;
 using TalriZa;
-using Client.DataModel.Home;
 using TalriZa.Commands;
 using TalriZa.SetUpWizard;
 

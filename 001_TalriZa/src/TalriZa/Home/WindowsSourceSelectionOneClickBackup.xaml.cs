@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Collections.Generic;
 using NBEngineLib;
-using TalriZa.DataModel.StorageDevicesManagement;
 using System.Windows.Controls;
 using System.Management;
-using NBUtilities;
-using TalriZa.DataModel;
-using NFX.Burn.Model;
 using TalriZa.DrivesExplorer;
 
 using Microsoft.Win32;

@@ -1,6 +1,5 @@
 using TalriZa.NLogger;
 using BIUCore.Cloud;
-using FileExplorer;
 using System;
 using System.Xml;
 using Utilities.Common;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using FileExplorer;
 using Utilities.Common;
 
 namespace TalriZa.Notification

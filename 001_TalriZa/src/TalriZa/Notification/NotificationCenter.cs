@@ -8,13 +8,10 @@ using System.Threading.Tasks;
 using Utilities.Service;
 using Utilities.Common;
 using Utilities.Extensions;
-using Utilities.WpfApp;
 
 using BIUCore;
 using BIUCore.Models;
-using BIUCore.Event;
 using BIUCore.Error;
-using BIUCore.Define;
 
 using Alphaleonis.Win32.Filesystem;
 

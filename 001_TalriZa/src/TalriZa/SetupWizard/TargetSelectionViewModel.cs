@@ -13,7 +13,6 @@ namespace TalriZa.SetUpWizard
     using System.Windows;
     using System.Windows.Input;
     using NBEngineLib;
-    using Ellemex.Framework.Core;
     using TalriZa.AutoBackup;
     using TalriZa.Commands;
     using TalriZa.ViewModels;

@@ -1,4 +1,3 @@
-using Ellemex.TalriZa.Framework;
 using Ellemex.TalriZa.Navigation;
 using System;
 using System.Collections.Generic;

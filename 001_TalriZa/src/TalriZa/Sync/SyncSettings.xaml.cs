@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using TalriZa.ConflictSolution;
 using TalriZa.Models;
 using TalriZa.Navigation;
 using TalriZa.Wizard;

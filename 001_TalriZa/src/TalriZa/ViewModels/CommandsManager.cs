@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TalriZa.AdditionalTasks;
 using TalriZa.Commands;
-using TalriZa.DataModelClasses;
 using TalriZa.Messaging;
 using NBEngineLib;
 

@@ -7,7 +7,6 @@ using TalriZa.Common.Converters;
 using NBEngineLib;
 using Ellemex.TalriZa.Navigation;
 using Ellemex.TalriZa.Threads;
-using Ellemex.TalriZa.ViewModels;
 
 namespace TalriZa.ViewModels
 {

@@ -18,11 +18,8 @@ using TalriZa.NBWifiService;
 using Microsoft.WindowsAPICodePack.Shell;
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System.Diagnostics;
-using Ellemex.Nfc;
 using System.Windows.Interop;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using Ellemex.TalriZa.Engine;
-using NBClientServiceProxyLib;
 
 namespace TalriZa.ViewModels
 {

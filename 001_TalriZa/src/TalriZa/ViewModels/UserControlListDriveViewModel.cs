@@ -13,7 +13,6 @@ namespace TalriZa.ViewModels {
     using TalriZa.Restore.Models;
     using TalriZa.Wizard;
     using NBEngineLib;
-    using NBEngineLib.ViewModel;
 
     /// <summary>
     /// View Model for the ListBox in RestoreSourceSelectionPage

@@ -9,7 +9,6 @@ using TalriZa.Models;
 using TalriZa.Navigation;
 using TalriZa.ViewModels;
 using TalriZa.Wrapper.NBBridge;
-using TalriZa.WR;
 using NBEngineLib;
 
 using Ellemex.TalriZa.Navigation;

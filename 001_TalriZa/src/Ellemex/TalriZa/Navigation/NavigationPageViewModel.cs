@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using TalriZa.Commands;
 using TalriZa.Common;
-using TalriZa.RestoreManager;
-using TalriZa.Util;
 using TalriZa.ViewModels;
 using Ellemex.TalriZa.Threads;
 using System.ComponentModel.Composition;

@@ -5,7 +5,6 @@ using TalriZa.Common;
 using TalriZa.ViewModels;
 using System.ComponentModel.Composition;
 using System.Resources;
-using TalriZa.Settings;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Windows.Resources;

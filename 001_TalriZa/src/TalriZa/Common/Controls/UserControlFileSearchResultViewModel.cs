@@ -8,12 +8,6 @@ namespace TalriZa.Common.Controls
     using TalriZa.Messaging;
     using TalriZa.ViewModels;
     using TalriZa.Wizard;
-    using Elterix.Burn;
-    using Elterix.Burn.ViewModel;
-    using Elterix.Wpf.UI.Views;
-    using Elterix.WPF.Command;
-    using Elterix.WPF.UIExtension;
-    using Elterix.WPF.Utilities;
     using Elterix.WPF.ViewModel.BackupAndRestore;
     using NBEngineLib;
     using System;

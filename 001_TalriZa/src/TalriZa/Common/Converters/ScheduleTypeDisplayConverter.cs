@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using NBEngineLib;
-using TalriZa.Furnace;
 using TalriZa.Models;
 
 namespace TalriZa.Common.Converters

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using Infrastructure.Common;
 using System.Windows;
 
 namespace TalriZa.Controls.Converter

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows.Media;
 using TalriZa.Infrastructure.Helper.ZendeskHelper;
 using Utilities.Common;
-using TalriZa.Feedback.Resources;
 
 namespace TalriZa.Feedback.Converter
 {

@@ -8,7 +8,6 @@ using Microsoft.WindowsAPICodePack.Taskbar;
 using Microsoft.WindowsAPICodePack.Shell;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Windows.Controls;
-using Nfx.UXLibrary.TranslationService;
 using TalriZa.Common;
 using ToolTip = System.Windows.Controls.ToolTip;
 

@@ -1,11 +1,9 @@
-using Microsoft.Practices.Prism.ViewModel;    
 
 
 using Utilities.Common;
 using Utilities.Settings;
 using Microsoft.Win32;
 using TalriZa.Infrastructure;
-using TalriZa.Infrastructure.Helpers;
 using Utilities.Extensions;
 
 namespace TalriZa.GlobalOptions.Models

@@ -6,7 +6,6 @@ using Utilities.Common;
 using Utilities.Settings;
 using Microsoft.Win32;
 using System.Windows.Controls;
-using TalriZa.Infrastructure.Helpers;
 
 namespace TalriZa.GlobalOptions.Models
 {

@@ -1,8 +1,4 @@
 using TalriZa.Infrastructure;
-using TalriZa.GlobalOptions.Constants;
-using TalriZa.TalriZaSERVICE;
-using TalriZa.Infrastructure.PopupNofication;
-using Infrastructure.Common;
 
 namespace TalriZa.GlobalOptions.ViewModels
 {

@@ -1,10 +1,7 @@
 using System;
 using Microsoft.Practices.Prism.Commands;
 using System.Windows.Input;
-using Nfx.Security.Cryptography;
 using System.IO;
-using Nfx.AdvancedRegistry;
-using Nfx.Licensing;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Diagnostics;

@@ -1,6 +1,5 @@
 using TalriZa.Theme;
 using TalriZa.Theme.CustomControl;
-using NLogger;
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.InteropServices;

@@ -1,6 +1,5 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Win32;
-using TalriZa.GlobalOptions.PageItems;
 using TalriZa.GlobalOptions.Views;
 using TalriZa.Infrastructure;
 using TalriZa.Theme;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using TalriZa.Common;
-using TalriZa.Furnace;
 using TalriZa.Models;
 using TalriZa.ViewModels;
 

@@ -1,7 +1,5 @@
 using TalriZa.Common;
 using TalriZa.Common.Converters;
-using TalriZa.Dialogs.ViewModel;
-using TalriZa.DialogViewModel;
 using TalriZa.Home.ViewModels;
 using TalriZa.Models;
 using System;

@@ -3,24 +3,19 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using Elterix.Wpf;
 using TalriZa.Home.Models;
 using NBEngineLib;
 using TalriZa.Commands;
-using Elterix.Toolkit.Logging;
 using TalriZa.Common;
 using TalriZa.ViewModels;
 using TalriZa.Common.Controls;
 using TalriZa.Wizard;
 using System.Windows;
-using NBConfigPageProxy;
 using Ellemex.Framework.Wpf;
 using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using TalriZa.Models;
 using System.Management;
-using TalriZa.ShellProcessAPI;
-using Elterix.Toolkit;
 
 namespace TalriZa.Home.ViewModels
 {
