@@ -18,7 +18,8 @@ namespace TalriZa
         /// <summary>
         /// A job file asks for its job (the main window picks the wizard from the file); a backup
         /// file opens the restore wizard; the create and restore requests open the same wizards as
-        /// the main window's commands; Stop stops the running task. Anything else starts nothing.
+        /// the main window's commands, the phone backup request the phone backup page; Stop stops
+        /// the running task. Anything else starts nothing.
         /// </summary>
         private void SetWizardRequest(StartupType type)
         {
@@ -40,6 +41,9 @@ namespace TalriZa
                     break;
                 case StartupType.NaviToCreateSync:
                     eAppWizardType = WizardType.Sync_CreateNew;
+                    break;
+                case StartupType.NaviToMobileBackup:
+                    eAppWizardType = WizardType.Backup_SmartPhone;
                     break;
                 case StartupType.Stop:
                     eTaskStatus = TaskStatus.TaskStop;

@@ -75,6 +75,17 @@ namespace TalriZa {
       // The message is never marked handled, so normal window processing still runs.
       return IntPtr.Zero;
     }
+
+    /// <summary>
+    /// However the window closes, the main window is shown after it (the view model's close
+    /// command); after Start the main window is already up and only the application's reference
+    /// is cleared again.
+    /// </summary>
+    private void setupWindow_Closed(object sender, EventArgs e) {
+      SetupWindowViewModel viewModel = this.DataContext as SetupWindowViewModel;
+      if (viewModel != null)
+        viewModel.CloseSetupWindowCommand.Execute(this);
+    }
     #endregion
   }
 }

@@ -32,6 +32,14 @@ namespace TalriZa {
       get { return VersionControl.AppendExtension(OnlineAutoBackupInfo, ".nbi"); }
     }
 
+    /// <summary>
+    /// The online account's file in the user's documents folder; like the info file, it carries
+    /// no user name.
+    /// </summary>
+    public static string OnlineAccountFile {
+      get { return VersionControl.AppendExtension("Online Account", ".dat"); }
+    }
+
     public static string OnlineAutobackupTaskName {
       get { return "Online Autobackup"; }
     }

@@ -1,7 +1,6 @@
 namespace TalriZa
 {
     using TalriZa.AdditionalTasks;
-    using TalriZa.AdditionalTasks.Models;
     using TalriZa.AdditionalTasks.ViewModels;
     using TalriZa.Commands;
     using TalriZa.Common;
@@ -327,6 +326,7 @@ namespace TalriZa
 
             this.listBoxWizardSteps.Style = this.FindResource("NonSeletableListBox") as Style;
             this.listBoxWizardSteps.Focusable = false;
+            this.listBoxWizardSteps.ItemTemplate = this.FindResource("wizardStepTemplate") as DataTemplate;
 
             this.wizardHost.PageChanged += new MethodInvoker(wizardHost_PageChanged);
             this.PreviewMouseMove += new MouseEventHandler(WindowMain_PreviewMouseMove);
@@ -917,6 +917,65 @@ namespace TalriZa
 
         #region Event Handler
         /// <summary>
+        /// Joins the window to the engine's events, sets up the taskbar, shows home and runs the
+        /// start-up checks. A wizard that the setup window prepared starts last.
+        /// </summary>
+        private void windowMain_Loaded(object sender, RoutedEventArgs e)
+        {
+            this._isShown = true;
+
+            App.NBInstanceManager.ExecuteCommand += NBEngine_ExecuteCommand;
+            App.NBInstanceManager.SelectPathList += NBEngine_SelectPathList;
+            App.NBInstanceManager.SetJobStatus += NBEngine_SetJobStatus;
+            App.NBInstanceManager.SetRunningJobProgress += NBEngine_SetRunningJobProgress;
+            App.NBInstanceManager.GetActiveWizard += NBInstanceManager_GetActiveWizard;
+            App.NBInstanceManager.GetActivePage += NBInstanceManager_GetActivePage;
+            App.NBEngine.UpdateContents += NBEngine_UpdateSmartBackupContents;
+
+            this.CustomTaskbarManager = new CustomTaskbarManager();
+            this.CustomTaskbarManager.InitialTaskbar(this);
+
+            ShowJobOverview();
+            AddLanguageChangeEvent();
+            NeAndNraCheck();
+            LimiteCacheFile();
+            NavigateToHome();
+            SetupWizardActiveLocalAutobackup();
+
+            // An About request that came before the window was shown is displayed now.
+            if (this._isShowAboutBox || this._isShowMessageBox)
+            {
+                this.timeClock.Elapsed += new ElapsedEventHandler(timeClock_Elapsed);
+                this.timeClock.Start();
+            }
+        }
+
+        /// <summary>
+        /// The window stays open when the user cancels the question about the wizard's state.
+        /// </summary>
+        private void windowMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (!IsSwitch(true))
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            StopCollectContents();
+
+            App.NBInstanceManager.ExecuteCommand -= NBEngine_ExecuteCommand;
+            App.NBInstanceManager.SelectPathList -= NBEngine_SelectPathList;
+            App.NBInstanceManager.SetJobStatus -= NBEngine_SetJobStatus;
+            App.NBInstanceManager.SetRunningJobProgress -= NBEngine_SetRunningJobProgress;
+            App.NBInstanceManager.GetActiveWizard -= NBInstanceManager_GetActiveWizard;
+            App.NBInstanceManager.GetActivePage -= NBInstanceManager_GetActivePage;
+            App.NBEngine.UpdateContents -= NBEngine_UpdateSmartBackupContents;
+
+            this.timeClock.Close();
+            Dispose();
+        }
+
+        /// <summary>
         /// The checks compare exact types, so subclasses of these pages do not match. The final
         /// block sets InfoHeight to 100 for every page except PageMain, so PageDoNext gets the
         /// panel back after its backup status is hidden.
@@ -1292,6 +1351,42 @@ namespace TalriZa
         }
 
         #region Navigate Control
+        /// <summary>
+        /// The page the frame shows now.
+        /// </summary>
+        public Page CurrentPage
+        {
+            get { return this.framePages.Content as Page; }
+        }
+
+        /// <summary>
+        /// The job item last clicked in the job calendar; null when an empty slot was clicked.
+        /// </summary>
+        public TalriZa.Home.Calendar.UserControlJobItem CalendarSelectedJobItem { get; set; }
+
+        /// <summary>
+        /// Opens the restore wizard on a job's backups, to restore them or to search them.
+        /// </summary>
+        public void NavigateToRestoreSearch(TaskStatus status, string jobFilePath)
+        {
+            StartWizard(WizardType.Restore_FileAndDrive, status, jobFilePath);
+        }
+
+        /// <summary>
+        /// Goes back to the page shown before the current one, or home when there is none.
+        /// </summary>
+        public void NavigateBack(object parameter)
+        {
+            if (this.framePages.CanGoBack)
+            {
+                this.framePages.GoBack();
+            }
+            else
+            {
+                NavigateToHome();
+            }
+        }
+
         public void NaviageToTaskSelection(ITaskGroup taskGroup)
         {
             this.framePages.Navigate(new PageTaskSelection(taskGroup));
@@ -2574,6 +2669,10 @@ namespace TalriZa
                 {
                     NavigateToJob();
                 }
+                else if (commandLine.eAppWizardType == WizardType.Backup_SmartPhone)
+                {
+                    DataManager.DataManagerInstance.MainCommandsManager.SmartPhoneBackupCommand.Execute(null);
+                }
                 else if (commandLine.eTaskStatus == TaskStatus.TaskConfigure && commandLine.eAutoBackupType == AutoBackupType.LocalBackup)
                 {
                     string filesPath = this.WizardHost.Preferences.GetProperty(NB_PREFERENCES_PROPERTY_TYPE.NB_PREFERENCES_PROPERTY_FILES) as string;
@@ -2880,6 +2979,66 @@ namespace TalriZa
         #region ExtendWizardPage ContentsCollect
 
         /// <summary>
+        /// Asks the engine to count what the current wizard's job selects; the engine reports the
+        /// counts through UpdateContents. A count still running is stopped first.
+        /// </summary>
+        /// <param name="isCollectStarted">Set to whether a count was started.</param>
+        public void CollectContents(ref bool isCollectStarted)
+        {
+            isCollectStarted = false;
+            if (this.wizardHost == null || this.wizardHost.Data == null)
+            {
+                return;
+            }
+
+            StopCollectContents();
+
+            this.bContentCollecteStopped = false;
+            ShowCollectProgress();
+            App.NBEngine.ExecuteQuery(QUERY_TYPE.QUERY_START_CONTENTS_PROCESS, this.wizardHost.Data);
+            this.isContentCollectStarted = true;
+            isCollectStarted = true;
+        }
+
+        /// <summary>
+        /// Stops a running count; the counts that still arrive are dropped.
+        /// </summary>
+        public void StopCollectContents()
+        {
+            if (!this.isContentCollectStarted || this.isCollectStopping)
+            {
+                return;
+            }
+
+            this.isCollectStopping = true;
+            this.bContentCollecteStopped = true;
+            App.NBEngine.ExecuteQuery(QUERY_TYPE.QUERY_STOP_CONTENTS_PROCESS, null);
+            this.isContentCollectStarted = false;
+            this.isCollectStopping = false;
+            HideCollectProgress();
+        }
+
+        public void StartCollectSmartBackupContents()
+        {
+            bool isCollectStarted = false;
+            CollectContents(ref isCollectStarted);
+        }
+
+        public void StopCollectSmartBackupContents()
+        {
+            StopCollectContents();
+        }
+
+        /// <summary>
+        /// Counts again from the start, for sources that changed.
+        /// </summary>
+        public void ResetCollectSmartBackupContents()
+        {
+            StopCollectSmartBackupContents();
+            StartCollectSmartBackupContents();
+        }
+
+        /// <summary>
         /// Callback from engine when content collection is finished
         /// </summary>
         /// <param name="NoOfFiles"></param>
@@ -2917,6 +3076,11 @@ namespace TalriZa
                 this.WizardHost.UserControlInfoPanel.Info.Size = totalSize;
                 this.WizardHost.UserControlInfoPanel.Info.Files = totalFileCount;
                 this.WizardHost.UserControlInfoPanel.Info.Folders = totalFolderCount;   
+                if (isFinished)
+                {
+                    this.isContentCollectStarted = false;
+                    HideCollectProgress();
+                }
             }
             
         } 

@@ -37,6 +37,18 @@ namespace Utilities
         }
 
         /// <summary>
+        /// The folder for the memory dumps of crashes, beside the reports; the options count it as
+        /// temporary files.
+        /// </summary>
+        public static string DumpDirectory
+        {
+            get
+            {
+                return Path.Combine(LogDirectory, "Dumps");
+            }
+        }
+
+        /// <summary>
         /// Starts handling the unhandled exceptions of this process for the named program. The key
         /// identifies the program to the report server and is not written into the reports.
         /// </summary>

@@ -5,7 +5,7 @@ using System.Windows.Media;
 
 using TalriZa.Common;
 using TalriZa.Properties;
-using TalriZa.ViewModels.DataManager;
+using static TalriZa.ViewModels.DataManager;
 
 namespace TalriZa.AdditionalTasks
 {

@@ -8,7 +8,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using TalriZa.Common;
-using TalriZa.DataManager;
 using NBEngineLib;
 using NBBridgeLib;
 using TalriZa.Wizard;
@@ -205,6 +204,16 @@ namespace TalriZa.AutoBackup
                     break;
             }
             return accountStateString;
+        }
+
+        /// <summary>
+        /// The file in the engine's files folder that keeps the subscription ID of the account the
+        /// wizard created (PageOnlineBackupCreateAccount writes it).
+        /// </summary>
+        public static string GetSubscriptionIDFilePath()
+        {
+            string path = App.NBPreferences.GetProperty(NB_PREFERENCES_PROPERTY_TYPE.NB_PREFERENCES_PROPERTY_FILES) as string;
+            return Path.Combine(path, VersionControl.AppendExtension(VersionControl.OnlineAutoBackupInfo, ".sid"));
         }
 
         /// <summary>

@@ -414,6 +414,52 @@ namespace TalriZa.AutoBackup
             return bRet;
         }
 
+        /// <summary>
+        /// Shows the job's state and follows it while the page is shown. When the job was just
+        /// turned on or its target set ("TaskRun"), the backup runs after the countdown unless it
+        /// already runs; a countdown that goes on from an earlier visit is kept.
+        /// </summary>
+        private void pageSmartBackupStatus_Loaded(object sender, RoutedEventArgs e)
+        {
+            isOnThisPage = true;
+            if (!toolTipsLoaded)
+            {
+                LoadToolTips();
+            }
+
+            strJobFileName = VersionControl.LocalAutobackupJobFileName;
+            App.NBInstanceManager.SetJobStatus += NBEngine_SetJobStatus;
+
+            Status = GetJobStatus();
+            if (Status)
+            {
+                // Unloaded stopped the polling of a job that was running then.
+                StartStatusTimer();
+            }
+            UpdateGUIStatus();
+
+            if (!Status && timerCountDown == null
+                && Application.Current.Properties.Contains("TaskRun") && (bool)Application.Current.Properties["TaskRun"])
+            {
+                buttonBackup.IsEnabled = false;
+                StartTimer();
+            }
+
+            IsNavigatedFromTargetPage = false;
+            IsNavigatedFromSettingsPage = false;
+            buttonBackup.Focus();
+        }
+
+        /// <summary>
+        /// Stops following the job; the countdown goes on and runs the backup.
+        /// </summary>
+        private void pageSmartBackupStatus_Unloaded(object sender, RoutedEventArgs e)
+        {
+            isOnThisPage = false;
+            App.NBInstanceManager.SetJobStatus -= NBEngine_SetJobStatus;
+            StopStatusTimer();
+        }
+
         public void buttonBackup_Click(object sender, RoutedEventArgs e)
         {
             bool bStatusTemp = !Status;

@@ -186,6 +186,17 @@ namespace TalriZa.AutoBackup
         {
             get
             {
+                // A local auto backup goes home, to the target selection or to its status, as
+                // validating and saving this page decided.
+                if (eAutoBackupType == TalriZa.Wizard.AutoBackupType.LocalBackup)
+                {
+                    if (GoToHomePage)
+                    {
+                        return NBEngineLib.WizardPage.WizardPageNone;
+                    }
+                    return GoToTargetPage ? NBEngineLib.WizardPage.SmartBackup_Target_Information : NBEngineLib.WizardPage.SmartBackup_Status;
+                }
+
                 // The account is verified only when an enabled online job exists. Without one, the
                 // flow always goes to data selection.
                 if (IsAutoBackupJobExist(TalriZa.Wizard.AutoBackupType.OnlineBackup))

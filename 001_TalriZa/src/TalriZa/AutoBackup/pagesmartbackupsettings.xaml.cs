@@ -14,7 +14,6 @@ using System.Collections.ObjectModel;
 using TalriZa.Common;
 using System.Collections.Generic;
 using System.IO;
-using TalriZa.AddressBar;
 using System.Windows.Input;
 using TalriZa.Wizard;
 using Ellemex.Framework.Wpf;

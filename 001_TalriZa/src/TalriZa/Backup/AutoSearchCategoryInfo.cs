@@ -7,7 +7,7 @@ namespace TalriZa.Backup
     /// Bindable entry for one automatically found backup category. Capacity is the only property
     /// that does not raise change notification on set.
     /// </summary>
-    public class AutoSearchCategoryInfo : ViewModelBase
+    public class AutoSearchCategoryInfo : TalriZa.ViewModels.ViewModelBase
     {
         /// <summary>
         /// Mirrors Name, but raises no change of its own when Name changes.

@@ -6,6 +6,7 @@ using ZennoRo.SumFiles;
 using TalriZa.Wizard;
 using System.Collections.ObjectModel;
 using TalriZa.Models;
+using TalriZa.Home;
 using System.ComponentModel;
 using Ellemex.TalriZa.Commands;
 using System.Windows.Input;
@@ -31,7 +32,7 @@ namespace TalriZa.Backup
     /// machine for media folders and shows per-category shares, and manual mode lets the user tick
     /// folders in the explorer tree. The chosen sources are written into the job data in SaveData.
     /// </summary>
-    public class PageFileSourceSelectionViewModel : ViewModelBase, 
+    public class PageFileSourceSelectionViewModel : TalriZa.ViewModels.ViewModelBase, 
     TalriZa.Common.IStatusBarData,
     INavigationStepController
     {

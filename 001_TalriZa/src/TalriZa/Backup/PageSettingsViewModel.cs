@@ -10,6 +10,7 @@ using Ellemex.TalriZa.Navigation;
 using NBEngineLib;
 using TalriZa.Common;
 using TalriZa.Models;
+using TalriZa.Home;
 using TalriZa.ViewModels;
 
 namespace TalriZa.Backup
@@ -1121,7 +1122,7 @@ namespace TalriZa.Backup
                             IJobData jobData = uiJobData.Data;
                             if (jobData != null)
                             {
-                                PageTargetSelection.UpdateJobOnlineProfile(ref jobData,
+                                TalriZa.AutoBackup.OnlineAutoBackupUtility.UpdateJobOnlineProfile(ref jobData,
                                 DataManager.MyCloudInstance.MyAccount.Email,
                                 DataManager.MyCloudInstance.MyAccount.Password);
                             }
@@ -1132,7 +1133,7 @@ namespace TalriZa.Backup
                 {
                     // A failure to attach the cloud profile is only traced, so the job is still
                     // saved.
-                    Trace.WriteLine(string.Format(" PageTargetSelection.UpdateJobOnlineProfile exception: {0}", ex.Message));
+                    Trace.WriteLine(string.Format(" OnlineAutoBackupUtility.UpdateJobOnlineProfile exception: {0}", ex.Message));
                 }
 
                 if (IsEnableEncryption && IsEncryption)

@@ -1,7 +1,7 @@
 using TalriZa.Common;
 using Ellemex.TalriZa.Navigation;
 using TalriZa.FileExplorerDatas;
-using LicenseHelp = TalriZa.Common.LicenseHelper;
+using NBEngineLib;
 using System.Windows;
 
 namespace TalriZa.Backup
@@ -10,7 +10,7 @@ namespace TalriZa.Backup
     /// Navigation step for the backup destination page. Every step hook returns OK without doing
     /// anything, so this step never blocks moving on.
     /// </summary>
-    public class PageTargetSelectionViewModel : ViewModelBase, INavigationStepController
+    public class PageTargetSelectionViewModel : TalriZa.ViewModels.ViewModelBase, INavigationStepController
     {
         #region ViewModels
 
@@ -42,7 +42,7 @@ namespace TalriZa.Backup
             return ResultCode.OK;
         }
 
-        public LicenseHelp.LimitationType LicenseLimitation { get; set; }
+        public NB_LICENSE_LIMITATION_TYPE LicenseLimitation { get; set; }
 
         public string ToUpgradeDesc
         {

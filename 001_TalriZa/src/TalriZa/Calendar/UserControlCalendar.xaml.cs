@@ -11,7 +11,7 @@ using System.Windows.Automation;
 using System.Windows.Media.Effects;
 using TalriZa.Messaging;
 using TalriZa.Common;
-using TalriZa.Models;
+using TalriZa.Home;
 
 namespace TalriZa.Calendar
 {
@@ -266,7 +266,7 @@ namespace TalriZa.Calendar
                             case NBEngineLib.JobType.eJobWeekly:
                                 // A weekly job marks only its included weekdays on or after the
                                 // next run.
-                                if (job.NextRun.Date <= dt.Date && job.IsWeekdayIncluded(dt.DayOfWeek))
+                                if (job.NextRun.Date <= dt.Date && job.IsWeekDayIncluded(dt.DayOfWeek))
                                 {
                                     highlightedDays.Add(dt);
                                     bAdd = true;

@@ -90,5 +90,28 @@ namespace TalriZa.Common
             catch (Exception) { }
         }
 
+        /// <summary>
+        /// Items of the system menu, by their command id (SC_*).
+        /// </summary>
+        public enum Item : uint
+        {
+            Size = 0xF000,
+            Move = 0xF010,
+            Minimize = 0xF020,
+            Maximize = 0xF030,
+            Close = 0xF060,
+            Restore = 0xF120
+        }
+
+        /// <summary>
+        /// States of a system menu item (MF_BYCOMMAND with MF_ENABLED, MF_GRAYED or MF_DISABLED).
+        /// </summary>
+        public enum Status : uint
+        {
+            Enabled = 0x0,
+            Grayed = 0x1,
+            Disabled = 0x2
+        }
+
     }
 }

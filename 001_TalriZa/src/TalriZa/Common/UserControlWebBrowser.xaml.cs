@@ -52,9 +52,9 @@ namespace TalriZa.Common
             windowWebBrowser.webBrowserCtrl.Focusable = false;
         }
 
-        WindowTermsAndConditions.SetFocusControlDelegate SetFocus;
+        SetFocusControlDelegate SetFocus;
         //Set Focus Control
-        public WindowTermsAndConditions.SetFocusControlDelegate SetFocusControl { set { SetFocus = value; } }
+        public SetFocusControlDelegate SetFocusControl { set { SetFocus = value; } }
 
         public void SetWebControlFocus()
         {
@@ -157,6 +157,21 @@ namespace TalriZa.Common
                 
 
             return parentWindow;
+        }
+
+        /// <summary>
+        /// A page has arrived: its ready state is applied now and again when it has loaded.
+        /// </summary>
+        private void webBrowserCtrl_Navigated(object sender, NavigationEventArgs e)
+        {
+            docEvents_onreadystatechange();
+            WebBrowserControl.LoadCompleted -= webBrowserCtrl_LoadCompleted;
+            WebBrowserControl.LoadCompleted += webBrowserCtrl_LoadCompleted;
+        }
+
+        private void webBrowserCtrl_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            docEvents_onreadystatechange();
         }
 
         /// <summary>

@@ -140,6 +140,20 @@ namespace TalriZa.FileExplorerDatas
             }
         }
 
+        /// <summary>
+        /// The cloud tree is built only from the account's items. Nodes cannot be added from a path or a
+        /// shell object.
+        /// </summary>
+        public override FileExplorerData InsertFromPath(string path)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override FileExplorerData InsertFromShell(DataSourceShell shell)
+        {
+            throw new NotSupportedException();
+        }
+
         #region IDisposable
 
         override public void Dispose()

@@ -93,7 +93,7 @@ namespace TalriZa.FileExplorerDatas
             fed.IsFolder = true;
             string name = string.Empty;
             ImageSource icon = null;
-            CommonProvider.LoadComputer(ref name, ref icon);
+            CommonProvider.LoadComputer(out name, out icon);
             fed.DisplayName = name;
             fed.Icon = icon;
             // This value is the shell identifier for the computer folder.
@@ -813,7 +813,7 @@ namespace TalriZa.FileExplorerDatas
                         }
                         else
                         {
-                            this.Icon = CommonProvider.LoadFileInfo(this.FullPath, FileAttributes.Normal, ref typeName);
+                            this.Icon = CommonProvider.LoadFileInfo(this.FullPath, FileAttributes.Normal, out typeName);
                             this.FileType = typeName;
                             if (!String.IsNullOrEmpty(typeName) && !cacheTypeNames.ContainsKey(this.Extension))
                             {
@@ -830,7 +830,7 @@ namespace TalriZa.FileExplorerDatas
                     }
                     else
                     {
-                        this.Icon = CommonProvider.LoadFileInfo(this.FullPath, FileAttributes.Directory, ref typeName);
+                        this.Icon = CommonProvider.LoadFileInfo(this.FullPath, FileAttributes.Directory, out typeName);
                         this.FileType = typeName;
                     }
                 }

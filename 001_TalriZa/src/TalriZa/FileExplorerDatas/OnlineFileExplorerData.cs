@@ -395,6 +395,19 @@ namespace TalriZa.FileExplorerDatas
             }
         }
         /// <summary>
+        /// The online tree is built only from backup items. Nodes cannot be added from a path or a
+        /// shell object.
+        /// </summary>
+        public override FileExplorerData InsertFromPath(string path)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override FileExplorerData InsertFromShell(DataSourceShell shell)
+        {
+            throw new NotSupportedException();
+        }
+        /// <summary>
         /// Releases the engine COM item and any owned shell, then clears the references so a second
         /// call does nothing; errors are swallowed.
         /// </summary>

@@ -128,6 +128,16 @@ namespace TalriZa.FilesExplorer
             }
         }
 
+        private ObservableCollection<DataSourceBase> _lst = new ObservableCollection<DataSourceBase>();
+
+        /// <summary>
+        /// The files SearchFileItem found.
+        /// </summary>
+        public ObservableCollection<DataSourceBase> lst
+        {
+            get { return _lst; }
+        }
+
         public enum FileType
         {
             None = 0,
@@ -353,6 +363,40 @@ namespace TalriZa.FilesExplorer
             // more.
             get { return (pageNo <= 0) ? false : true; }
 		}
+
+        /// <summary>
+        /// Adds to lst every file of the backup below this item whose name holds the search word
+        /// (case-insensitive); failed items are left out.
+        /// </summary>
+        public void SearchFileItem(string searchWord)
+        {
+            if (_backupItem == null || string.IsNullOrEmpty(searchWord))
+            {
+                return;
+            }
+            try
+            {
+                SearchFileItem(_backupItem.GetCollection(NB_FILEBACKUPITEM_COLLECTION_TYPE.NB_FILEBACKUPITEM_COLLECTION_CHILD) as IFileBackupItem, searchWord.ToLower());
+            }
+            catch (COMException) { }
+        }
+
+        private void SearchFileItem(IFileBackupItem fileBackupItem, string searchWord)
+        {
+            while (fileBackupItem != null)
+            {
+                DataSourceBackup item = new DataSourceBackup(fileBackupItem);
+                if (item.IsFolder)
+                {
+                    SearchFileItem(fileBackupItem.GetCollection(NB_FILEBACKUPITEM_COLLECTION_TYPE.NB_FILEBACKUPITEM_COLLECTION_CHILD) as IFileBackupItem, searchWord);
+                }
+                else if (item.IsVisible == Visibility.Visible && item.DisplayName != null && item.DisplayName.ToLower().Contains(searchWord))
+                {
+                    _lst.Add(item);
+                }
+                fileBackupItem = fileBackupItem.GetCollection(NB_FILEBACKUPITEM_COLLECTION_TYPE.NB_FILEBACKUPITEM_COLLECTION_NEXT) as IFileBackupItem;
+            }
+        }
 
         /// <summary>
         /// Adds the paths of the direct child files only; subfolders are not entered. A path that

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 
 namespace TalriZa.FilesExplorer
 {
-    public enum SPECIAL_FOLDER_TYPE
+    public enum SpecialFolderType
     {
         /// <summary>
         /// First member, so an unset field of this type defaults to None.

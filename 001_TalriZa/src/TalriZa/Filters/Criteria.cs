@@ -6,7 +6,7 @@ namespace TalriZa.Filters
     /// <summary>
     /// Values are implicit. Reordering shifts the integer of every member after the change.
     /// </summary>
-    public enum FILTER_CRITERIA_LIST_BOX_ITEM
+    public enum FilterCriteriaListBoxItem
     {
         ExcludeFileType,
         IncludeFileType,
@@ -26,10 +26,10 @@ namespace TalriZa.Filters
     /// <summary>
     /// Implicit values follow declaration order.
     /// </summary>
-    public enum DATETIME_FILTER
+    public enum DateTimeFilterType
     {
         SpecialDate,
-        TimeFrame,
+        Timeframe,
         NoOfMonths,
         NoOfDays,
     }

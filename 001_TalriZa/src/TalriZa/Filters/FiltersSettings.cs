@@ -34,10 +34,10 @@ namespace TalriZa.Filters
         }
 
         public string Example { get; set; }
-        public FILTER_CRITERIA_LIST_BOX_ITEM FilterType { get; set; }
+        public FilterCriteriaListBoxItem FilterType { get; set; }
 
         /// <summary>
-        /// ExcludeFile, ExcludePath and DEFAULT share the exclude text. IncludeFileType gets the
+        /// ExcludeFile, ExcludePath and ExcludeFileType share the exclude text. IncludeFileType gets the
         /// include-only text. Any other FilterType yields an empty string.
         /// </summary>
         public string FilterName
@@ -46,14 +46,14 @@ namespace TalriZa.Filters
             {
                 string filtername = string.Empty;
 
-                if ((FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.ExcludeFile) ||
-                    (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.ExcludePath) ||
-                    (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.DEFAULT))
+                if ((FilterType == FilterCriteriaListBoxItem.ExcludeFile) ||
+                    (FilterType == FilterCriteriaListBoxItem.ExcludePath) ||
+                    (FilterType == FilterCriteriaListBoxItem.ExcludeFileType))
                 {
                     filtername = UtilityFunctions.LoadString("IDS_EXCLUDE_BACKUP");
 
                 }
-                else if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeFileType)
+                else if (FilterType == FilterCriteriaListBoxItem.IncludeFileType)
                 {
                     filtername = UtilityFunctions.LoadString("IDS_FILTERS_INCLUDE_FILES_ONLY");
 
@@ -72,14 +72,14 @@ namespace TalriZa.Filters
             {
                 string filtername = string.Empty;
 
-                if ((FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.ExcludeFile) ||
-                    (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.ExcludePath) ||
-                    (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.DEFAULT))
+                if ((FilterType == FilterCriteriaListBoxItem.ExcludeFile) ||
+                    (FilterType == FilterCriteriaListBoxItem.ExcludePath) ||
+                    (FilterType == FilterCriteriaListBoxItem.ExcludeFileType))
                 {
                     filtername = UtilityFunctions.LoadString("IDS_FROM_BACKUP");
 
                 }
-                else if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeFileType)
+                else if (FilterType == FilterCriteriaListBoxItem.IncludeFileType)
                 {
                     filtername = UtilityFunctions.LoadString("IDS_FILTERS_IN_BACKUP");
 
@@ -96,10 +96,10 @@ namespace TalriZa.Filters
     }
 
     /// <summary>
-    /// Bindable row for a created, modified or accessed date rule. Only DateTimeFrame and
+    /// Bindable row for a created, modified or accessed date rule. Only DateTimeframe and
     /// DateTimeDescription raise PropertyChanged.
     /// </summary>
-    public class DateTimeFrameFilter : INotifyPropertyChanged
+    public class DateTimeframeFilter : INotifyPropertyChanged
     {
          private string dateTimeFrame;
         /// <summary>
@@ -108,7 +108,7 @@ namespace TalriZa.Filters
         /// </summary>
         private string dateTimeDescription = string.Empty;
         public string FileType { get; set; }
-        public string DateTimeFrame
+        public string DateTimeframe
         {
             get
             {
@@ -119,13 +119,13 @@ namespace TalriZa.Filters
                 dateTimeFrame = value;
                 if (PropertyChanged != null)
                 {
-                    PropertyChanged(this, new PropertyChangedEventArgs("DateTimeFrame"));
+                    PropertyChanged(this, new PropertyChangedEventArgs("DateTimeframe"));
                 }
             }
         }
 
         public string Example { get; set; }
-        public FILTER_CRITERIA_LIST_BOX_ITEM FilterType { get; set; }
+        public FilterCriteriaListBoxItem FilterType { get; set; }
 
         /// <summary>
         /// Only the three IncludeCreatedFile, IncludeModifiedFile and IncludeAccessedFile types
@@ -136,15 +136,15 @@ namespace TalriZa.Filters
             get 
             {
                 string filtername = string.Empty;
-                if ((FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeCreatedFile)) 
+                if ((FilterType == FilterCriteriaListBoxItem.IncludeCreatedFile)) 
                 {
                     filtername = UtilityFunctions.LoadString("IDS_FILTERS_CREATED_EXP");
                 }
-                else if((FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeModifiedFile))
+                else if((FilterType == FilterCriteriaListBoxItem.IncludeModifiedFile))
                 {
                     filtername = UtilityFunctions.LoadString("IDS_FILTERS_MODIFY_EXP");
                 }
-                else if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeAccessedFile )
+                else if (FilterType == FilterCriteriaListBoxItem.IncludeAccessedFile )
                 {
 
                     filtername = UtilityFunctions.LoadString("IDS_FILTERS_ACCESSED_EXP");
@@ -166,36 +166,36 @@ namespace TalriZa.Filters
             }
         }
         /// <summary>
-        /// When bIsTimeOrDate is true, only DATE and TimeFrame select a text. When it is false,
+        /// When bIsTimeOrDate is true, only SpecialDate and Timeframe select a text. When it is false,
         /// only NoOfMonths and NoOfDays do. For example, (false, NoOfDays) on IncludeModifiedFile
         /// loads IDS_FILTERS_FILES_MODIFIED_DURING_DAYS. Any other pairing, or any other
         /// FilterType, leaves DateTimeDescription unchanged and raises no event.
         /// </summary>
-        public void UpdateDescription(bool bIsTimeOrDate, DATETIME_FILTER specialDate)
+        public void UpdateDescription(bool bIsTimeOrDate, DateTimeFilterType specialDate)
         {
             if (bIsTimeOrDate == true)
             {
-                if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeCreatedFile)
+                if (FilterType == FilterCriteriaListBoxItem.IncludeCreatedFile)
                 {
-                    if (specialDate == DATETIME_FILTER.DATE)
+                    if (specialDate == DateTimeFilterType.SpecialDate)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_INCLUDE_FILES_CREATED_DATE");
-                    else if (specialDate == DATETIME_FILTER.TimeFrame)
+                    else if (specialDate == DateTimeFilterType.Timeframe)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_INCLUDE_FILES_CREATED_TIME_FRAME");
 
                 }
-                else if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeModifiedFile)
+                else if (FilterType == FilterCriteriaListBoxItem.IncludeModifiedFile)
                 {
-                    if (specialDate == DATETIME_FILTER.DATE)
+                    if (specialDate == DateTimeFilterType.SpecialDate)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_INCLUDE_FILES_MODIFIED_DATE");
-                    else if (specialDate == DATETIME_FILTER.TimeFrame)
+                    else if (specialDate == DateTimeFilterType.Timeframe)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_INCLUDE_FILES_MODIFIED_TIME_FRAME");
 
                 }
-                else if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeAccessedFile)
+                else if (FilterType == FilterCriteriaListBoxItem.IncludeAccessedFile)
                 {
-                    if (specialDate == DATETIME_FILTER.DATE)
+                    if (specialDate == DateTimeFilterType.SpecialDate)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_INCLUDE_FILES_ACCESSED_DATE");
-                    else if (specialDate == DATETIME_FILTER.TimeFrame)
+                    else if (specialDate == DateTimeFilterType.Timeframe)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_INCLUDE_FILES_ACCESSED_TIME_FRAME");
 
                 }
@@ -203,35 +203,35 @@ namespace TalriZa.Filters
             }
             else
             {
-                if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeCreatedFile)
+                if (FilterType == FilterCriteriaListBoxItem.IncludeCreatedFile)
                 {
-                    if (specialDate == DATETIME_FILTER.NoOfMonths)
+                    if (specialDate == DateTimeFilterType.NoOfMonths)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_FILES_CREATED_DURING_MONTHS");
-                    else if (specialDate == DATETIME_FILTER.NoOfDays)
+                    else if (specialDate == DateTimeFilterType.NoOfDays)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_FILES_CREATED_DURING_DAYS");
 
                 }
-                else if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeModifiedFile)
+                else if (FilterType == FilterCriteriaListBoxItem.IncludeModifiedFile)
                 {
-                    if (specialDate == DATETIME_FILTER.NoOfMonths)
+                    if (specialDate == DateTimeFilterType.NoOfMonths)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_FILES_MODIFIED_DURING_MONTHS");
-                    else if (specialDate == DATETIME_FILTER.NoOfDays)
+                    else if (specialDate == DateTimeFilterType.NoOfDays)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_FILES_MODIFIED_DURING_DAYS");
 
 
                 }
-                else if (FilterType == FILTER_CRITERIA_LIST_BOX_ITEM.IncludeAccessedFile)
+                else if (FilterType == FilterCriteriaListBoxItem.IncludeAccessedFile)
                 {
-                    if (specialDate == DATETIME_FILTER.NoOfMonths)
+                    if (specialDate == DateTimeFilterType.NoOfMonths)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_FILES_ACCESSED_DURING_MONTHS");
-                    else if (specialDate == DATETIME_FILTER.NoOfDays)
+                    else if (specialDate == DateTimeFilterType.NoOfDays)
                         DateTimeDescription = UtilityFunctions.LoadString("IDS_FILTERS_FILES_ACCESSED_DURING_DAYS");
                 }
             }
         }
 
         /// <summary>
-        /// Raised only from the DateTimeFrame and DateTimeDescription setters.
+        /// Raised only from the DateTimeframe and DateTimeDescription setters.
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
     }

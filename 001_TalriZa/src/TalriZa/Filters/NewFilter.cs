@@ -2,7 +2,7 @@ namespace TalriZa.Filters
 {
 	public class DateTimeFilter
 	{
-		public DATETIME_FILTER Type {get; set;}
+		public DateTimeFilterType Type {get; set;}
 		public System.DateTime StartDate {get; set;}
 		public System.DateTime EndDate {get; set;}
 		public long PreviousMonths {get; set;}
@@ -15,7 +15,7 @@ namespace TalriZa.Filters
 		public string Size {get; set;}
 		public string MyBackup {get; set;}
 		public string Example {get; set;}
-		public FILTER_CRITERIA_LIST_BOX_ITEM FilterType {get; set;}
+		public FilterCriteriaListBoxItem FilterType {get; set;}
 	}
 
 }

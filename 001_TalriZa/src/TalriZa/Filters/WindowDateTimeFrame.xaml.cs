@@ -49,6 +49,14 @@ namespace TalriZa.Filters
             this.DialogResult = false;
         }
 
+        /// <summary>
+        /// The chosen option and its values stay in the view model, where the caller reads them.
+        /// </summary>
+        private void buttonOK_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
+
 
         /// <summary>
         /// Last nonzero width of the end-date panel, used to narrow or widen the title bar.

@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
+using TalriZa.Commands;
 using TalriZa.Common;
 
 using TalriZa.Filters.ViewModels;
@@ -55,6 +57,20 @@ namespace TalriZa.Filters
             _excludeFileViewModel.IsPreLoadded = 
                 _excludeFileViewModel.IsOKButtonEnabled = 
                     _excludeFileViewModel.ExcludedList.Count == 0 ? false : true;
+        }
+
+        /// <summary>
+        /// The list takes its selection command through SingleEventCommand; its key and size
+        /// events run the view model's commands the same way.
+        /// </summary>
+        private void listViewExcluded_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            _excludeFileViewModel.PreviewKeyDown.Execute(new EventParameters(sender, e));
+        }
+
+        private void listViewExcluded_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            _excludeFileViewModel.SizeChanged.Execute(new EventParameters(sender, e));
         }
     }
 }

@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
+using TalriZa.Commands;
 using TalriZa.Common;
 using TalriZa.Filters.ViewModels;
 
@@ -45,6 +47,20 @@ namespace TalriZa.Filters
             // An empty excluded list starts with OK disabled and not pre-loaded; any entries
             // enable both flags.
             this._excludePathViewModel.IsPreLoadded = this._excludePathViewModel.IsOKButtonEnabled = (0 == this._excludePathViewModel.ExcludedList.Count) ? false : true;
+        }
+
+        /// <summary>
+        /// The list takes its selection command through SingleEventCommand; its key and size
+        /// events run the view model's commands the same way.
+        /// </summary>
+        private void listViewExcluded_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            this._excludePathViewModel.PreviewKeyDown.Execute(new EventParameters(sender, e));
+        }
+
+        private void listViewExcluded_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            this._excludePathViewModel.SizeChanged.Execute(new EventParameters(sender, e));
         }
         #endregion /// End of Event handler.
     }

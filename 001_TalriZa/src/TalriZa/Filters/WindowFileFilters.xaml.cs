@@ -1,4 +1,7 @@
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using TalriZa.Commands;
 using TalriZa.Common;
 
 
@@ -40,6 +43,25 @@ namespace TalriZa.Filters
         private void buttonOK_Click(object sender, RoutedEventArgs e)
         {
             this.DialogResult = true;
+        }
+
+        /// <summary>
+        /// An element takes one command through SingleEventCommand. These further events of the
+        /// lists and the extension box run the view model's commands the same way.
+        /// </summary>
+        private void listView_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            _fileFiltersViewModel.ListViewPreviewKeyDown.Execute(new EventParameters(sender, e));
+        }
+
+        private void listView_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            _fileFiltersViewModel.ListViewSizeChanged.Execute(new EventParameters(sender, e));
+        }
+
+        private void textBoxAddExtension_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            _fileFiltersViewModel.TextChangeCommand.Execute(new EventParameters(sender, e));
         }
     }
 }

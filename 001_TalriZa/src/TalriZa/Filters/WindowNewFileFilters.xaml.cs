@@ -1,7 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Xml;
+using TalriZa.Commands;
 using TalriZa.Common;
 using TalriZa.Filters.ViewModels;
 
@@ -78,6 +80,30 @@ namespace TalriZa.Filters
         {
             // Setting DialogResult closes the modal window, and ShowDialog returns false.
             DialogResult = false;
+        }
+
+        /// <summary>
+        /// An element takes one command through SingleEventCommand. These second events of the
+        /// criterion editors run the view model's commands the same way.
+        /// </summary>
+        private void hyperLinkFileTypeFilter_KeyDown(object sender, KeyEventArgs e)
+        {
+            NewFileFiltersViewModel.FileTypeFilterKeyDownCmd.Execute(new EventParameters(sender, e));
+        }
+
+        private void hyperLinkDateTimeFilter_KeyDown(object sender, KeyEventArgs e)
+        {
+            NewFileFiltersViewModel.DateTimeFilterKeyDownCmd.Execute(new EventParameters(sender, e));
+        }
+
+        private void textBoxFileSize_Loaded(object sender, RoutedEventArgs e)
+        {
+            NewFileFiltersViewModel.FileSizeLoadedCommand.Execute(new EventParameters(sender, e));
+        }
+
+        private void radioButtonSaveInReg_Unchecked(object sender, RoutedEventArgs e)
+        {
+            NewFileFiltersViewModel.UncheckedCommand.Execute(new EventParameters(sender, e));
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace TalriZa.GlobalOptions
     {
         TalriZa.GlobalOptions.ViewModels.PageRemoteNewViewModel _pageRemoteNewViewModel;
         /// <summary>
-        /// Returns the backing field as is. The constructor sets neither it nor DataContext.
+        /// The page's view model, created with the page and used as its DataContext.
         /// </summary>
         public TalriZa.GlobalOptions.ViewModels.PageRemoteNewViewModel PageRemoteNewViewModel
         {
@@ -26,6 +26,8 @@ namespace TalriZa.GlobalOptions
         public PageRemoteNew()
         {
             InitializeComponent();
+            _pageRemoteNewViewModel = new TalriZa.GlobalOptions.ViewModels.PageRemoteNewViewModel();
+            DataContext = _pageRemoteNewViewModel;
         }
     }
 }

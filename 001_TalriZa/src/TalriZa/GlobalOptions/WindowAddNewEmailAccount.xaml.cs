@@ -84,6 +84,7 @@ namespace TalriZa.GlobalOptions
             {
                 Type type = Type.GetTypeFromCLSID(new Guid("86780CDE-AE10-48C2-AA18-008A8593819D"));
                 nbRemoteHost = (NBRemoteHost)Activator.CreateInstance(type);
+                nbRemoteHost.UpdateStatus += nbRemoteHost_UpdateStatus;
             }
 
             // An existing profile was presumably tested already, so Test is available at once.
@@ -96,6 +97,39 @@ namespace TalriZa.GlobalOptions
             PreviewKeyDown += new KeyEventHandler(UtilityFunctions.SystemKeyDownEventHandler);
 
             textBoxYourName.Focus();
+        }
+
+        /// <summary>
+        /// Sends a test e-mail with the settings as typed: they are written to the profile, and the
+        /// remote host sends from it. The window waits, disabled, until the host reports the result
+        /// through UpdateStatus; UpdateUI shows it and enables the window again.
+        /// </summary>
+        private void buttonTestEmailSettings_Click(object sender, RoutedEventArgs e)
+        {
+            if (nbRemoteHost == null || !ValidateProfileProperties() || !SaveProfile())
+            {
+                return;
+            }
+
+            try
+            {
+                Window.GetWindow(this).IsEnabled = false;
+                Mouse.OverrideCursor = Cursors.Wait;
+                nbRemoteHost.SetProperty(NB_REMOTE_HOST_PROPERTY_TYPE.NB_REMOTE_HOST_PROPERTY_EMAIL_PROFILE, nbEMailProfile);
+                nbRemoteHost.Execute(NB_REMOTE_HOST_OPERATION_TYPE.NB_REMOTE_HOST_OPERATION_SEND_TEST_EMAIL);
+            }
+            catch (COMException)
+            {
+                UpdateUI(NB_REMOTE_HOST_PROPERTY_TYPE.NB_REMOTE_HOST_PROPERTY_EMAIL_FAILED);
+            }
+        }
+
+        /// <summary>
+        /// The remote host reports from its own thread; the result is shown on the window's.
+        /// </summary>
+        private void nbRemoteHost_UpdateStatus(NB_REMOTE_HOST_PROPERTY_TYPE eType)
+        {
+            Dispatcher.BeginInvoke(new UpdateEmailTestStatusDelegate(UpdateUI), eType);
         }
 
         private void buttonCancel_Click(object sender, RoutedEventArgs e)

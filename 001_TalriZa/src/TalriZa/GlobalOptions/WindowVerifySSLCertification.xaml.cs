@@ -30,6 +30,11 @@ namespace TalriZa.GlobalOptions
             set { this.isAlwaysTrusted = value; }
         }
 
+        /// <summary>
+        /// The certificate the remote host asks about.
+        /// </summary>
+        public NBEngineLib.IOnlineServiceData NBSSLCertData { get; set; }
+
         #endregion
 
         #region Constructors

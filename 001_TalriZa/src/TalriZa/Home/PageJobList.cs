@@ -14,7 +14,7 @@ namespace TalriZa.Home
     using System.Runtime.InteropServices;
     using System.Windows;
     using System.Windows.Controls;
-    using TalriZa.Common.JobType;
+    using CalendarMode = TalriZa.Home.Calendar.CalendarMode;
     using MethodInvoker = System.Windows.Forms.MethodInvoker;
 
     public partial class PageJobList : Page, IDisposable
@@ -487,6 +487,25 @@ namespace TalriZa.Home
         public void LoadToolTips()
         {
             this.toolTipsLoaded = true;
+        }
+
+        /// <summary>
+        /// Shows the current view; from now on a change of the history type reloads the jobs.
+        /// </summary>
+        private void pageJobList_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (!this.toolTipsLoaded)
+            {
+                this.LoadToolTips();
+            }
+
+            this.isAlreadyUpdated = true;
+            this.ChangeView(true);
+        }
+
+        private void pageJobList_Unloaded(object sender, RoutedEventArgs e)
+        {
+            this.isAlreadyUpdated = false;
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using System.Windows;
 using NBBridgeLib;
 using System.IO;
 using TalriZa.Common;
+using TalriZa.Common.Converters;
 using System.Windows.Forms;
 
 namespace TalriZa.Home
@@ -108,7 +109,7 @@ namespace TalriZa.Home
     /// <summary>
     /// wrapper class around engine IJobData
     /// </summary>
-    public class UIJobData : IDisposable, INotifyPropertyChanged
+    public partial class UIJobData : IDisposable, INotifyPropertyChanged
     {
         #region Enums
 
@@ -615,6 +616,13 @@ namespace TalriZa.Home
                 bool jobEnabled = (bool)(jobData.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_IS_ENABLED));
                 retVal = jobEnabled ? EnableState.Enabled : EnableState.Disabled;
                 return retVal;
+            }
+            // Only the wrapped data changes; the scheduled task is switched by ToggleStatus.
+            set
+            {
+                jobData.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_IS_ENABLED, value == EnableState.Enabled);
+                this.NotifyPropertyChanged("JobEnableState");
+                this.NotifyPropertyChanged("CurrentJobState");
             }
         }
 

@@ -693,11 +693,11 @@ namespace TalriZa.Home
 
             if (NBBackupType.NBBACKUP_BACKUPNOW == nbBt)
             {
-                strRunningName = App.NBEngine.LoadString(TalriZa.Common.ENLanguageItem.IDS_UPDATE_STATUS_SCHEDULED_BACKUP_NOW); 
+                strRunningName = UtilityFunctions.LoadString("IDS_UPDATE_STATUS_SCHEDULED_BACKUP_NOW"); 
             }
             else if (NBBackupType.NBBACKUP_ALL == nbBt && jobTp == JobType.JOB_TP_MIRROR)
             {
-                strRunningName = App.NBEngine.LoadString(TalriZa.Common.ENLanguageItem.IDS_DT_APPTITLE);
+                strRunningName = UtilityFunctions.LoadString("IDS_DT_APPTITLE");
             }
 
             // Returns an empty string for any other type pair, which callers only reach after

@@ -12,5 +12,32 @@ namespace TalriZa.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool EnableSubscriptionLimitation {
+            get {
+                return ((bool)(this["EnableSubscriptionLimitation"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/")]
+        public string CloudWebUrl {
+            get {
+                return ((string)(this["CloudWebUrl"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/")]
+        public string CloudServiceUrl {
+            get {
+                return ((string)(this["CloudServiceUrl"]));
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using TalriZa.Models;
+using TalriZa.Home;
 using ZennoRo;
 
 namespace TalriZa.Restore

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -12,13 +13,12 @@ using NBEngineLib;
 using NBBridgeLib;
 
 using TalriZa.Common;
-using TalriZa.AutoBackup;
 using System.ComponentModel;
 using TalriZa.Wizard;
 using TalriZa.FilesExplorer;
+using TalriZa.Restore.Models;
 using System.Runtime.InteropServices;
 using System.Windows.Automation.Peers;
-using TalriZa.ForceReboot;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
 
@@ -50,8 +50,8 @@ namespace TalriZa.Restore
         private Button buttonFilesView;
 
         Dictionary<WizardButtonType, WizardButtonInfo> buttons = new Dictionary<WizardButtonType, WizardButtonInfo>();
-        private List<string> selectedRestorePaths = new List<string>();
-        private WizardButtonInfo nextButton = new WizardButtonInfo { IsEnabled = true, Text = App.NBEngine.LoadString(Strings.IDS_NEXT_OPTN) };
+        private Collection<string> selectedRestorePaths = new Collection<string>();
+        private WizardButtonInfo nextButton = new WizardButtonInfo { IsEnabled = true, Text = UtilityFunctions.LoadString("IDS_NEXT_OPTN") };
 
         #endregion
 
@@ -384,12 +384,12 @@ namespace TalriZa.Restore
         }
         public string StepOverview
         {
-            get { return App.NBEngine.LoadString(Strings.IDS_RESTORE_WIZ_SOURCE_SELECTION_OVERVIEW); }
+            get { return UtilityFunctions.LoadString("IDS_RESTORE_WIZ_SOURCE_SELECTION_OVERVIEW"); }
         }
 
         public string StepDescription
         {
-            get { return App.NBEngine.LoadString(Strings.IDS_RESTORE_WIZ_SOURCE_SELECTION_DESCRIPTION); }
+            get { return UtilityFunctions.LoadString("IDS_RESTORE_WIZ_SOURCE_SELECTION_DESCRIPTION"); }
         }
 
         public WizardPage NextPageID
@@ -514,7 +514,7 @@ namespace TalriZa.Restore
                         selectedRestorePaths = this.userControlSourceSelection.GetSelectedPaths();
                         if (selectedRestorePaths.Count == 0)
                         {
-                            errorMessage = App.NBEngine.LoadString(Strings.IDS_RESTORE_EXPLORER_VALIDATE_ERR);
+                            errorMessage = UtilityFunctions.LoadString("IDS_RESTORE_EXPLORER_VALIDATE_ERR");
                             bSuccess = false;
                         }
                     }
@@ -529,7 +529,7 @@ namespace TalriZa.Restore
                 }
                 else
                 {
-                    errorMessage = App.NBEngine.LoadString(Strings.IDS_RESTORE_FILTER_VALIDATE_ERR);                // No item selected in file filter tree view
+                    errorMessage = UtilityFunctions.LoadString("IDS_RESTORE_FILTER_VALIDATE_ERR");                // No item selected in file filter tree view
                     bSuccess = false;
                 }
 
@@ -730,7 +730,7 @@ namespace TalriZa.Restore
             {
                 if (isOnlineSync == false)
                 {
-                    string desc = App.NBEngine.LoadString(Strings.IDS_ONLINE_WAIT_WINDOW_RESTORE);
+                    string desc = UtilityFunctions.LoadString("IDS_ONLINE_WAIT_WINDOW_RESTORE");
                     ShowWaitWindow(true, desc, true);
                     isProcessAborted = false;
 
@@ -805,7 +805,7 @@ namespace TalriZa.Restore
             {
                 System.Windows.Application.Current.MainWindow.Focus();
                 string caption = App.AppTitle;
-                string errorMessage = App.NBEngine.LoadString(Strings.IDS_RESTORE_ONLINE_PROCESS_FAILED_MSG);
+                string errorMessage = UtilityFunctions.LoadString("IDS_RESTORE_ONLINE_PROCESS_FAILED_MSG");
 
                 if (!string.IsNullOrEmpty(caption) && !string.IsNullOrEmpty(errorMessage))
                 {

@@ -12,7 +12,6 @@ using TalriZa.Wizard;
 using System.Diagnostics;
 using TalriZa.Common;
 using System.ComponentModel;
-using TalriZa.Common.UserControlTargets;
 
 namespace TalriZa.Restore
 {

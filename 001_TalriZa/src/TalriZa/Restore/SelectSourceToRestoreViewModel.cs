@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Windows.Threading;
 using System.Windows;
 using TalriZa.Models;
+using TalriZa.Home;
 using TalriZa.Models.Restore;
 using System.Collections.Generic;
 using System.Windows.Navigation;
@@ -17,9 +18,7 @@ using NBEngineLib;
 using TalriZa.Common;
 using Ellemex.TalriZa.Threads;
 using ZennoRo;
-using TalriZa.Auto.OnlineAu;
 using TalriZa.ViewModels;
-using TalriZa.ViewModels.DataManager;
 using Ellemex.TalriZa.Models;
 using TalriZa.Wrapper.NBBridge;
 using TalriZa.Wizard;
@@ -694,7 +693,7 @@ namespace TalriZa.Restore
 
         #region Implement ISubPageContentExplorerViewModel
 
-        public TalriZa.Models.UIJobData LoadedBackupData
+        public TalriZa.Home.UIJobData LoadedBackupData
         {
             get
             {
@@ -1500,7 +1499,7 @@ namespace TalriZa.Restore
         private TalriZaResult _asyncResult_Synchronize;
         private bool _isFilesExplorerDataNull;
 
-        private TalriZa.Models.UIJobData _loadedBackupData;
+        private TalriZa.Home.UIJobData _loadedBackupData;
 
         private IUserControlFilesExplorer _filesExplorer;
         private ObservableCollection<UIJobData> _timeLineItems;

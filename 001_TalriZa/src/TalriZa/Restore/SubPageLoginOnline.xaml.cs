@@ -14,6 +14,14 @@ namespace TalriZa.Restore
             InitializeComponent();
         }
 
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ISubPageLoginOnlineViewModel iSubPageLoginOnlineViewModel = DataContext as ISubPageLoginOnlineViewModel;
+            if (iSubPageLoginOnlineViewModel != null)
+            {
+                iSubPageLoginOnlineViewModel.OnlinePassword = passwordBox.Password;
+            }
+        }
 
         private void PasswordBox_KeyDown(object sender, KeyEventArgs e)
         {

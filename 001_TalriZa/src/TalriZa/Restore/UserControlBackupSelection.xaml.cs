@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 
 using Microsoft.WindowsAPICodePack;
 using Microsoft.WindowsAPICodePack.Shell;
+using TalriZa.Restore.Models;
 
 namespace TalriZa.Restore
 {
@@ -1188,6 +1189,71 @@ namespace TalriZa.Restore
             }
             catch (Exception)
             {
+            }
+        }
+
+        /// <summary>
+        /// Opens the backup file into the wizard's job data (its tree too when bReadTree is set)
+        /// while the main window is disabled. On success a browsed backup joins the list and the
+        /// selected one is shown; on failure the tree is emptied and the caller tells the user.
+        /// </summary>
+        public NBEngineLib.NB_ERROR_CODE OpenBackup(string activeFilePath, bool bReadTree)
+        {
+            NBEngineLib.NB_ERROR_CODE eResult = NBEngineLib.NB_ERROR_CODE.EC_FAILED;
+            IsOpenBackupThread = true;
+            try
+            {
+                PreOpenBackup();
+                NBEngineLib.READ_DATA_TYPES eReadType = NBEngineLib.READ_DATA_TYPES.RD_DEFAULT;
+                eReadType |= NBEngineLib.READ_DATA_TYPES.RD_OPEN_BACKUP_FOR_RESTORE;
+                eReadType |= NBEngineLib.READ_DATA_TYPES.RD_NOT_CHANGE_VERSION;
+                if (bReadTree)
+                {
+                    eReadType |= NBEngineLib.READ_DATA_TYPES.RD_READ_BACKUP_TREE;
+                }
+                eResult = wizardHost.Data.Load(eReadType, activeFilePath, false, false);
+            }
+            catch (COMException)
+            {
+                eResult = NBEngineLib.NB_ERROR_CODE.EC_FAILED;
+            }
+            finally
+            {
+                IsOpenBackupThread = false;
+            }
+            PostOpenBackup(eResult);
+            return eResult;
+        }
+
+        private void PreOpenBackup()
+        {
+            if (DisableMainWindow != null)
+            {
+                DisableMainWindow(true, TalriZa.Common.UtilityFunctions.LoadString("IDS_LOADING_BACKUP_INPROGRESS"), false);
+            }
+        }
+
+        private void PostOpenBackup(NBEngineLib.NB_ERROR_CODE eResult)
+        {
+            if (DisableMainWindow != null)
+            {
+                DisableMainWindow(false, string.Empty, false);
+            }
+            if (eResult != NBEngineLib.NB_ERROR_CODE.EC_SUCCESS)
+            {
+                if (ClearExplorerTree != null)
+                {
+                    ClearExplorerTree();
+                }
+                return;
+            }
+            if (isBackupBrowsed)
+            {
+                AddBrowsedBackupItem();
+            }
+            else
+            {
+                LoadBackupInfo(listBoxExpanders.SelectedItem as BackupInfo);
             }
         }
 

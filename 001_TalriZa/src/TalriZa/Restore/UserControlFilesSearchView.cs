@@ -11,6 +11,7 @@ using System.Windows.Markup;
 using TalriZa;
 using TalriZa.Common;
 using TalriZa.FilesExplorer;
+using TalriZa.Restore.Models;
 using TalriZa.Wizard;
 using NBEngineLib;
 

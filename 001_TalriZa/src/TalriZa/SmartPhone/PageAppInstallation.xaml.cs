@@ -29,7 +29,7 @@ namespace TalriZa.SmartPhone
         /// <summary>
         /// Information on the current step.
         /// </summary>
-        readonly NavigationStep _stepMySelf = new NavigationStep();
+        readonly NavigationStep _stepMySelf = new NavigationStep("TalriZa.SmartPhone.PageAppInstallation");
 
         public PageAppInstallation()
         {
@@ -68,14 +68,14 @@ namespace TalriZa.SmartPhone
         /// <summary>
         /// The next page is this page itself.
         /// </summary>
-        public TalriZa.Wizard.WizardPage NextPageID
+        public NBEngineLib.WizardPage NextPageID
         {
             get { return this.CurrentPageId; }
         }
 
-        public TalriZa.Wizard.WizardPage CurrentPageId
+        public NBEngineLib.WizardPage CurrentPageId
         {
-            get { return WizardPage.SmartPhone_APP_Installation; }
+            get { return NBEngineLib.WizardPage.SmartPhone_APP_Installation; }
         }
 
         public bool SetFocus { get; set; }

@@ -83,12 +83,12 @@ namespace TalriZa.SmartPhone
                 if (!IsDataLoaded)
                 {
                     stepController.Preprocessor(_stepMySelf);
-                    stepController.LoadData(true, _stepMySelf);
+                    stepController.LoadData(true, _stepMySelf, null);
                     IsDataLoaded = true;
                 }
                 else
                 {
-                    stepController.LoadData(false, _stepMySelf);
+                    stepController.LoadData(false, _stepMySelf, null);
                 }
             }
 
@@ -98,7 +98,7 @@ namespace TalriZa.SmartPhone
         public bool ValidateData()
         {
             var stepController = this.DataContext as INavigationStepController;
-            var res = (ResultCode)(stepController != null ? stepController.LeaveTo(_stepMySelf) : ResultCode.OK);
+            var res = (ResultCode)(stepController != null ? stepController.LeaveTo(_stepMySelf, null) : ResultCode.OK);
             return res == ResultCode.OK;
         }
 

@@ -11,6 +11,7 @@ using TalriZa;
 using TalriZa.Common;
 using TalriZa.Commands;
 using TalriZa.Models;
+using TalriZa.Home;
 using TalriZa.Wrapper.NBBridge;
 using TalriZa.ViewModels;
 

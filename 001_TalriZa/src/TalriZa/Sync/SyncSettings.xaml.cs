@@ -4,14 +4,10 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using TalriZa.Models;
-using TalriZa.Navigation;
 using TalriZa.Wizard;
 using Ellemex.TalriZa.Navigation;
 using NBEngineLib;
 using TalriZa.Common;
-using TalriZa.Common.Controls;
-using TalriZa.SmartPhone;
-using Ellemex.TalriZa.SettingsDlgModels;
 
 namespace TalriZa.Sync
 {
@@ -175,12 +171,12 @@ namespace TalriZa.Sync
             if (!IsDataLoaded)
             {
                 _stepMySelf.UserData = this.WizardHost.UserData;
-                navCtrl.LoadData(true, _stepMySelf);
+                navCtrl.LoadData(true, _stepMySelf, null);
                 IsDataLoaded = true;
             }
             else
             {
-                navCtrl.LoadData(false, _stepMySelf);
+                navCtrl.LoadData(false, _stepMySelf, null);
             }
             return true;
         }
@@ -194,7 +190,7 @@ namespace TalriZa.Sync
             if (navCtrl == null)
                 throw new ArgumentNullException("Please use the correct DataContext,  must implement interface INavigationStepController.");
 
-            ResultCode resCode = navCtrl.LeaveTo(_stepMySelf);
+            ResultCode resCode = navCtrl.LeaveTo(_stepMySelf, null);
             return (resCode == ResultCode.OK);
         }
 

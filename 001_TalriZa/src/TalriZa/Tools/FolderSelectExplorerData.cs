@@ -95,6 +95,55 @@ namespace TalriZa.Tools
             return retList;
         }
 
+        /// <summary>
+        /// The folder picker lists folders only.
+        /// </summary>
+        public override IEnumerable<FileExplorerData> EnumerateFileSystemEntries(bool bExcludeWithDefaultFilters = false)
+        {
+            return EnumerateDirectories(string.Empty);
+        }
+
+        public override IEnumerable<FileExplorerData> EnumerateFiles(string filter)
+        {
+            return Enumerable.Empty<FileExplorerData>();
+        }
+
+        public override IEnumerable<FileExplorerData> EnumerateDirectories(string filter)
+        {
+            IEnumerable<string> targetCollection = GetDataCollectionFromDirectory();
+            if (targetCollection == null)
+            {
+                return null;
+            }
+
+            return targetCollection.Where(o => CommonProvider.IsNullOrEmpty(filter) || CommonProvider.IsContains(Path.GetFileName(o), filter))
+                                   .Select(o => GetDataFromPath(o))
+                                   .Where(o => o != null)
+                                   .Cast<FileExplorerData>();
+        }
+
+        public override void LoadIcon()
+        {
+            if (this.Icon != null)
+            {
+                return;
+            }
+
+            string typeName;
+            this.Icon = CommonProvider.LoadFileInfo(this.FullPath, out typeName);
+            this.FileType = typeName;
+        }
+
+        public override FileExplorerData InsertFromPath(string path)
+        {
+            return GetDataFromPath(path);
+        }
+
+        public override FileExplorerData InsertFromShell(DataSourceShell shell)
+        {
+            return GetDataFromShellForTree(shell);
+        }
+
         public override string ToString()
         {
             return string.Format( "FolderSelectExplorerData:{0}", this.FullPath );

@@ -86,12 +86,12 @@ namespace TalriZa.Upgrade
                 if (!IsDataLoaded)
                 {
                     stepController.Preprocessor(_stepMySelf);
-                    stepController.LoadData(true, _stepMySelf);
+                    stepController.LoadData(true, _stepMySelf, null);
                     IsDataLoaded = true;
                 }
                 else
                 {
-                    stepController.LoadData(false, _stepMySelf);
+                    stepController.LoadData(false, _stepMySelf, null);
                 }
             }
 
@@ -102,7 +102,7 @@ namespace TalriZa.Upgrade
         {
             var stepController = this.DataContext as INavigationStepController;
             // Without a step controller, leaving the page is allowed.
-            var res = (ResultCode)(stepController != null ? stepController.LeaveTo(_stepMySelf) : ResultCode.OK);
+            var res = (ResultCode)(stepController != null ? stepController.LeaveTo(_stepMySelf, null) : ResultCode.OK);
             return res == ResultCode.OK;
         }
 

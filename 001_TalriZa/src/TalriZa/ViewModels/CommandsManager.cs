@@ -30,7 +30,7 @@ namespace TalriZa.ViewModels
     /// the licence upgrade dialog and job deletion. It registers itself with the shared mediator so
     /// that OnCheckBoxClick can receive check box messages.
     /// </summary>
-    public class CommandsManager : ViewModelBase
+    public partial class CommandsManager : ViewModelBase
     {
         Mediator mediatorMessaging;
 

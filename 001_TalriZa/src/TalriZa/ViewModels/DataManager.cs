@@ -8,7 +8,7 @@ namespace TalriZa.ViewModels
     using System.Runtime.InteropServices;
     using TalriZa.Common;
     using TalriZa.Restore.Models;
-    using UIJD = TalriZa.Models.UIJobData;
+    using UIJD = TalriZa.Home.UIJobData;
 
     /// <summary>
     /// This holds the application-wide job and backup lists stored in DataCenter. It also keeps a

@@ -512,6 +512,7 @@ namespace TalriZa.ViewModels
 
         private void OnUserAgreement()
         {
+            DataManager.DataManagerInstance.MainCommandsManager.StartProcessCommand.Execute(CloudHelper.GetShortenerUrl(CloudHelper.ShortenerUrlKeyword.terms, false, true));
         }
         
         private void OnForGetPassword()
@@ -532,6 +533,7 @@ namespace TalriZa.ViewModels
 
         private void OnOpenWebPortal()
         {
+            DataManager.DataManagerInstance.MainCommandsManager.StartProcessCommand.Execute(CloudHelper.GetShortenerUrl(CloudHelper.ShortenerUrlKeyword.webclient, true, false));
         }
 
         private void OnSignOut()
@@ -553,6 +555,7 @@ namespace TalriZa.ViewModels
 
         private void OnUpgrade()
         {
+            DataManager.DataManagerInstance.MainCommandsManager.StartProcessCommand.Execute(CloudHelper.GetShortenerUrl(CloudHelper.ShortenerUrlKeyword.upgrade, true, true));
         }
         #endregion
     }

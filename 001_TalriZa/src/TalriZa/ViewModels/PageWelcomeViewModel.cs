@@ -1714,7 +1714,7 @@ namespace TalriZa.ViewModels
                 lJobTimeLeft = _lJobMissedLeftTime;
                 // This is posted to the dispatcher because it runs on a System.Timers thread. A
                 // DispatcherTimer created there would tick on a dispatcher that never runs.
-                this.Dispatcher.BeginInvoke(new Action(() => { StartJobMissedCountDownTimer(); }));
+                _owner.Dispatcher.BeginInvoke(new Action(() => { StartJobMissedCountDownTimer(); }));
                 // The per-second countdown is stopped, not disposed, so it does not re-enter this
                 // branch and start another grace timer every second. DisposeCountDownTimer
                 // disposes it later.

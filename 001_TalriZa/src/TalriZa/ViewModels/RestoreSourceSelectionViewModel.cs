@@ -14,12 +14,14 @@ using TalriZa.Commands;
 using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
 using TalriZa.Models;
+using TalriZa.Home;
 using TalriZa.Messaging;
 using System.IO;
 using TalriZa.Common;
 using TalriZa.GlobalOptions; 
 using TalriZa.Common.Controls;
 using TalriZa.AutoBackup;
+using OnlineAutoBackupUtility = TalriZa.AutoBackup.OnlineAutoBackupUtility;
 using System.Management;
 using System.Runtime.InteropServices.ComTypes;
 using Microsoft.WindowsAPICodePack.Dialogs;
@@ -289,6 +291,14 @@ namespace TalriZa.ViewModels
         {
             get;
             private set;
+        }
+        /// <summary>
+        /// The dispatcher of the application's UI thread, where the open-backup threads hand
+        /// their work back.
+        /// </summary>
+        private Dispatcher Dispatcher
+        {
+            get { return Application.Current.Dispatcher; }
         }
         // Is thread running
         public bool IsOpenBackupThread { get; set; }
@@ -1671,6 +1681,106 @@ namespace TalriZa.ViewModels
               , (object[])new object[] { param.ActiveFilePath, param.IsReadTree });
             }
             
+        }
+
+        /// <summary>
+        /// Opens the backup file into the wizard's job data (its tree too when bReadTree is set)
+        /// and shows it: a browsed backup joins the list, a chosen one fills the views. Runs on the
+        /// UI thread for an open-backup thread and lets the next one pass when done.
+        /// </summary>
+        private NB_ERROR_CODE OpenBackup(string activeFilePath, bool bReadTree)
+        {
+            NB_ERROR_CODE eResult = NB_ERROR_CODE.EC_FAILED;
+            try
+            {
+                PreOpenBackup();
+                READ_DATA_TYPES eReadType = READ_DATA_TYPES.RD_DEFAULT;
+                eReadType |= READ_DATA_TYPES.RD_OPEN_BACKUP_FOR_RESTORE;
+                eReadType |= READ_DATA_TYPES.RD_NOT_CHANGE_VERSION;
+                if (bReadTree)
+                {
+                    eReadType |= READ_DATA_TYPES.RD_READ_BACKUP_TREE;
+                }
+                eResult = wizardHost.Data.Load(eReadType, activeFilePath, false, false);
+                PostOpenBackup(eResult);
+            }
+            catch (COMException)
+            {
+                eResult = NB_ERROR_CODE.EC_FAILED;
+                ShowWaitWindow(false, string.Empty, false);
+            }
+            finally
+            {
+                IsOpenBackupThread = false;
+                if (_owner != null)
+                {
+                    _owner.IsEnabled = true;
+                }
+                waitForCompletion.Set();
+            }
+            return eResult;
+        }
+
+        /// <summary>
+        /// The wait window of the open; its cancel aborts the engine's read.
+        /// </summary>
+        private void PreOpenBackup()
+        {
+            isOpenBackupProcessAborted = false;
+            ShowWaitWindow(true, UtilityFunctions.LoadString("IDS_LOADING_BACKUP_INPROGRESS"), false);
+            if (_waitWindow != null)
+            {
+                _waitWindow.CancelButtonVisible = true;
+                _waitWindow.StopRunningTask += new WindowWait.StopRunningTaskDelegate(_waitWindow_StopRunningTask);
+            }
+        }
+
+        /// <summary>
+        /// A failed or cancelled open empties the views; a browsed backup is added to the list
+        /// (AddBrowsedBackupItem); otherwise the info panel and the views show the opened backup,
+        /// and a drive backup chosen for file extraction has its files created first.
+        /// </summary>
+        private void PostOpenBackup(NB_ERROR_CODE eResult)
+        {
+            if (_waitWindow != null)
+            {
+                _waitWindow.StopRunningTask -= new WindowWait.StopRunningTaskDelegate(_waitWindow_StopRunningTask);
+            }
+            ShowWaitWindow(false, string.Empty, false);
+
+            if (eResult != NB_ERROR_CODE.EC_SUCCESS || isOpenBackupProcessAborted)
+            {
+                _isBackupBrowsed = false;
+                if (ClearExplorerTree != null)
+                {
+                    ClearExplorerTree();
+                }
+                if (!isOpenBackupProcessAborted)
+                {
+                    PopupFailedInformation(App.AppTitle, App.NBEngine.LoadString(UtilityFunctions.GetErrorDescription(eResult)));
+                }
+                return;
+            }
+
+            if (_isBackupBrowsed)
+            {
+                AddBrowsedBackupItem();
+                return;
+            }
+
+            BackupInfo backupInfo = new BackupInfo();
+            IJobData jobData = wizardHost.Data;
+            FillBackupInfo(ref jobData, ref backupInfo);
+            wizardHost.UserControlInfoPanel.Info.UpdateBackupInformation(backupInfo);
+            wizardHost.UserControlInfoPanel.Info.IsRestoreSourceVisible = Visibility.Visible;
+            if (CreateFilesFromDriveBackup != null)
+            {
+                CreateFileFromDrive(backupInfo);
+            }
+            else
+            {
+                UpdateViewInformation(backupInfo);
+            }
         }
 
         /// <summary>

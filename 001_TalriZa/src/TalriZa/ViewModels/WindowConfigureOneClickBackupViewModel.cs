@@ -143,13 +143,14 @@ namespace TalriZa.ViewModels
         }
 
         /// <summary>
-        /// The window stays open while the interval is invalid, so the user can correct it.
+        /// The window stays open while the interval is invalid, so the user can correct it. A
+        /// valid interval ends the dialog with a true result, which the window applies.
         /// </summary>
         private void OnOK(object parameter)
         {
             if (CanSaveData())
             {
-                this._owner.Close();
+                this._owner.DialogResult = true;
             }
         }
         

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using TalriZa.Models;
+using TalriZa.Home;
 
 namespace TalriZa.ViewModels
 {

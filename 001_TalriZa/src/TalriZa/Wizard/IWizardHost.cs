@@ -18,7 +18,7 @@ namespace TalriZa.Wizard
         /// <summary>
         /// The job the wizard creates or edits.
         /// </summary>
-        IJobData Data { get; }
+        IJobData Data { get; set; }
 
         WizardType WizardType { get; set; }
 
@@ -27,6 +27,11 @@ namespace TalriZa.Wizard
         WizardOptions Options { get; set; }
 
         ExtraWizardData ExtraData { get; }
+
+        /// <summary>
+        /// The job as the navigation-step view models of the pages share it (a UIJobData).
+        /// </summary>
+        object UserData { get; set; }
 
         IPreferences Preferences { get; }
 

@@ -1,4 +1,4 @@
-using TalriZa.Models;
+using TalriZa.Home;
 
 namespace TalriZa.Wizard
 {

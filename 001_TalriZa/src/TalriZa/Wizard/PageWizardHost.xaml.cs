@@ -23,6 +23,7 @@ using NBBridgeLib;
 using NBEngineLib;
 using Ellemex.Framework.Wpf;
 using Application = System.Windows.Application;
+using PageFileSourceSelection = TalriZa.Backup.PageFileSourceSelection;
 
 namespace TalriZa.Wizard
 {
@@ -367,7 +368,7 @@ namespace TalriZa.Wizard
                     CurrentPage.SaveData(true);
                     // With no next page the host goes to the home page instead of navigating. The
                     // three smart backup pages stay added.
-                    if (CurrentPage.NextPageID == WizardPage.WizardPage_None)
+                    if (CurrentPage.NextPageID == WizardPage.WizardPageNone)
                     {
                         if (navigateToHomePage != null)
                         {
@@ -438,7 +439,7 @@ namespace TalriZa.Wizard
                 if (CurrentPage.ValidateData())
                 {
                     CurrentPage.SaveData(true);
-                    if (CurrentPage.NextPageID == WizardPage.WizardPage_None)
+                    if (CurrentPage.NextPageID == WizardPage.WizardPageNone)
                     {
                         framePages.Navigate(new PageDoNext());
                     }
@@ -582,6 +583,11 @@ namespace TalriZa.Wizard
         public AutoBackupType AutoBackupType { get; set; }
 
         /// <summary>
+        /// The job as the navigation-step view models of the pages share it (a UIJobData).
+        /// </summary>
+        public object UserData { get; set; }
+
+        /// <summary>
         /// get the user control of information panel.
         /// </summary>
         public UserControlInfoBar UserControlInfoPanel
@@ -698,7 +704,7 @@ namespace TalriZa.Wizard
                         // This check comes after SaveData, so the current page's data is kept even
                         // when the move ends the wizard. No page is loaded; the caller reads
                         // GoToMainPage instead.
-                        if (navigatedPage == WizardPage.WizardPage_None)
+                        if (navigatedPage == WizardPage.WizardPageNone)
                         {
                             GoToMainPage = true;
                             return isSuccess;
@@ -829,7 +835,7 @@ namespace TalriZa.Wizard
                 // A local auto backup can only be turned off from a page with no next page. Pages
                 // are disposed only when the turn-off succeeded, and GoToMainPage carries that
                 // result back to the caller.
-                if (this.AutoBackupType == AutoBackupType.LocalBackup && CurrentPage.NextPageID == WizardPage.WizardPage_None)
+                if (this.AutoBackupType == AutoBackupType.LocalBackup && CurrentPage.NextPageID == WizardPage.WizardPageNone)
                 {
                     GoToMainPage = CreateSmartBackupTurnOffTaskDialog();
                     if (GoToMainPage)
@@ -1725,10 +1731,16 @@ namespace TalriZa.Wizard
                 currentPage = pages[WizardPage.CreateStandaloneSyncClient_TargetSelection];
                 textBlockTitle.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_CREATE_STANDALONE_SYNC_CLIENT);
             }
+            else if (WizardType == WizardType.VerifyBackup)
+            {
+                pages.Add(WizardPage.Verify_Backup_SourceSelection, new PageVerifyBackup { WizardHost = this });
+                currentPage = pages[WizardPage.Verify_Backup_SourceSelection];
+                textBlockTitle.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_VERIFY_BACKUP);
+            }
             else if (WizardType == WizardType.Sync_CreateNew)
             {
                 pages.Add(WizardPage.CreateSync_FolderSelection, new PageFoldersSelection { WizardHost = this });
-                pages.Add(WizardPage.CreateSync_Configurations, new PageConfigurations { WizardHost = this });
+                pages.Add(WizardPage.CreateSync_Configurations, new SyncSettings { WizardHost = this });
                 currentPage = pages[WizardPage.CreateSync_FolderSelection];
                 textBlockTitle.Text = UtilityFunctions.LoadString("IDS_NEW_DATA_SYNCHRONIZATION");
             }
@@ -1880,7 +1892,7 @@ namespace TalriZa.Wizard
         public void LoadSelectedPage(WizardPage ePageId, bool isSideButton)
         {
             // WizardPage_None is ignored here; NavigatePage handles it before calling this method.
-            if (ePageId == WizardPage.WizardPage_None)
+            if (ePageId == WizardPage.WizardPageNone)
             {
                 return;
             }
@@ -1897,7 +1909,7 @@ namespace TalriZa.Wizard
                 framePages.Navigate(newPage as Page);
             }
         }
-        public NavigationStatusChanged UpdateNavigationStatus { get; set; }
+        public Delegates.NavigationStatusChanged UpdateNavigationStatus { get; set; }
         #region Local Methods
         private void DeleteJobFile(string jobFileName)
         {

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using TalriZa.Common;
+using NBEngineLib;
 
 namespace TalriZa.Wizard
 {

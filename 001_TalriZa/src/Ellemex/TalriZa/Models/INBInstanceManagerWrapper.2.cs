@@ -1,8 +1,5 @@
 namespace Ellemex.TalriZa.Models
 {
-    public delegate void JobStatusChangedEventHandler(object sender, JobStatusChangedEventArgs e);
-    public delegate void JobProgressChangedEventHandler(object sender, JobProgressChangedEventArgs e);
-    public delegate void ShowDialogEventHandler(object sender, ShowDialogEventArgs e);
     public interface INBInstanceManagerWrapper
     {
         event JobStatusChangedEventHandler JobStatusChanged;

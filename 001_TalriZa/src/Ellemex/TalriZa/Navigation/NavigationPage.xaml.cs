@@ -6,14 +6,12 @@ using System.Windows.Interop;
 using TalriZa.Commands;
 using TalriZa.Common;
 using TalriZa.Models;
-using TalriZa.Navigation;
 using TalriZa.ViewModels;
 using TalriZa.Wrapper.NBBridge;
 using NBEngineLib;
 
 using Ellemex.TalriZa.Navigation;
 
-using MenuItem = TalriZa.Navigation.MenuItem;
 using Path = System.Windows.Shapes.Path;
 using Keys = System.Windows.Forms.Keys;
 

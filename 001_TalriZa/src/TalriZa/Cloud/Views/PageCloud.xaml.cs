@@ -27,6 +27,18 @@ namespace TalriZa.Cloud.Views
         }
 
         /// <summary>
+        /// A password box's password cannot be bound, so each change goes to the view model.
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var vm = this.DataContext as PageCloudViewModel;
+            if (vm != null)
+            {
+                vm.Password = ((PasswordBox)sender).Password;
+            }
+        }
+
+        /// <summary>
         /// Catches the return key in order to signup or login.
         /// IsSignUpPage determines whether the current page is login or signup. 
         /// If IsSignUpPage=true then it's signup page, it will call regsiter command.

@@ -15,7 +15,7 @@ namespace TalriZa.Common.Converters
             var data = value as JobOverviewData;
 
             return data.Name + " " + (data.IsScheduledTask
-                                          ? DateToStringConverter.Parse(data.NextRun)
+                                          ? JobDateTimeConverter.Parse(data.NextRun)
                                           : data.LastExecutedTimeString);
         }
 

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows.Data;
 using NBEngineLib;
 using TalriZa.Models;
+using TalriZa.Home;
 
 namespace TalriZa.Common.Converters
 {

@@ -663,8 +663,8 @@ namespace TalriZa.GlobalOptions.ViewModels
                         object propertyValue = oldFilterProfile.GetProperty(NBEngineLib.NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_INCLUDED);
 
                         // Convert.ToBoolean treats any non-zero number as true, which opens the
-                        // filter as IncludeFile.
-                        windowNewFileFilters.NewFileFiltersViewModel.SelectedCriteria = Convert.ToBoolean(propertyValue) ? FilterCriteriaListBoxItem.IncludeFile : FilterCriteriaListBoxItem.ExcludeFile;
+                        // filter as IncludeFileType.
+                        windowNewFileFilters.NewFileFiltersViewModel.SelectedCriteria = Convert.ToBoolean(propertyValue) ? FilterCriteriaListBoxItem.IncludeFileType : FilterCriteriaListBoxItem.ExcludeFileType;
 
                         Array arrFileExtension = (Array)oldFilterProfile.GetProperty(NBEngineLib.NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_EXTENSION_LIST);
                         // Each element is cast to string. An element of another type throws
@@ -717,8 +717,8 @@ namespace TalriZa.GlobalOptions.ViewModels
                                         DateTime tmpToDate = new DateTime(toYear, toMonth, toDay);
 
                                         // A range whose from and to days are the same opens as
-                                        // ExactDate. Only the date part is compared.
-                                        windowNewFileFilters.NewFileFiltersViewModel.DateTimeFilterData.Type = tmpFromDate.Date.Equals(tmpToDate.Date) ? DateTimeFilterType.ExactDate : DateTimeFilterType.DateRange;
+                                        // SpecialDate. Only the date part is compared.
+                                        windowNewFileFilters.NewFileFiltersViewModel.DateTimeFilterData.Type = tmpFromDate.Date.Equals(tmpToDate.Date) ? DateTimeFilterType.SpecialDate : DateTimeFilterType.Timeframe;
                                         windowNewFileFilters.NewFileFiltersViewModel.DateTimeFilterData.StartDate = tmpFromDate;
                                         windowNewFileFilters.NewFileFiltersViewModel.DateTimeFilterData.EndDate = tmpToDate;
                                     }
@@ -745,9 +745,9 @@ namespace TalriZa.GlobalOptions.ViewModels
                     case NBEngineLib.FILTER_TYPE.eFilterSize:
                         Int32 fileSizeType = (int)oldFilterProfile.GetProperty(NBEngineLib.NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_SIZEFILTERTYPE);
                         object minMaxSize = oldFilterProfile.GetProperty(NBEngineLib.NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_SZFILTERSIZE);
-                        // A size filter type of 1 opens as LargerThan, and every other value opens
-                        // as SmallerThan.
-                        windowNewFileFilters.NewFileFiltersViewModel.SelectedCriteria = fileSizeType == 1 ? FilterCriteriaListBoxItem.LargerThanFileSize : FilterCriteriaListBoxItem.SmallerThanFileSize;
+                        // A size filter type of 1 is a maximum size, as FilterData writes it; every
+                        // other value opens as the minimum size.
+                        windowNewFileFilters.NewFileFiltersViewModel.SelectedCriteria = fileSizeType == 1 ? FilterCriteriaListBoxItem.IncludeMaxFileSize : FilterCriteriaListBoxItem.IncludeMinFileSize;
                         // Convert.ToInt32 throws OverflowException when the stored size does not
                         // fit in an int. The general catch then ends the edit.
                         windowNewFileFilters.NewFileFiltersViewModel.MinMaxSize = Convert.ToInt32(minMaxSize);
@@ -761,11 +761,11 @@ namespace TalriZa.GlobalOptions.ViewModels
                         if (windowNewFileFilters.NewFileFiltersViewModel.PathExtList.Count > 0)
                         {
                             // Only the first entry decides the criterion: "C:\Data" has no
-                            // extension and opens as ExcludeFolder, while "C:\Data\a.txt" has
-                            // ".txt" and opens as IncludeFolder. An empty list leaves
+                            // extension and opens as ExcludePath, while "C:\Data\a.txt" has
+                            // ".txt" and opens as ExcludeFile. An empty list leaves
                             // SelectedCriteria as the window set it.
                             bool extNumber = Path.GetExtension(windowNewFileFilters.NewFileFiltersViewModel.PathExtList[0]) == String.Empty;
-                            windowNewFileFilters.NewFileFiltersViewModel.SelectedCriteria = extNumber ? FilterCriteriaListBoxItem.ExcludeFolder : FilterCriteriaListBoxItem.IncludeFolder;
+                            windowNewFileFilters.NewFileFiltersViewModel.SelectedCriteria = extNumber ? FilterCriteriaListBoxItem.ExcludePath : FilterCriteriaListBoxItem.ExcludeFile;
                         }
                         break;
                 }

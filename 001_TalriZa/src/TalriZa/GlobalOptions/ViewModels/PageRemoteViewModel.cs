@@ -1,3 +1,5 @@
+using EventParameters = TalriZa.Commands.EventParameters;
+using NBComboBoxItem = TalriZa.Common.NBComboBoxItem;
 using TalriZa.Theme;
 using TalriZa.Theme.CustomControl;
 using System;

@@ -1,6 +1,5 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Win32;
-using TalriZa.GlobalOptions.Views;
 using TalriZa.Infrastructure;
 using TalriZa.Theme;
 using TalriZa.Theme.CustomControl;
@@ -12,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Utilities.Common;
 using Utilities.Settings;
+using EventParameters = TalriZa.Commands.EventParameters;
 
 namespace TalriZa.GlobalOptions.ViewModels
 {
@@ -22,8 +22,8 @@ namespace TalriZa.GlobalOptions.ViewModels
     internal class WindowGlobalOptionsViewModel : ViewModelBase, IDisposable
     {
         /// <summary>
-        /// Only General and LiveUpdate are ever filled in by AddPagesToDictionary, so indexing the
-        /// dictionaries with any other member throws KeyNotFoundException.
+        /// Only General, Remote and LiveUpdate are ever filled in by AddPagesToDictionary, so indexing
+        /// the dictionaries with any other member throws KeyNotFoundException.
         /// </summary>
         public enum GlobalOptions
         {
@@ -174,15 +174,20 @@ namespace TalriZa.GlobalOptions.ViewModels
                 _globalOptionsViewModels.Add(GlobalOptions.General, pageModel);
                 pageGeneral.DataContext = pageModel;
 
+                //Add page remote
+                pageRemote = new PageRemoteNew();
+                _globalOptionsViewModels.Add(GlobalOptions.Remote, pageRemote.PageRemoteNewViewModel);
+
                 //Add page live update
                 pageLiveUpdate = new PageLiveUpdate();
                 // The LiveUpdate view model is taken from its page, whereas the General one is
                 // built here and assigned as DataContext.
                 _globalOptionsViewModels.Add(GlobalOptions.LiveUpdate, pageLiveUpdate.PageLiveUpdateViewMode);
 
-                // Pages are registered only after both view models succeed, so a failure while
-                // building either page leaves globalOptionsPages empty.
+                // Pages are registered only after all view models succeed, so a failure while
+                // building any page leaves globalOptionsPages empty.
                 globalOptionsPages.Add(GlobalOptions.General, pageGeneral);
+                globalOptionsPages.Add(GlobalOptions.Remote, pageRemote);
                 globalOptionsPages.Add(GlobalOptions.LiveUpdate, pageLiveUpdate);
 
             }

@@ -667,15 +667,15 @@ namespace TalriZa.GlobalOptions.ViewModels
 
                 string item = "";
                 item = UtilityFunctions.GetFTPType(SERVER_TYPE.eTypeFTP);
-                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeFTP, UtilityFunctions.LoadResource("imgFTPServer.ico")));
+                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeFTP, (System.Windows.Media.ImageSource)UtilityFunctions.LoadResource("imgFTPServer.ico")));
                 item = UtilityFunctions.GetFTPType(SERVER_TYPE.eTypeImplicitSSL);
-                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeImplicitSSL, UtilityFunctions.LoadResource("imgFTPServerSSL.ico")));
+                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeImplicitSSL, (System.Windows.Media.ImageSource)UtilityFunctions.LoadResource("imgFTPServerSSL.ico")));
                 item = UtilityFunctions.GetFTPType(SERVER_TYPE.eTypeExplicitSSL);
-                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeExplicitSSL, UtilityFunctions.LoadResource("imgFTPServerSSL.ico")));
+                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeExplicitSSL, (System.Windows.Media.ImageSource)UtilityFunctions.LoadResource("imgFTPServerSSL.ico")));
                 item = UtilityFunctions.GetFTPType(SERVER_TYPE.eTypeExplicitTLS);
-                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeExplicitTLS, UtilityFunctions.LoadResource("imgFTPServerSSL.ico")));
+                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeExplicitTLS, (System.Windows.Media.ImageSource)UtilityFunctions.LoadResource("imgFTPServerSSL.ico")));
                 item = UtilityFunctions.GetFTPType(SERVER_TYPE.eTypeSSH);
-                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeSSH, UtilityFunctions.LoadResource("imgFTPServerSSH.ico")));
+                degreeItemList.Add(new NBServerTypeComboboxItem(item, SERVER_TYPE.eTypeSSH, (System.Windows.Media.ImageSource)UtilityFunctions.LoadResource("imgFTPServerSSH.ico")));
 
                 // Clearing Source first makes the view drop the old collection before the new one
                 // is attached.

@@ -5,6 +5,7 @@ using TalriZa.Models;
 using System;
 using System.Windows;
 using System.Windows.Resources;
+using EnableState = TalriZa.Home.UIJobData.EnableState;
 
 namespace TalriZa.Home.Models
 {

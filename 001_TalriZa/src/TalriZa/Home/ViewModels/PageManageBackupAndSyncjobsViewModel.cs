@@ -5,6 +5,7 @@ using TalriZa.ViewModels;
 using NBEngineLib;
 using TalriZa.Messaging;
 using System;
+using EnableState = TalriZa.Home.UIJobData.EnableState;
 
 namespace TalriZa.Home.ViewModels
 {

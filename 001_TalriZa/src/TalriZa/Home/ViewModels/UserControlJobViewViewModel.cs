@@ -16,6 +16,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using TalriZa.Models;
 using System.Management;
+using EnableState = TalriZa.Home.UIJobData.EnableState;
 
 namespace TalriZa.Home.ViewModels
 {

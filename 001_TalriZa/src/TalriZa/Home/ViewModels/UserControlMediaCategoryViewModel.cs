@@ -6,7 +6,6 @@ using System.Windows.Input;
 using TalriZa.Commands;
 using TalriZa.Properties;
 using TalriZa.ViewModels;
-using TalriZa.ViewModels.DataManager;
 
 using TalriZa.Common;
 

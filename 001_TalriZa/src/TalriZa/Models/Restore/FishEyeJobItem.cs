@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using TalriZa.Common.Controls.FishEyeControl;
 using Ellemex.TalriZa.Models;
+using TalriZa.Home;
 using TalriZa.Common.Controls;
 using TalriZa.Common.Converters;
 using System.Windows;
