@@ -355,7 +355,7 @@ namespace TalriZa.AutoBackup
                 }
                 // The backup type is set after the default configuration may have been loaded, so
                 // it always ends up as SmartBackup.
-                WizardHost.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUPTYPE, (int)BackupJobType.SmartBackup);
+                WizardHost.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUPTYPE, (int)NBBackupType.eFileSmartBackup);
                 //Save the job file
                 object objJobFilePath = WizardHost.Preferences.GetProperty(NB_PREFERENCES_PROPERTY_TYPE.NB_PREFERENCES_PROPERTY_FILES) as string;
                 String jobFilePath = objJobFilePath as string;

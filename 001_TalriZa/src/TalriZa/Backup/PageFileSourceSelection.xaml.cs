@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using Ellemex.TalriZa.Navigation;
 using NBEngineLib;
 using TalriZa.Common;
+using TalriZa.Home;
 using TalriZa.Wizard;
 
 namespace TalriZa.Backup
@@ -105,15 +106,21 @@ namespace TalriZa.Backup
         }
 
         /// <summary>
-        /// The first load (again after the host put new source paths into the job) reads the
-        /// categories and paths of the job; paths the host put into the job's source path list
-        /// (from the engine or the start page) become the specific files and folders.
+        /// The first load (again after the host put new source paths into the job) wraps the
+        /// wizard's job data for the view model and reads the categories and paths of the job;
+        /// paths the host put into the job's source path list (from the engine or the start page)
+        /// become the specific files and folders.
         /// </summary>
         public bool LoadData()
         {
-            stepMyself.UserData = WizardHost.UserData;
             if (!IsDataLoaded)
             {
+                UIJobData uiJobData = new UIJobData(WizardHost.Data);
+                // The host owns the job data and releases it when the next wizard starts; the
+                // wrapper must not release it again when it is collected.
+                GC.SuppressFinalize(uiJobData);
+                WizardHost.UserData = uiJobData;
+                stepMyself.UserData = uiJobData;
                 viewModel.Preprocessor(stepMyself);
                 viewModel.LoadData(true, stepMyself, null);
 

@@ -5,9 +5,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using TalriZa.Backup;
-using TalriZa.Models;
-using system = System;
 using GoogleAnalytics2;
 
 namespace TalriZa.Common

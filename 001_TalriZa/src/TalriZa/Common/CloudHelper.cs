@@ -1,18 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
-using System.Windows;
 using TalriZa.ViewModels;
 using System.Diagnostics;
-using Ellemex.CloudAccess;
-using TalriZa.Common.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Controls;
 using TalriZa.FileExplorerDatas;
 using ZennoRo;
 using System.Net;
-using System.ServiceProcess;
 
 namespace TalriZa.Common
 {

@@ -1,9 +1,6 @@
-using System.Linq;
 using System.Text;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Media.Effects;
 using System.Windows.Input;
 using System.Windows.Automation;
 

@@ -2,12 +2,7 @@ using System;
 using System.Windows;
 using Microsoft.WindowsAPICodePack.Taskbar;
 using System.Windows.Interop;
-using System.IO;
-using TalriZa.Common;
-using Microsoft.WindowsAPICodePack.Shell;
 using System.Diagnostics;
-using TalriZa.DrivesExplorer;
-using TalriZa.Restore.Models;
 using NBEngineLib;
 
 namespace TalriZa.Common

@@ -1,10 +1,7 @@
 using System;
 using System.Windows;
-using System.Windows.Automation;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using System.Windows.Data;
-using Ellemex.Framework.UXLibrary.Controls;
 
 namespace TalriZa.Common
 {

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-using System.Windows;
 using System.Runtime.InteropServices;
 using System.Text;
 
-using TalriZa.Wrapper;
 using TalriZa.WindowsAPI;
 using TalriZa.Wrapper.NBBridge;
 

@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
 using NBEngineLib;

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
-using System.Linq;
 using System.Runtime.InteropServices;
 using NBEngineLib;
-using Microsoft.VisualBasic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 
 using TalriZa.Wizard;
-using TalriZa.Common;
-using TalriZa;
 using TalriZa.Restore.Models;
 
 
@@ -585,7 +580,7 @@ namespace TalriZa.Common
         /// </summary>
         /// <param name="szBackUpId">szBackUpId.</param>
         /// <param name="BackupList">BackupList.</param>
-        public void LoadIncrementalOrDifferentBackpList(string szBackUpId, Collection<BackupInfo> BackupList)
+        public void LoadIncrementalOrDifferentBackpList(string szBackUpId, IList<BackupInfo> BackupList)
         {
             try
             {
@@ -720,7 +715,7 @@ namespace TalriZa.Common
         /// Lists every non-null entry of localBackupList with no filtering. A null list goes to the
         /// catch and leaves the list cleared.
         /// </summary>
-        public void LoadLocalBackpList(Collection<BackupInfo> localBackupList)
+        public void LoadLocalBackpList(IList<BackupInfo> localBackupList)
         {
             try
             {

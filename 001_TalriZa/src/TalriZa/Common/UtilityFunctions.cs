@@ -455,7 +455,7 @@ namespace TalriZa.Common
                 for (int number = 1; ; number++)
                 {
                     string jobName = baseName + number;
-                    if (!hasScheduler || !taskScheduler.IsTaskExist(jobName + ".nji"))
+                    if (!hasScheduler || !taskScheduler.IsTaskExist(jobName))
                     {
                         return jobName;
                     }
@@ -525,26 +525,35 @@ namespace TalriZa.Common
         }
 
         /// <summary>
-        /// The filter string of an open or save dialog for the file kind.
+        /// The filter string of an open or save dialog for the file kind: the kind's file patterns,
+        /// then all files.
         /// </summary>
         public static string GetFileFilters(FILE_FIlTER_TYPE filterType)
         {
             string allFiles = LoadString("IDS_ALL_FILES") + " (*.*)|*.*";
+            string patterns;
             switch (filterType)
             {
                 case FILE_FIlTER_TYPE.LOG_FILE_FILTER:
-                    return "Log (*.log)|*.log|" + allFiles;
+                    patterns = "*.log";
+                    break;
                 case FILE_FIlTER_TYPE.Job_File_Filter:
-                    return "Job (*.nji)|*.nji|" + allFiles;
+                    patterns = "*.nji";
+                    break;
                 case FILE_FIlTER_TYPE.Restore_File_Backup_Filter:
-                    return "Backup (*.nbi;*.nda)|*.nbi;*.nda|" + allFiles;
+                    patterns = "*.nbi;*.nba";
+                    break;
                 case FILE_FIlTER_TYPE.Restore_Drive_Backup_Filter:
-                    return "Drive backup (*.nba)|*.nba|" + allFiles;
+                    patterns = "*.nbi;*.nda";
+                    break;
                 case FILE_FIlTER_TYPE.Restore_File_Drive_Backup_Filter:
-                    return "Backup (*.nbi;*.nda;*.nba)|*.nbi;*.nda;*.nba|" + allFiles;
+                    patterns = "*.nbi;*.nba;*.nda";
+                    break;
                 default:
                     return allFiles;
             }
+
+            return patterns + "|" + patterns + "|" + allFiles;
         }
 
         /// <summary>

@@ -1,12 +1,6 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Interop;
-using System.Windows.Media;
-using System.ComponentModel;
-using System.ComponentModel.Design;
-using System.Windows.Threading;
-using System.Windows.Controls.Primitives;
 
 namespace TalriZa.Common
 {

@@ -1,15 +1,12 @@
 using System;
 
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using NBEngineLib;
-using System.Windows.Automation;
-using TalriZa.Messaging;
 
 namespace TalriZa.Common
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using System.Collections.Generic;
 using UIControls;
 using ZennoRo;
 

@@ -1,16 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media;
-using Microsoft.Win32;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using System.Windows.Media.Media3D;
-using System.Windows.Media.Animation;
-using System.Windows.Interop;
-using System.Windows.Controls.Primitives;
 
 namespace TalriZa.Common
 {

@@ -574,6 +574,92 @@ namespace TalriZa.DrivesExplorer
             IsLoadingDrivesInfo = false;
         }
 
+        /// <summary>
+        /// Has the engine read the drives again (its last load failed, or a device came or went).
+        /// The engine reports the start and the end of the load; the wait window shows in between
+        /// and the tree is rebuilt when the load succeeded.
+        /// </summary>
+        public void ReloadDrivesInfo()
+        {
+            if (_isLoadingDriversInfo || App.NBEngine == null)
+            {
+                return;
+            }
+
+            IsLoadingDrivesInfo = true;
+            _isLoadingDriversInfo = true;
+            App.NBEngine.PreLoadDrivesInfo += NBEngine_PreLoadDrivesInfo;
+            App.NBEngine.PostLoadDrivesInfo += NBEngine_PostLoadDrivesInfo;
+            try
+            {
+                if (!App.NBEngine.LoadDrivesInfo())
+                {
+                    EndReloadDrivesInfo();
+                }
+            }
+            catch (COMException e)
+            {
+                App.RaiseExceptionIgnoredEvent(e);
+                EndReloadDrivesInfo();
+            }
+        }
+
+        private void NBEngine_PreLoadDrivesInfo()
+        {
+            if (!CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new PreLoadDrivesInfoDelegate(NBEngine_PreLoadDrivesInfo));
+                return;
+            }
+
+            if (waitWindow == null && _isLoadingDriversInfo)
+            {
+                waitWindow = new WindowWait(App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_PLEASE_WAIT), null);
+                waitWindow.Title = App.AppTitle;
+                Window mainWindow = EllemexApplication.Current.MainWindow;
+                if (mainWindow != null && mainWindow.IsVisible)
+                {
+                    waitWindow.Owner = mainWindow;
+                }
+                EnableMainWindow(false);
+                waitWindow.Show();
+            }
+        }
+
+        private void NBEngine_PostLoadDrivesInfo(LoadDrivesInfoResult eResult)
+        {
+            if (!CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new PostLoadDrivesInfoDelegate(NBEngine_PostLoadDrivesInfo), eResult);
+                return;
+            }
+
+            bool isLoading = _isLoadingDriversInfo;
+            EndReloadDrivesInfo();
+            if (isLoading && eResult == LoadDrivesInfoResult.eLoadDrivesInfoSucceed)
+            {
+                LoadUIFromData();
+                driveBackupTreeView.Focus();
+            }
+        }
+
+        /// <summary>
+        /// Stops listening to the engine's load and closes the wait window.
+        /// </summary>
+        private void EndReloadDrivesInfo()
+        {
+            App.NBEngine.PreLoadDrivesInfo -= NBEngine_PreLoadDrivesInfo;
+            App.NBEngine.PostLoadDrivesInfo -= NBEngine_PostLoadDrivesInfo;
+            if (waitWindow != null)
+            {
+                waitWindow.Close();
+                waitWindow = null;
+                EnableMainWindow(true);
+            }
+            _isLoadingDriversInfo = false;
+            IsLoadingDrivesInfo = false;
+        }
+
         /// <returns>Always true.</returns>
         public bool LoadData()
         {

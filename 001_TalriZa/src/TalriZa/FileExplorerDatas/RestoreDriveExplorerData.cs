@@ -585,8 +585,8 @@ namespace TalriZa.FileExplorerDatas
         }
 
         /// <summary>
-        /// Polls every 10 ms with no time limit; it returns null on Skip, or when the result is not
-        /// a list.
+        /// Polls every 10 ms with no time limit; it returns null for a task no longer queued
+        /// (None), or when the result is not a list.
         /// </summary>
         private List<FileExplorerData> getSyncResult(string taskKey)
         {
@@ -594,12 +594,12 @@ namespace TalriZa.FileExplorerDatas
             while (true)
             {
                 var status = TaskOrder.Instance.QueryStatus(taskKey);
-                if (status == TaskStatus.Success || status == TaskStatus.Failed)
+                if (status == TaskStatus.Done || status == TaskStatus.Exception)
                 {
                     ret = TaskOrder.Instance.QueryResult(taskKey) as List<FileExplorerData>;
                     break;
                 }
-                else if (status == TaskStatus.Skip)
+                else if (status == TaskStatus.None)
                 {
                     break;
                 }

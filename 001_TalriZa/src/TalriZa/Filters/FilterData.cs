@@ -386,7 +386,7 @@ namespace TalriZa.Filters
             if( findInComFilters)
             {
                 if(ComFiltersColl == null) { return -1; }
-                for (int i = 0; i < ComFiltersColl.GetCount(); i++)
+                for (int i = 0; (ulong)i < ComFiltersColl.GetCount(); i++)
                 {
                     // Non-profile entries are skipped but still take an index, so the result
                     // matches the COM collection's own positions.

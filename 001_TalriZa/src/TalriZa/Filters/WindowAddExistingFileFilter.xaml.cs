@@ -53,7 +53,7 @@ namespace TalriZa.Filters
         {
             InitializeComponent();
             this.listViewNonDefualtExistingFilters.ItemsSource = filterData.FiltersCollection;
-            filterData.LoadFilters();
+            filterData.LoadFilters(false, null);
             if (filterData.FiltersCollection.Count > 0)
             {
                 this.buttonAddFileFilter.IsEnabled = true;

@@ -40,6 +40,7 @@ namespace TalriZa.GlobalOptions {
             // The host list is passed by reference, so changes the view model makes to it are
             // visible to the caller.
             this.WindowRemoteHostSettingsViewModel.HostList = remoteHostList;
+            this.WindowRemoteHostSettingsViewModel.PropertyChanged += WindowRemoteHostSettingsViewModel_PropertyChanged;
             
         }
 
@@ -102,6 +103,24 @@ namespace TalriZa.GlobalOptions {
             catch (Exception)
             {
             }
+        }
+
+        /// <summary>
+        /// A password box cannot be bound: the password the view model loads is shown, and the
+        /// one typed goes back to it.
+        /// </summary>
+        private void WindowRemoteHostSettingsViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "PwdBoxPassword" && passwordBoxPassword.Password != WindowRemoteHostSettingsViewModel.PwdBoxPassword)
+            {
+                passwordBoxPassword.Password = WindowRemoteHostSettingsViewModel.PwdBoxPassword;
+            }
+        }
+
+        private void passwordBoxPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            WindowRemoteHostSettingsViewModel.PwdBoxPassword = passwordBoxPassword.Password;
+            WindowRemoteHostSettingsViewModel.UiControlDataChangedCmd.Execute(null);
         }
 
         private void buttonCancel_Click(object sender, RoutedEventArgs e)

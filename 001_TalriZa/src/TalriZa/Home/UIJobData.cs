@@ -241,6 +241,13 @@ namespace TalriZa.Home
 
                 return retVal;
             }
+            set
+            {
+                if (jobData != null)
+                {
+                    jobData.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOB_NAME, value);
+                }
+            }
         }
 
         /// <summary>
@@ -284,7 +291,13 @@ namespace TalriZa.Home
 
                 return retVal;
             }
-
+            set
+            {
+                if (jobData != null)
+                {
+                    jobData.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_DATA_PATH, value);
+                }
+            }
         }
 
         public string JobFileName
@@ -462,6 +475,13 @@ namespace TalriZa.Home
                         retVal = (JobType)(jobData.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOB_TYPE));
                 }
                 return retVal;
+            }
+            set
+            {
+                if (jobData != null)
+                {
+                    jobData.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOB_TYPE, value);
+                }
             }
         }
 
@@ -726,6 +746,13 @@ namespace TalriZa.Home
                 }
                 return retVal;
             }
+            set
+            {
+                if (jobData != null)
+                {
+                    jobData.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_TYPE, value);
+                }
+            }
         }
 
         /// <summary>
@@ -744,23 +771,27 @@ namespace TalriZa.Home
             }
         }
 
-        public List<string> TargetPaths
+        public List<TalriZa.Models.PathListItemWrapper> TargetPaths
         {
             get
             {
-                List<string> retVal = null;
+                List<TalriZa.Models.PathListItemWrapper> retVal = null;
                 if (jobData != null)
                 {
-                    INBCollection targetPaths = jobData.GetCollection(NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATA_COLLECTION_SOURCE) as INBCollection;
-                    // Returns null rather than an empty list when the source collection is missing
+                    INBCollection targetPaths = jobData.GetCollection(NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATA_COLLECTION_TARGET_IPATHLISTITEM) as INBCollection;
+                    // Returns null rather than an empty list when the target collection is missing
                     // or has no entries.
                     if (targetPaths != null && targetPaths.GetCount() > 0)
                     {
-                        retVal = new List<string>();
+                        retVal = new List<TalriZa.Models.PathListItemWrapper>();
                         for (ulong count = 0; count < targetPaths.GetCount(); count++)
                         {
-                            // Entries that are not strings are added as null.
-                            retVal.Add(targetPaths.At(count) as string);
+                            // Entries that are not path list items are left out.
+                            IPathListItem item = targetPaths.At(count) as IPathListItem;
+                            if (item != null)
+                            {
+                                retVal.Add(TalriZa.Models.PathListItemWrapper.Converter(item));
+                            }
                         }
                     }
                 }
@@ -1005,6 +1036,13 @@ namespace TalriZa.Home
                 else
                 {
                     return null;
+                }
+            }
+            set
+            {
+                if (jobData != null)
+                {
+                    jobData.SetProperty(NBEngineLib.NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_GUID, value);
                 }
             }
         }

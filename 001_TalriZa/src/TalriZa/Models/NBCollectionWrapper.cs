@@ -14,7 +14,7 @@ namespace TalriZa.Models
         /// Appends each path item of the engine collection to target, converted. A null source adds
         /// nothing.
         /// </summary>
-        public static void ConvertAll<TTarget>(INBCollection source, ICollection<TTarget> target, Func<IPathItem, TTarget> converter)
+        public static void ConvertAll<TTarget>(this INBCollection source, ICollection<TTarget> target, Func<IPathItem, TTarget> converter)
         {
             if (source == null)
             {
@@ -30,7 +30,7 @@ namespace TalriZa.Models
         /// Appends each path list item of the engine collection to target, converted. A null source
         /// adds nothing.
         /// </summary>
-        public static void ConvertAll<TTarget>(INBCollection source, ICollection<TTarget> target, Func<IPathListItem, TTarget> converter)
+        public static void ConvertAll<TTarget>(this INBCollection source, ICollection<TTarget> target, Func<IPathListItem, TTarget> converter)
         {
             if (source == null)
             {
@@ -39,6 +39,23 @@ namespace TalriZa.Models
             for (ulong i = 0; i < source.GetCount(); i++)
             {
                 target.Add(converter((IPathListItem)source.At(i)));
+            }
+        }
+
+        /// <summary>
+        /// Appends each item of the engine collection to target, converted; without a converter
+        /// the items are taken as they are. A null source adds nothing.
+        /// </summary>
+        public static void ConvertAll<TSource, TTarget>(this INBCollection source, ICollection<TTarget> target, Func<TSource, TTarget> converter)
+        {
+            if (source == null)
+            {
+                return;
+            }
+            for (ulong i = 0; i < source.GetCount(); i++)
+            {
+                TSource item = (TSource)source.At(i);
+                target.Add(converter == null ? (TTarget)(object)item : converter(item));
             }
         }
 

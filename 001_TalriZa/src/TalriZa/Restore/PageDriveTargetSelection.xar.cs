@@ -788,6 +788,32 @@ namespace TalriZa.Restore
             }
         }
 
+        /// <summary>
+        /// Reads the computer's drives through the partition manager and offers the targets; a wait
+        /// window shows meanwhile. A read still running is not started twice.
+        /// </summary>
+        private void LoadDriveInformation()
+        {
+            if (this._isLoadingDriversInfo)
+            {
+                return;
+            }
+            this._isLoadingDriversInfo = true;
+            this.waitWindow = new TalriZa.Common.WindowWait();
+            this.waitWindow.Title = App.AppTitle;
+            this.waitWindow.textBlockText.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_PLEASE_WAIT);
+            this.waitWindow.Owner = Window.GetWindow(this);
+            this.waitWindow.Show();
+            // At background priority the wait window is drawn before the drives are read.
+            this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new LoadFromPartitionManagerDelegate(delegate
+            {
+                this.LoadPartitionManager();
+                this._isLoadingDriversInfo = false;
+                this.waitWindow.Close();
+                this.waitWindow = null;
+            }));
+        }
+
         delegate void LoadFromPartitionManagerDelegate();
         void LoadPartitionManager()
         {

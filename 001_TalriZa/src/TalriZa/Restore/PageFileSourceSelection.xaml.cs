@@ -680,6 +680,37 @@ namespace TalriZa.Restore
         #endregion
         #endregion
 
+        #region Page events
+
+        /// <summary>
+        /// While the page is shown it follows the jobs the scheduler runs for it (the online
+        /// download and the files created from a drive backup).
+        /// </summary>
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            App.NBInstanceManager.SetJobStatus += NBInstanceManager_SetJobStatus;
+        }
+
+        private void Page_Unloaded(object sender, RoutedEventArgs e)
+        {
+            App.NBInstanceManager.SetJobStatus -= NBInstanceManager_SetJobStatus;
+        }
+
+        /// <summary>
+        /// The payload is '?'-separated: field 0 is the JobStatus name, field 1 the job file.
+        /// </summary>
+        private void NBInstanceManager_SetJobStatus(string param)
+        {
+            string[] para = param.Split('?');
+            JobStatus status;
+            if (para.Length > 1 && Enum.TryParse(para[0], out status))
+            {
+                OnUpdateJobStatus(para[1], status);
+            }
+        }
+
+        #endregion
+
         #region store Online Synchronization process
 
         public void userControlBackSelection_SetOnlineSyncProcess(bool IsRunning)
@@ -842,7 +873,7 @@ namespace TalriZa.Restore
             int listIndex = 0;
             for (int i = 0; i < userControlBackupSelection.BackupInfoList.Count; i++)
             {
-                if (userControlBackupSelection.BackupInfoList.ElementAt(i).IsOnlineBackupVisible == true && userControlBackupSelection.BackupInfoList.ElementAt(i).IsLocalBackup == false)
+                if (userControlBackupSelection.BackupInfoList.ElementAt(i).IsOnlineBackupVisible == Visibility.Visible && userControlBackupSelection.BackupInfoList.ElementAt(i).IsLocalBackup == false)
                 {
                     BackupInfo temBackupInfo = userControlBackupSelection.BackupInfoList.ElementAt(i);
                     if (String.Compare(temBackupInfo.BackupGUID, this.userControlBackupSelection.SelectedBackupGUID, true) == 0)

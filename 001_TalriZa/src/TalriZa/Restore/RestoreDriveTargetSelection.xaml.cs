@@ -1153,6 +1153,37 @@ namespace TalriZa.Restore
             catch (System.Exception) { }
             
         }
+        /// <summary>
+        /// Reads the computer's drives again through the partition manager and refreshes the
+        /// target choice; a wait window shows meanwhile. A read still running is not started twice.
+        /// </summary>
+        private void LoadDriveInformation()
+        {
+            if (_isLoadingDriversInfo)
+            {
+                return;
+            }
+            _isLoadingDriversInfo = true;
+            if (_targetDriveCollection != null)
+            {
+                UtilityFunctions.DisposeCOMObject(_targetDriveCollection);
+                _targetDriveCollection = null;
+            }
+            waitWindow = new WindowWait();
+            waitWindow.Title = App.AppTitle;
+            waitWindow.textBlockText.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_PLEASE_WAIT);
+            waitWindow.Owner = Window.GetWindow(this);
+            waitWindow.Show();
+            // At background priority the wait window is drawn before the drives are read.
+            Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new LoadFromPartitionManagerDelegate(delegate
+            {
+                LoadPartitionManager();
+                _isLoadingDriversInfo = false;
+                waitWindow.Close();
+                waitWindow = null;
+            }));
+        }
+
         private TalriZa.Common.UserControlTargets.DeviceInfo _currentTargetDeviceInfo = null;
 
         /// <summary>

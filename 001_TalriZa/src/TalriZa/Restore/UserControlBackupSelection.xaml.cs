@@ -7,8 +7,8 @@ using System.Windows.Automation;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using Microsoft.WindowsAPICodePack;
-using Microsoft.WindowsAPICodePack.Shell;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using MS.WindowsAPICodePack.Internal;
 using TalriZa.Restore.Models;
 
 namespace TalriZa.Restore
@@ -178,7 +178,7 @@ namespace TalriZa.Restore
         public bool ValidateData()
         {
             // Verify password of selected backup item
-            if ((listBoxExpanders.SelectedItem as BackupInfo).IsPasswordVisible == Visibility.Visible)
+            if ((listBoxExpanders.SelectedItem as BackupInfo).IsPasswordVisible)
             {
                 string backupPassword = (listBoxExpanders.SelectedItem as BackupInfo).BackupPassword;
 
@@ -219,7 +219,7 @@ namespace TalriZa.Restore
                 // Get Backup Path on which clicked
                 string backupPath = (listBoxExpanders.SelectedItem as BackupInfo).ActiveFilePath;
                 bool isFileBackup = (listBoxExpanders.SelectedItem as BackupInfo).IsFileBackup;
-                Visibility passwordVisibility = (listBoxExpanders.SelectedItem as BackupInfo).IsPasswordVisible;
+                bool passwordVisibility = (listBoxExpanders.SelectedItem as BackupInfo).IsPasswordVisible;
                 bool isIncrementalBackup = (listBoxExpanders.SelectedItem as BackupInfo).IsIncrementalBackup;
 
                 if (isIncrementalBackup)
@@ -250,7 +250,7 @@ namespace TalriZa.Restore
                 }
 
                 bool bIsPwdValid = true;
-                if (passwordVisibility == Visibility.Visible)
+                if (passwordVisibility)
                 {
                     bIsPwdValid = false;
                     // Verify password of selected backup item
@@ -665,7 +665,7 @@ namespace TalriZa.Restore
                     backupInfo.IsLocalBackupVisible = !bIsOnlineBackup ? Visibility.Visible : Visibility.Collapsed;
                     backupInfo.IsDriveComboBoxVisible = !bIsOnlineBackup ? Visibility.Visible : Visibility.Collapsed;
                     //  Verify Backup Password
-                    backupInfo.IsPasswordVisible = isPasswordValid ? Visibility.Visible : Visibility.Collapsed;
+                    backupInfo.IsPasswordVisible = isPasswordValid;
                     //  Verify Backup Size
                     backupInfo.BackupSize = backupSize;
 
@@ -746,7 +746,7 @@ namespace TalriZa.Restore
                     // It never shows for online storage or remote setup.
                     if ((((!backupInfo.IsFileBackup) && (backupInfo.IsDriveComboBoxVisible == Visibility.Visible))
                         || (backupInfo.IsLocalBackup)
-                        || (backupInfo.IsPasswordVisible == Visibility.Visible))
+                        || backupInfo.IsPasswordVisible)
                         && (nSourceMediumType != NBEngineLib.Medium_Type.NBMEDIUM_ONLINE_STORAGE) && (wizardHost.WizardType != NBEngineLib.WizardType.WIZARD_REMOTE_SETUP))
                     {
                         backupInfo.IsOpenButtonVisible = Visibility.Visible;
@@ -1101,9 +1101,9 @@ namespace TalriZa.Restore
                                     // expand reloads the list.
                                     if (backupInfo.DrivesComboBox.LoadLocalBackup == null)
                                     {
-                                        backupInfo.DrivesComboBox.LoadLocalBackup = new LoadLocalBackupDelegate(LoadLocalBackup);
+                                        backupInfo.DrivesComboBox.LoadLocalBackup = new Common.UserControlRestoreDriveCombo.LoadLocalBackupDelegate(LoadLocalBackup);
                                     }
-                                    backupInfo.DrivesComboBox.LoadLocalBackpList(LocalBackupInfoList);
+                                    backupInfo.DrivesComboBox.LoadLocalBackpList(new Collection<BackupInfo>(LocalBackupInfoList));
                                 }
                             }
                             wizardHost.UserControlInfoPanel.Info.UpdateBackupInformation(backupInfo);
@@ -1117,12 +1117,12 @@ namespace TalriZa.Restore
                                 {
                                     if (backupInfo.DrivesComboBox.LoadIncrementalBackup == null)
                                     {
-                                        backupInfo.DrivesComboBox.LoadIncrementalBackup = new LoadIncrementalBackupDelegate(LoadIncrementalBackup);
+                                        backupInfo.DrivesComboBox.LoadIncrementalBackup = new Common.UserControlRestoreDriveCombo.LoadIncrementalBackupDelegate(LoadIncrementalBackup);
                                     }
                                     // Passes the entry's own GUID. For merged full entries this
                                     // equals BackupParentGUID, which is what the Loaded handler
                                     // passes.
-                                    backupInfo.DrivesComboBox.LoadIncrementalBackpList(backupInfo.BackupGUID, incrementalBackupInfoList);
+                                    backupInfo.DrivesComboBox.LoadIncrementalOrDifferentBackpList(backupInfo.BackupGUID, new Collection<BackupInfo>(incrementalBackupInfoList));
                                 }
                             }
 
@@ -1314,7 +1314,7 @@ namespace TalriZa.Restore
                 {
                     if (diskSelection != null && backupInfo.DrivesComboBox != null)
                     {
-                        backupInfo.DrivesComboBox.DiskSelection = diskSelection;
+                        backupInfo.DrivesComboBox.DiskSelection = new Common.UserControlRestoreDriveCombo.DiskSelectionDelegate(diskSelection);
                     }
 
                     wizardHost.UserControlInfoPanel.Info.UpdateBackupInformation(backupInfo);
@@ -1340,9 +1340,9 @@ namespace TalriZa.Restore
                         {
                             if (backupInfo.DrivesComboBox.LoadIncrementalBackup == null)
                             {
-                                backupInfo.DrivesComboBox.LoadIncrementalBackup = new LoadIncrementalBackupDelegate(LoadIncrementalBackup);
+                                backupInfo.DrivesComboBox.LoadIncrementalBackup = new Common.UserControlRestoreDriveCombo.LoadIncrementalBackupDelegate(LoadIncrementalBackup);
                             }
-                            backupInfo.DrivesComboBox.LoadIncrementalBackpList(backupInfo.BackupGUID, incrementalBackupInfoList);
+                            backupInfo.DrivesComboBox.LoadIncrementalOrDifferentBackpList(backupInfo.BackupGUID, new Collection<BackupInfo>(incrementalBackupInfoList));
                         }
                     }
                     else if (!backupInfo.IsFileBackup && backupInfo.DrivesComboBox != null && backupInfo.IsDriveComboBoxVisible == Visibility.Visible)
@@ -1366,9 +1366,9 @@ namespace TalriZa.Restore
                     {
                         if (backupInfo.DrivesComboBox.LoadLocalBackup == null)
                         {
-                            backupInfo.DrivesComboBox.LoadLocalBackup = new LoadLocalBackupDelegate(LoadLocalBackup);
+                            backupInfo.DrivesComboBox.LoadLocalBackup = new Common.UserControlRestoreDriveCombo.LoadLocalBackupDelegate(LoadLocalBackup);
                         }
-                        backupInfo.DrivesComboBox.LoadLocalBackpList(LocalBackupInfoList);
+                        backupInfo.DrivesComboBox.LoadLocalBackpList(new Collection<BackupInfo>(LocalBackupInfoList));
                     }
                 }
             }
@@ -1629,7 +1629,7 @@ namespace TalriZa.Restore
                 if (LoadExplorerTree != null && backupInfo.IsIncrementalBackup)
                 {
                     //  If there is no password
-                    if (backupInfo.IsPasswordVisible == Visibility.Collapsed && showFileExplore)
+                    if (!backupInfo.IsPasswordVisible && showFileExplore)
                     {
                         LoadExplorerTree();
                         showFileExplore = false;
@@ -1660,7 +1660,7 @@ namespace TalriZa.Restore
 
                 // Non-incremental backups without a password load at once when no drive must be
                 // chosen first, or when they are self backups.
-                if (LoadExplorerTree != null && backupInfo.IsPasswordVisible == Visibility.Collapsed)
+                if (LoadExplorerTree != null && !backupInfo.IsPasswordVisible)
                 {
                     if (backupInfo.IsDriveComboBoxVisible == Visibility.Collapsed || backupInfo.IsLocalBackup)
                     {
@@ -1740,7 +1740,7 @@ namespace TalriZa.Restore
                 {
                     // A row without a password returns false. No selection returns true, so
                     // VerifyDriveSelection must check IsBackupSelected first.
-                    if (BackupInfoList[listBoxExpanders.SelectedIndex].IsPasswordVisible != Visibility.Visible)
+                    if (!BackupInfoList[listBoxExpanders.SelectedIndex].IsPasswordVisible)
                     {
                         return false;
                     }
@@ -1986,14 +1986,13 @@ namespace TalriZa.Restore
 
         private void buttonBrowseFTPBackups_Click(object sender, RoutedEventArgs e)
         {
-            GlobalOptions.WindowBrowseItem windowBrowseItem = new GlobalOptions.WindowBrowseItem();
+            // The FTP servers are offered in a combo box, and files (not folders) are browsed.
+            GlobalOptions.WindowBrowseItem windowBrowseItem = new GlobalOptions.WindowBrowseItem(Window.GetWindow(this), null, true, false);
             if (windowBrowseItem == null)
             {
                 return;
             }
 
-            windowBrowseItem.ShowFTPServersComboBox = true;
-            windowBrowseItem.IsFolderView = false;
             windowBrowseItem.Owner = Window.GetWindow(this);
             if ((bool)windowBrowseItem.ShowDialog() && windowBrowseItem.IsSuccessfullPath)
             {
@@ -2105,17 +2104,17 @@ namespace TalriZa.Restore
                                             {
                                                 if (BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadIncrementalBackup == null)
                                                 {
-                                                    BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadIncrementalBackup = new LoadIncrementalBackupDelegate(LoadIncrementalBackup);
+                                                    BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadIncrementalBackup = new Common.UserControlRestoreDriveCombo.LoadIncrementalBackupDelegate(LoadIncrementalBackup);
                                                 }
-                                                BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadIncrementalBackpList(
-                                                    BackupInfoList[listBoxExpanders.SelectedIndex].BackupParentGUID, incrementalBackupInfoList);
+                                                BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadIncrementalOrDifferentBackpList(
+                                                    BackupInfoList[listBoxExpanders.SelectedIndex].BackupParentGUID, new Collection<BackupInfo>(incrementalBackupInfoList));
                                             }
                                         }
                                         else if ((driveList != null) && (driveList.GetCount() > 0) && !BackupInfoList[listBoxExpanders.SelectedIndex].IsLocalBackup)
                                         {
                                             if (diskSelection != null)
                                             {
-                                                BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.DiskSelection = diskSelection;
+                                                BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.DiskSelection = new Common.UserControlRestoreDriveCombo.DiskSelectionDelegate(diskSelection);
                                             }
                                             BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadRestoreDriveList(driveList);
 
@@ -2129,9 +2128,9 @@ namespace TalriZa.Restore
                                         {
                                             if (BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackup == null)
                                             {
-                                                BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackup = new LoadLocalBackupDelegate(LoadLocalBackup);
+                                                BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackup = new Common.UserControlRestoreDriveCombo.LoadLocalBackupDelegate(LoadLocalBackup);
                                             }
-                                            BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackpList(LocalBackupInfoList);
+                                            BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackpList(new Collection<BackupInfo>(LocalBackupInfoList));
                                         }
                                     }
                                 }
@@ -2192,7 +2191,7 @@ namespace TalriZa.Restore
             // Check for backup process
             string title = "";
             string message = "";
-            AutoBackup.RunningProcess eRunningProcess = AutoBackup.RunningProcess.None;
+            Common.RunningProcess eRunningProcess = Common.RunningProcess.None;
 
             // Login and the scheduled restore are refused while an automatic backup process runs,
             // and the tool's message is shown.
@@ -2444,7 +2443,7 @@ namespace TalriZa.Restore
                         wizardHost.UserControlInfoPanel.Info.IsVisible = Visibility.Visible;
                         wizardHost.UserControlInfoPanel.Info.UpdateBackupInformation(backupInfo);
 
-                        if (selBackupInfo.IsPasswordVisible == Visibility.Visible && ClearExplorerTree != null)
+                        if (selBackupInfo.IsPasswordVisible && ClearExplorerTree != null)
                         {
                             ClearExplorerTree();
                         }
@@ -2452,7 +2451,7 @@ namespace TalriZa.Restore
                         // With no password, Open is always shown so the user can load the tree.
                         // With a password, the old password is cleared, because it may belong to
                         // another version.
-                        if (selBackupInfo.IsPasswordVisible == Visibility.Collapsed)
+                        if (!selBackupInfo.IsPasswordVisible)
                         {
                             if (selBackupInfo.IsOpenButtonVisible != Visibility.Visible)
                             {

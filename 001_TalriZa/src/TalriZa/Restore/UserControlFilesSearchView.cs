@@ -456,6 +456,69 @@ namespace TalriZa.Restore
             }
         }
 
+        /// <summary>
+        /// Opens the backup file into the wizard's job data (its tree too when bReadTree is set) so
+        /// that SearchItemInBackup can search it.
+        /// </summary>
+        public NB_ERROR_CODE OpenBackup(string activeFilePath, bool bReadTree)
+        {
+            NB_ERROR_CODE eResult = NB_ERROR_CODE.EC_FAILED;
+            try
+            {
+                PreOpenBackupForSearch();
+                READ_DATA_TYPES eReadType = READ_DATA_TYPES.RD_DEFAULT;
+                eReadType |= READ_DATA_TYPES.RD_OPEN_BACKUP_FOR_RESTORE;
+                eReadType |= READ_DATA_TYPES.RD_NOT_CHANGE_VERSION;
+                if (bReadTree)
+                {
+                    eReadType |= READ_DATA_TYPES.RD_READ_BACKUP_TREE;
+                }
+                eResult = this.wizardHost.Data.Load(eReadType, activeFilePath, false, false);
+            }
+            catch (COMException)
+            {
+                eResult = NB_ERROR_CODE.EC_FAILED;
+            }
+            PostOpenBackupForSearch(eResult);
+
+            // A drive backup is searched in the files created from its chosen drive; the created
+            // files come back as a job file (.nji), which is not created again.
+            BackupInfo backupInfo = comboBoxSearchInBackup.SelectedItem as BackupInfo;
+            if (eResult == NB_ERROR_CODE.EC_SUCCESS && backupInfo != null && !backupInfo.IsFileBackup && this.selectindex >= 0
+                && string.Compare(Path.GetExtension(activeFilePath), ".nji", true) != 0)
+            {
+                CreateFileTreeFromDriveBackup(backupInfo, this.selectindex);
+            }
+            return eResult;
+        }
+
+        private void PreOpenBackupForSearch()
+        {
+            if (disableMainWindowHandler != null)
+            {
+                disableMainWindowHandler(true, UtilityFunctions.LoadString("IDS_LOADING_BACKUP_INPROGRESS"), false);
+            }
+        }
+
+        private void PostOpenBackupForSearch(NB_ERROR_CODE eResult)
+        {
+            if (disableMainWindowHandler != null)
+            {
+                disableMainWindowHandler(false, string.Empty, false);
+            }
+            if (eResult != NB_ERROR_CODE.EC_SUCCESS)
+            {
+                string lastCaption = App.AppTitle;
+                string load = App.NBEngine.LoadString(UtilityFunctions.GetErrorDescription(eResult));
+                if (!string.IsNullOrEmpty(lastCaption) && !string.IsNullOrEmpty(load))
+                {
+                    CustomMessageBox.Show(load, lastCaption, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                }
+                return;
+            }
+            LoadBackupInfo(comboBoxSearchInBackup.SelectedItem as BackupInfo);
+        }
+
         private void LoadBackupInfo(BackupInfo backupInfo)
         {
             try

@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Windows.Media;
 using System.Windows.Data;
 using System.Globalization;

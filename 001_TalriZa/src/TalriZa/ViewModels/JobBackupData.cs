@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TalriZa.Models;
 using TalriZa.Home;
 
 namespace TalriZa.ViewModels

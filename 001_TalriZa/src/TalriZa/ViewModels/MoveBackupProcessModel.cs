@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.ServiceModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;

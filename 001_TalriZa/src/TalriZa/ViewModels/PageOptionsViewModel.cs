@@ -1,5 +1,4 @@
 using System;
-using TalriZa.Infrastructure;
 
 namespace TalriZa.ViewModels
 {

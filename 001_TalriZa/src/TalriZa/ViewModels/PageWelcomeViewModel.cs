@@ -41,6 +41,18 @@ namespace TalriZa.ViewModels
         public enum WarningIconMode { enumNone, enumLastBackupMissed,
             enumLastBackupFailed, enumBackupTargetMissing, enumLongTimeNoBackup, enumBackupTargetFull, enumIsInternalHDD, enumNoTargetAvailable, enumNotCompleteSystem, enumSourceNotAvailable }
 
+        /// <summary>
+        /// Whether the job shown runs: the home page's converters show "backing up" for every
+        /// status but Stopped and Stopping.
+        /// </summary>
+        public enum JobRunningStatus { Stopped, Running, Stopping }
+
+        /// <summary>
+        /// The colour state of the job shown: green while it runs or is cancelled, orange for a
+        /// warning, red for an error.
+        /// </summary>
+        public enum JobDisplayStatus { GreenRunning, OrangeWarning, RedError, Cancelling }
+
         private IJobData _oneClickBackupData = null;
         private INBTaskScheduler _taskScheduler = null;
         private INBTaskScheduler _taskSchedulerElevated = null;

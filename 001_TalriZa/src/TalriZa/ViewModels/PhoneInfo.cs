@@ -1,5 +1,4 @@
 using System;
-using TalriZa.Commands;
 
 namespace TalriZa.ViewModels
 {

@@ -2297,7 +2297,7 @@ namespace TalriZa.ViewModels
                     _imageFile.Uninitialize();
 
                     fRet = 0;
-                    fRet = _imageFile.Initialize(pref);
+                    fRet = (int)_imageFile.Initialize(pref, NBImageFileFlag.eNBImageFileFlagNone);
                     // Only -1 counts as a failed Initialize.
                     if (LoadExplorerTree != null && fRet != -1)
                     {

@@ -1,5 +1,3 @@
-using TalriZa.Common;
-using TalriZa.Models;
 
 namespace TalriZa.ViewModels
 {

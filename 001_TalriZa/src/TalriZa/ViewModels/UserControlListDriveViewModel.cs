@@ -1,14 +1,12 @@
 namespace TalriZa.ViewModels {
     using System;
     using System.Collections.ObjectModel;
-    using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
 
     using TalriZa.Commands;
     using TalriZa.Common;
-    using TalriZa.Common.Controls;
     using TalriZa.DrivesExplorer;
     using TalriZa.Restore.Models;
     using TalriZa.Wizard;

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using TalriZa.Models;
 using TalriZa.Home;
 
 namespace TalriZa.ViewModels

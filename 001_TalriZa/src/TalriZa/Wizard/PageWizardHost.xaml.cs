@@ -1475,6 +1475,13 @@ namespace TalriZa.Wizard
                         }
                     }
                 }
+                else if (WizardType == WizardType.Restore_File || WizardType == WizardType.Restore_Drive)
+                {
+                    // The file or drive restore started on its own reads its restore template.
+                    eDataType = (WizardType == WizardType.Restore_File) ? READ_DATA_TYPES.RD_READ_CONFIG_RESTORE_FILE : READ_DATA_TYPES.RD_READ_CONFIG_RESTORE_DRIVE;
+                    strConfigFileName = GetConfigFileName();
+                    isValidated = LoadWizardPages(status);
+                }
                 else if (WizardType == WizardType.Backup_Drive)
                 {
                     if (String.IsNullOrEmpty(baseFileName))
@@ -1718,6 +1725,22 @@ namespace TalriZa.Wizard
                 pages.Add(WizardPage.Restore_TargetSelection, new RestoreDriveTargetSelection { WizardHost = this });
                 currentPage = pages[WizardPage.Restore_SourceSelection];
                 textBlockTitle.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_RESTORE_DRIVE);
+            }
+            else if (WizardType == WizardType.Restore_File)
+            {
+                pages.Add(WizardPage.WIZARDPAGE_FILE_SOURCE_SELECTION, new TalriZa.Restore.PageFileSourceSelection { WizardHost = this });
+                pages.Add(WizardPage.WIZARDPAGE_DESTINATION_SELECTION, new PageFileTargetSelection { WizardHost = this });
+                currentPage = pages[WizardPage.WIZARDPAGE_FILE_SOURCE_SELECTION];
+                buttonFilesView.Visibility = Visibility.Visible;
+                textBlockTitle.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_FILE_RESTORE);
+            }
+            else if (WizardType == WizardType.Restore_Drive)
+            {
+                pages.Add(WizardPage.Restore_SourceSelection, new RestoreSourceSelection { WizardHost = this });
+                pages.Add(WizardPage.Restore_FileTargetSelection, new PageFileTargetSelection { WizardHost = this });
+                pages.Add(WizardPage.Restore_TargetSelection, new PageDriveTargetSelection { WizardHost = this });
+                currentPage = pages[WizardPage.Restore_SourceSelection];
+                textBlockTitle.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_DRIVE_RESTORE);
             }
             else if (WizardType == WizardType.Create_BootableDisc)
             {
@@ -2021,6 +2044,13 @@ namespace TalriZa.Wizard
         /// <param name="e"></param>
         private void buttonFilesView_Click(object sender, RoutedEventArgs e)
         {
+            // The file restore source page switches between its explorer and search views
+            // through the menu; its handlers are attached while the menu is open.
+            TalriZa.Restore.PageFileSourceSelection restoreSourcePage = CurrentPage as TalriZa.Restore.PageFileSourceSelection;
+            if (restoreSourcePage != null)
+            {
+                restoreSourcePage.AddButtonDelegate(buttonFilesView);
+            }
             buttonFilesView.ContextMenu.PlacementTarget = buttonFilesView;
             buttonFilesView.ContextMenu.IsOpen = true;
             // The offset is the button width plus 2 minus the menu width. With a 200 px menu and a
@@ -2109,6 +2139,11 @@ namespace TalriZa.Wizard
         //
         private void contextMenuFilesView_Closed(object sender, RoutedEventArgs e)
         {
+            TalriZa.Restore.PageFileSourceSelection restoreSourcePage = CurrentPage as TalriZa.Restore.PageFileSourceSelection;
+            if (restoreSourcePage != null)
+            {
+                restoreSourcePage.RemoveButtonDelegate();
+            }
         }
         #endregion
     }

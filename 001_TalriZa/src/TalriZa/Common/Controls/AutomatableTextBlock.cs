@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using System.Windows;
-using TalriZa.ViewModels;
 
 namespace TalriZa.Common.Controls
 {

@@ -1,11 +1,9 @@
-using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using TalriZa.Common.Helpers;
 using TalriZa.FilesExplorer;
 using NBEngineLib;
-using System.Windows;
 using System.Runtime.InteropServices;
 
 // ReSharper disable CheckNamespace

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using TalriZa.ViewModels;
 using System.Threading;
 
 namespace TalriZa.Common.Controls

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TalriZa.Common;
 using TalriZa.Messaging;
 
 namespace TalriZa.Common.Controls

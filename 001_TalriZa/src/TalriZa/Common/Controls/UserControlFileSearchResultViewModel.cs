@@ -5,25 +5,14 @@ namespace TalriZa.Common.Controls
     using TalriZa.Commands;
     using TalriZa.FilesExplorer;
     using TalriZa.MediaLib;
-    using TalriZa.Messaging;
-    using TalriZa.ViewModels;
     using TalriZa.Wizard;
     using Elterix.WPF.ViewModel.BackupAndRestore;
     using NBEngineLib;
     using System;
-    using System.Collections.Generic;
-    using System.ComponentModel.Composition;
-    using System.IO;
     using System.Linq;
-    using System.Runtime.InteropServices;
-    using Win7Shell = Microsoft.WindowsAPICodePack.Shell;
     using System.Collections.ObjectModel;
-    using System.ComponentModel;
-    using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using System.Windows.Shapes;
-    using TalriZa.Common.Helpers;
 
     #endregion using
 

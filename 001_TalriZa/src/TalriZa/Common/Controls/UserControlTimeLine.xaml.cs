@@ -36,5 +36,13 @@ namespace TalriZa.Common.Controls
         {
             listBoxTimeLine.SelectedIndex = index;
         }
+
+        /// <summary>
+        /// The backups to show along the line.
+        /// </summary>
+        public void SetTimeLineItemsSource(IEnumerable items)
+        {
+            ItemsSource = items;
+        }
     }
 }

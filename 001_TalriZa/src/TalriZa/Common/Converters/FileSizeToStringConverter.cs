@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using System.Diagnostics;
-using NBEngineLib;
 
 namespace TalriZa.Common.Converters
 {

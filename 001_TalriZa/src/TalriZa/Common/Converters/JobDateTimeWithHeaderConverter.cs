@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Data;
-using System.Globalization;
-using TalriZa.Common;
 
 namespace TalriZa.Common.Converters
 {

@@ -1,9 +1,6 @@
 using System;
-using System.Windows.Markup;
 using System.Windows.Data;
-using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using System.Windows;
 
 namespace TalriZa.Common.Converters
 {

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using NBEngineLib;
-using TalriZa.Models;
 using TalriZa.Home;
 
 namespace TalriZa.Common.Converters

@@ -1,7 +1,5 @@
 using System;
-using System.Windows;
 using System.Windows.Data;
-using TalriZa.AutoBackup;
 
 namespace TalriZa.Common.Converters
 {

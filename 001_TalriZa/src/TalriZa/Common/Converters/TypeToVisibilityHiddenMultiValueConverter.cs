@@ -1,8 +1,6 @@
 using System;
-using System.Windows.Data;
 using System.Windows;
 using NBEngineLib;
-using TalriZa;
 
 namespace TalriZa.Common.Converters
 {

@@ -1,4 +1,3 @@
-using NBEngineLib;
 
 namespace TalriZa.Common.Extensions
 {

@@ -515,7 +515,7 @@ namespace TalriZa.GlobalOptions.ViewModels
             IsEditFilterEnabled = false;
             IsRemoveFilterEnabled = false;
           
-            _filterData.LoadFilters();
+            _filterData.LoadFilters(null, null);
 
             return true;
         }

@@ -47,13 +47,11 @@ namespace TalriZa.GlobalOptions.ViewModels
                 {
                     _olditemPath = NBProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_ROOTFOLDER) as string;
                     _oldhostName = NBProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_HOSTNAME) as string;
-                    EnableButtons(false);
                     SetbackEndData();
                 }
             }
             catch (COMException)
             {
-                EnableButtons(true);
             }
         }
 
