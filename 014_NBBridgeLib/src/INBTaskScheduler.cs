@@ -48,5 +48,10 @@ namespace NBBridgeLib
         /// The HRESULT of the last failed call (0 after success).
         /// </summary>
         int GetLastError();
+
+        /// <summary>
+        /// Shows the user the error of a failed call (callers pass GetLastError()).
+        /// </summary>
+        void ReportError(int hr);
     }
 }

@@ -1,4 +1,4 @@
-using System; using System.Collections.Generic; using System.Linq; using System.Text; using System.Windows; using System.Windows.Controls; using System.Windows.Data; using System.Windows.Media;
+using System.Windows; using System.Windows.Controls;
 namespace TalriZa.Common
 {
     /// <summary>

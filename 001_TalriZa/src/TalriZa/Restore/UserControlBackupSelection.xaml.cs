@@ -1103,7 +1103,7 @@ namespace TalriZa.Restore
                                     {
                                         backupInfo.DrivesComboBox.LoadLocalBackup = new Common.UserControlRestoreDriveCombo.LoadLocalBackupDelegate(LoadLocalBackup);
                                     }
-                                    backupInfo.DrivesComboBox.LoadLocalBackpList(new Collection<BackupInfo>(LocalBackupInfoList));
+                                    backupInfo.DrivesComboBox.LoadLocalBackpList(LocalBackupInfoList);
                                 }
                             }
                             wizardHost.UserControlInfoPanel.Info.UpdateBackupInformation(backupInfo);
@@ -1122,7 +1122,7 @@ namespace TalriZa.Restore
                                     // Passes the entry's own GUID. For merged full entries this
                                     // equals BackupParentGUID, which is what the Loaded handler
                                     // passes.
-                                    backupInfo.DrivesComboBox.LoadIncrementalOrDifferentBackpList(backupInfo.BackupGUID, new Collection<BackupInfo>(incrementalBackupInfoList));
+                                    backupInfo.DrivesComboBox.LoadIncrementalOrDifferentBackpList(backupInfo.BackupGUID, incrementalBackupInfoList);
                                 }
                             }
 
@@ -1342,7 +1342,7 @@ namespace TalriZa.Restore
                             {
                                 backupInfo.DrivesComboBox.LoadIncrementalBackup = new Common.UserControlRestoreDriveCombo.LoadIncrementalBackupDelegate(LoadIncrementalBackup);
                             }
-                            backupInfo.DrivesComboBox.LoadIncrementalOrDifferentBackpList(backupInfo.BackupGUID, new Collection<BackupInfo>(incrementalBackupInfoList));
+                            backupInfo.DrivesComboBox.LoadIncrementalOrDifferentBackpList(backupInfo.BackupGUID, incrementalBackupInfoList);
                         }
                     }
                     else if (!backupInfo.IsFileBackup && backupInfo.DrivesComboBox != null && backupInfo.IsDriveComboBoxVisible == Visibility.Visible)
@@ -1368,7 +1368,7 @@ namespace TalriZa.Restore
                         {
                             backupInfo.DrivesComboBox.LoadLocalBackup = new Common.UserControlRestoreDriveCombo.LoadLocalBackupDelegate(LoadLocalBackup);
                         }
-                        backupInfo.DrivesComboBox.LoadLocalBackpList(new Collection<BackupInfo>(LocalBackupInfoList));
+                        backupInfo.DrivesComboBox.LoadLocalBackpList(LocalBackupInfoList);
                     }
                 }
             }
@@ -2107,7 +2107,7 @@ namespace TalriZa.Restore
                                                     BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadIncrementalBackup = new Common.UserControlRestoreDriveCombo.LoadIncrementalBackupDelegate(LoadIncrementalBackup);
                                                 }
                                                 BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadIncrementalOrDifferentBackpList(
-                                                    BackupInfoList[listBoxExpanders.SelectedIndex].BackupParentGUID, new Collection<BackupInfo>(incrementalBackupInfoList));
+                                                    BackupInfoList[listBoxExpanders.SelectedIndex].BackupParentGUID, incrementalBackupInfoList);
                                             }
                                         }
                                         else if ((driveList != null) && (driveList.GetCount() > 0) && !BackupInfoList[listBoxExpanders.SelectedIndex].IsLocalBackup)
@@ -2130,7 +2130,7 @@ namespace TalriZa.Restore
                                             {
                                                 BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackup = new Common.UserControlRestoreDriveCombo.LoadLocalBackupDelegate(LoadLocalBackup);
                                             }
-                                            BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackpList(new Collection<BackupInfo>(LocalBackupInfoList));
+                                            BackupInfoList[listBoxExpanders.SelectedIndex].DrivesComboBox.LoadLocalBackpList(LocalBackupInfoList);
                                         }
                                     }
                                 }
