@@ -102,9 +102,6 @@ namespace TalriZa.AutoBackup
         /// </summary>
         public bool LoadData()
         {
-            // The delete and restore pages switch the wizard to their job; this page runs the backup.
-            WizardHost.AutoBackupType = AutoBackupType.OnlineBackup;
-
             string subscriptionId = string.Empty;
             try
             {
@@ -263,8 +260,13 @@ namespace TalriZa.AutoBackup
 
         #region Event handlers
 
+        /// <summary>
+        /// The delete and restore pages switch the wizard to their job, also when the user comes
+        /// back here with Back; on this page Finish runs the backup.
+        /// </summary>
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
+            WizardHost.AutoBackupType = AutoBackupType.OnlineBackup;
             buttonChangeSource.Focus();
         }
 

@@ -406,10 +406,11 @@ namespace TalriZa.Restore
 
             set
             {
-                // The file explorer control receives the same host, so both use one job data
-                // object.
+                // The file explorer and the search view receive the same host, so all use one
+                // job data object.
                 wizardHost = value;
                 this.userControlSourceSelection.WizardHost = this.wizardHost;
+                this.userControlFilesSearchView.WizardHost = this.wizardHost;
             }
         }
 
