@@ -249,24 +249,35 @@ namespace TalriZa.Common
         }
 
         /// <summary>
-        /// True when the name holds a character a file name cannot hold.
+        /// The characters a Windows file name cannot hold.
+        /// </summary>
+        private static readonly char[] InvalidFileNameChars = { '\\', '/', ':', '*', '?', '"', '<', '>', '|' };
+
+        /// <summary>
+        /// True when a job name holds a character it may not hold: one a file name cannot hold, or
+        /// $ or . (the job pages name these in their message).
         /// </summary>
         public static bool ContainsInvalidCharacters(string name)
         {
-            return !string.IsNullOrEmpty(name) && name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0;
+            return !string.IsNullOrEmpty(name)
+                && (name.IndexOfAny(InvalidFileNameChars) >= 0 || name.IndexOfAny(new[] { '$', '.' }) >= 0);
         }
 
         /// <summary>
-        /// True when the text holds a character outside 7-bit ASCII.
+        /// True when the text holds a character outside space to tilde, the characters a password
+        /// may hold.
         /// </summary>
         public static bool ContainsNonANSICharacters(string text)
         {
-            return !string.IsNullOrEmpty(text) && text.Any(c => c > 127);
+            return !string.IsNullOrEmpty(text) && text.Any(c => c < ' ' || c > '~');
         }
 
+        /// <summary>
+        /// True when the text holds a character a file name (and so its extension) cannot hold.
+        /// </summary>
         public static bool ContainsInvalidFileExtensionChars(string text)
         {
-            return ContainsInvalidCharacters(text);
+            return !string.IsNullOrEmpty(text) && text.IndexOfAny(InvalidFileNameChars) >= 0;
         }
 
         /// <summary>
