@@ -93,11 +93,20 @@ namespace TalriZa.AutoBackup
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// The drive list is read again on every visit, with the job's current target checked.
+        /// The first visit lists the drives with the job's current target checked; later visits
+        /// read the drive list again.
         /// </summary>
         public bool LoadData()
         {
             IsVisited = true;
+            if (viewModel != null)
+            {
+                if (viewModel.RefreshDriveListCommand.CanExecute(null))
+                {
+                    viewModel.RefreshDriveListCommand.Execute(null);
+                }
+                return true;
+            }
 
             string currentTarget = null;
             INBCollection targets = WizardHost.Data.GetCollection(NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATA_COLLECTION_TARGETPATH) as INBCollection;

@@ -21,8 +21,7 @@ namespace TalriZa.Common
         }
 
         /// <summary>
-        /// Set for a job that runs silently, outside the user's session; it then needs the
-        /// account's password.
+        /// Set by the expert options for a job that runs silently, outside the user's session.
         /// </summary>
         public bool IsSilentJob { get; set; }
 
@@ -49,13 +48,6 @@ namespace TalriZa.Common
             if (account.Length == 0)
             {
                 textBoxUserName.Focus();
-                return;
-            }
-            if (IsSilentJob && passwordBoxPassword.Password.Length == 0)
-            {
-                CustomMessageBox.Show(App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_PASSWORD_EMPTY), App.AppTitle,
-                    MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                passwordBoxPassword.Focus();
                 return;
             }
 
