@@ -145,7 +145,7 @@ namespace TalriZa
 
             if (e.Args.Length > 0)
             {
-                windowMain.ExecuteCommandNextInstance(e.Args[0], e.Args.Length > 1 ? e.Args[1] : null);
+                windowMain.Loaded += (sender, args) => windowMain.ExecuteCommandNextInstance(e.Args[0], e.Args.Length > 1 ? e.Args[1] : null);
             }
         }
 

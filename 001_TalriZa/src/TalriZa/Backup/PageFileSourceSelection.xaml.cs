@@ -146,6 +146,9 @@ namespace TalriZa.Backup
 
         public bool SaveData(bool isExecute)
         {
+            // The checked media categories give a category backup its media filter (expert options).
+            WizardHost.ExtraData.SelectedCategories = viewModel.CategoryItems.Where(item => item.IsChecked == true && item.MyFiletype != PATHLIST_TYPE.Documents)
+                .Select(item => item.MyFiletype == PATHLIST_TYPE.Images ? MediaLib.CategoryType.Image : item.MyFiletype == PATHLIST_TYPE.Music ? MediaLib.CategoryType.Audio : MediaLib.CategoryType.Video).ToArray();
             return viewModel.SaveData(stepMyself) == ResultCode.OK;
         }
 

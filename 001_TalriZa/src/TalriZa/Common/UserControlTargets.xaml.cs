@@ -1310,6 +1310,7 @@ namespace TalriZa.Common
                 if ((bool)dialogResult)
                 {
                     nbRemoteProfile.SetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_MODIFIED, true);
+                    this.nbRemoteProfile = nbRemoteProfile;
                     GlobalOptions.RemoteHostList remoteProfile = new GlobalOptions.RemoteHostList();
                     if (remoteProfile == null)
                     {

@@ -831,7 +831,7 @@ namespace TalriZa.Common
 
         /// <summary>
         /// Asks whether to delete the job. When the job has backups, the "keep backups" box is
-        /// shown; deleteFilesWithJob is true when the user unticked it. True only for Yes.
+        /// shown; deleteFilesWithJob is false (delete them) when the user unticked it. True only for Yes.
         /// </summary>
         public static bool? ShowDeleteJobTaskDialog(Window owner, bool isKeepBackupsVisible, bool isKeepBackupsChecked, out bool deleteFilesWithJob)
         {
@@ -846,7 +846,7 @@ namespace TalriZa.Common
             taskDialog.KeepBackupsCheckBox.IsChecked = isKeepBackupsChecked;
 
             bool? result = taskDialog.ShowDialog();
-            deleteFilesWithJob = !taskDialog.KeepBackupsCheckBox.IsChecked;
+            deleteFilesWithJob = taskDialog.KeepBackupsCheckBox.IsChecked;
             return result;
         }
 

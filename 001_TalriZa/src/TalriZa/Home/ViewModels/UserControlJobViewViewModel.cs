@@ -259,9 +259,9 @@ namespace TalriZa.Home.ViewModels
             opt.Mode = WizardMode.Copy;
 
             // Drive normal and incremental backups open the drive wizard, sync opens the sync
-            // wizard, and every other type opens the data wizard.
+            // wizard, and every other type opens the file wizard.
             WizardType wType = (data.BackupType == NBBackupType.eDriveNormalBackup) || (data.BackupType == NBBackupType.eDriveIncrementalBackup) ? WizardType.Backup_Drive : 
-                               (data.BackupType == NBBackupType.eFileSync) ? WizardType.Backup_Sync : WizardType.Backup_Data;
+                               (data.BackupType == NBBackupType.eFileSync) ? WizardType.Sync_CreateNew : WizardType.Backup_File;
             MainWindow.StartWizard(wType, TalriZa.Wizard.TaskStatus.None, data.JobFilePath, opt);
         }
         private void EditJob(object parameter)
@@ -273,7 +273,7 @@ namespace TalriZa.Home.ViewModels
             opt.Mode = WizardMode.Update;
 
             WizardType wType = (data.BackupType == NBBackupType.eDriveNormalBackup) || (data.BackupType == NBBackupType.eDriveIncrementalBackup) ? WizardType.Backup_Drive : 
-                               (data.BackupType == NBBackupType.eFileSync) ? WizardType.Backup_Sync : WizardType.Backup_Data;
+                               (data.BackupType == NBBackupType.eFileSync) ? WizardType.Sync_CreateNew : WizardType.Backup_File;
 
             WindowMain MainWindow = EllemexApplication.Current.MainWindow as WindowMain;
 
@@ -584,6 +584,7 @@ namespace TalriZa.Home.ViewModels
             newJobViewData.JobType = jobType;
             newJobViewData.BackupType = backupType;
             newJobViewData.NextRun = nextRun;
+            newJobViewData.ParentDatacontext = this;
             this.UpdateJobViewList(newJobViewData);
             this.UpdateJobView();
         }
@@ -650,6 +651,7 @@ namespace TalriZa.Home.ViewModels
             newRunJobViewData.JobType = jobTp;
             newRunJobViewData.BackupType = nbBackupType;
             newRunJobViewData.JobFilePath = filePath;
+            newRunJobViewData.ParentDatacontext = this;
             this.UpdateSchedule(newRunJobViewData, 1, 0);
                    
             this.jobsViewDataRunningList.Add(newRunJobViewData);
