@@ -46,8 +46,6 @@ namespace FolderScannerEngineLib {
         
         private Thread scanThread;
         
-        private volatile bool scanning;
-        
         private volatile bool stopRequested;
         
         private volatile int progress;
@@ -67,7 +65,6 @@ namespace FolderScannerEngineLib {
             stopRequested = false;
             progress = 0;
             foundPaths = new List<string>();
-            scanning = true;
             scanThread = new Thread(Scan);
             scanThread.IsBackground = true;
             scanThread.Start();
@@ -84,7 +81,7 @@ namespace FolderScannerEngineLib {
         }
         
         public bool IsScanning() {
-            return scanning;
+            return scanThread != null && scanThread.IsAlive;
         }
         
         public int GetCurrentProgressValue() {
@@ -114,19 +111,20 @@ namespace FolderScannerEngineLib {
             }
             
             List<string> roots = new List<string>();
-            if (setting.bAddWindowsLibrary != 0) {
-                foreach (Environment.SpecialFolder library in new[] { Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.MyPictures, Environment.SpecialFolder.MyMusic, Environment.SpecialFolder.MyVideos }) {
-                    string path = Environment.GetFolderPath(library);
-                    if (Directory.Exists(path)) {
-                        roots.Add(path);
-                    }
-                }
-            }
             foreach (DriveInfo drive in DriveInfo.GetDrives()) {
                 if (drive.DriveType == DriveType.Fixed
                         || (drive.DriveType == DriveType.Removable && setting.bScanRemovable != 0)
                         || (drive.DriveType == DriveType.Network && setting.bScanNetwork != 0)) {
                     roots.Add(drive.RootDirectory.FullName);
+                }
+            }
+            // A library on a drive that is walked anyway is not walked twice.
+            if (setting.bAddWindowsLibrary != 0) {
+                foreach (Environment.SpecialFolder library in new[] { Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.MyPictures, Environment.SpecialFolder.MyMusic, Environment.SpecialFolder.MyVideos }) {
+                    string path = Environment.GetFolderPath(library);
+                    if (Directory.Exists(path) && !roots.Exists(root => path.StartsWith(root, StringComparison.OrdinalIgnoreCase))) {
+                        roots.Add(path);
+                    }
                 }
             }
             
@@ -145,7 +143,6 @@ namespace FolderScannerEngineLib {
                 }
             }
             progress = ProgressDone;
-            scanning = false;
         }
         
         /// <summary>
