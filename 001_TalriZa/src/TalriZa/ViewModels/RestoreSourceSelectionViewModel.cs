@@ -1768,7 +1768,7 @@ namespace TalriZa.ViewModels
                 return;
             }
 
-            BackupInfo backupInfo = new BackupInfo();
+            BackupInfo backupInfo = _globalBackupInfo = new BackupInfo();
             IJobData jobData = wizardHost.Data;
             FillBackupInfo(ref jobData, ref backupInfo);
             wizardHost.UserControlInfoPanel.Info.UpdateBackupInformation(backupInfo);
