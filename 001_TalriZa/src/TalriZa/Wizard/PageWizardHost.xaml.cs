@@ -661,13 +661,14 @@ namespace TalriZa.Wizard
         /// <returns>whether the navigation is successful</returns>
         public bool NavigatePage(WizardPage navigatedPage, bool isSideButton)
         {
-            // Returns false when there is no current page (before Start) and when the target is
-            // the page already shown. Neither case saves or reloads anything.
+            // Returns false when there is no current page (before Start), when the target is the
+            // page already shown, and outside auto backup when the target is WizardPageNone (a page
+            // that keeps the wizard where it is). None of these saves or reloads anything.
             if (CurrentPage == null)
             {
                 return false;
             }
-            if (CurrentPage.CurrentPageId == navigatedPage)
+            if (CurrentPage.CurrentPageId == navigatedPage || (navigatedPage == WizardPage.WizardPageNone && WizardType != WizardType.AutoBackup))
             {
                 return false;
             }
