@@ -1221,9 +1221,10 @@ namespace TalriZa.Common
                                 String targetVendor = SourceDrive.GetProperty(NBEngineLib.NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_DISK_VENDOR);
                                 if ((sourceBytes == totalBytes && sourceSectors == targetSectors) && (String.Compare(desc, targetDescription, true) == 0) && (String.Compare(vendor, targetVendor, true) == 0) && (String.Compare(partitionRoot, sourcePartitionId, true) == 0))
                                 {
-                                    // The loop keeps going after a match, so if several items
-                                    // match, the last one wins.
+                                    // A match ends the search, so if several items match, the
+                                    // first one wins.
                                     sourceDisk = partitionRoot;
+                                    bIsRecheck = true;
                                 }
                                 else
                                 {
@@ -1243,6 +1244,7 @@ namespace TalriZa.Common
                                         partitionRoot = driveBackItem.GetProperty(NBEngineLib.NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_FILESYSTEMTYPE);
                                     }
                                     sourceDisk = partitionRoot;
+                                    bIsRecheck = true;
                                 }
                                 else
                                 {
