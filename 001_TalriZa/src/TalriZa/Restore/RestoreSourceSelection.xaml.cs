@@ -49,6 +49,9 @@ namespace TalriZa.Restore
             {
                 Resources[key] = UtilityFunctions.LoadString(key);
             }
+            WizardButtonInfo browseButton = new WizardButtonInfo { Text = UtilityFunctions.LoadString("IDS_BROWSE"), IsEnabled = true };
+            browseButton.ToolTip = UtilityFunctions.CreateTooltip(new ToolTipData("IDS_TOOLTIP_BROWSE_FOR_RESTORE_PATH"));
+            buttons.Add(WizardButtonType.Browse, browseButton);
             buttons.Add(WizardButtonType.Next, nextButton);
 
             viewModel = new RestoreSourceSelectionViewModel();
@@ -184,6 +187,20 @@ namespace TalriZa.Restore
         #endregion
 
         #region Event handlers
+
+        /// <summary>
+        /// While the page is shown the view model follows the jobs the scheduler runs for it (the
+        /// online download).
+        /// </summary>
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            App.NBInstanceManager.SetJobStatus += viewModel.OnUpdateJobStatus;
+        }
+
+        private void Page_Unloaded(object sender, RoutedEventArgs e)
+        {
+            App.NBInstanceManager.SetJobStatus -= viewModel.OnUpdateJobStatus;
+        }
 
         private void FishEyeListbox_Loaded(object sender, RoutedEventArgs e)
         {
