@@ -80,7 +80,7 @@ namespace TalriZa.Tests.TalriZa.Restore
         /// <summary>
         /// A job holding only its online target profile.
         /// </summary>
-        private class Job : IJobData
+        private class Job : EngineJob
         {
             private readonly INBProfile targetProfile;
 
@@ -91,61 +91,16 @@ namespace TalriZa.Tests.TalriZa.Restore
 
             public object TargetProfileSet { get; private set; }
 
-            public dynamic GetCollection(NB_JOBDATA_COLLECTION_TYPE eType)
+            public override dynamic GetCollection(NB_JOBDATA_COLLECTION_TYPE eType)
             {
                 Assert.Equal(NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATA_COLLECTION_TARGETPROFILE, eType);
                 return targetProfile;
             }
 
-            public void SetCollection(NB_JOBDATA_COLLECTION_TYPE eType, object pCollection)
+            public override void SetCollection(NB_JOBDATA_COLLECTION_TYPE eType, object pCollection)
             {
                 Assert.Equal(NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATA_COLLECTION_TARGETPROFILE, eType);
                 TargetProfileSet = pCollection;
-            }
-
-            public dynamic GetProperty(NB_JOBDATA_PROPERTY_TYPE eType)
-            {
-                throw new NotSupportedException();
-            }
-
-            public void SetProperty(NB_JOBDATA_PROPERTY_TYPE eType, object vValue)
-            {
-                throw new NotSupportedException();
-            }
-
-            public NB_ERROR_CODE Load(READ_DATA_TYPES eType, object vValue, object vCreateThread, object vReadTree)
-            {
-                throw new NotSupportedException();
-            }
-
-            public void Save(READ_DATA_TYPES eType, object vValue)
-            {
-                throw new NotSupportedException();
-            }
-
-            public bool IsPopupRestrictionDialog(long i64MaxFileSize, string bstrPath)
-            {
-                throw new NotSupportedException();
-            }
-
-            public dynamic GetPatchProperty(NB_BACKUP_PATCH_PROPERTY eType)
-            {
-                throw new NotSupportedException();
-            }
-
-            public void SetPatchProperty(NB_BACKUP_PATCH_PROPERTY eType, object vValue)
-            {
-                throw new NotSupportedException();
-            }
-
-            public object Abort(bool isBlock)
-            {
-                throw new NotSupportedException();
-            }
-
-            public void LoadOnlineDefaultData()
-            {
-                throw new NotSupportedException();
             }
         }
     }
