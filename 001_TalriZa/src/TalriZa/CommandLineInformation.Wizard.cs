@@ -50,5 +50,42 @@ namespace TalriZa
                     break;
             }
         }
+
+        /// <summary>
+        /// The jump list's /WIZARD: values (CustomTaskbarManager) ask for the wizard that the main
+        /// window's command of that name starts; online backup is the auto-backup wizard with its
+        /// online pages. False for any other value.
+        /// </summary>
+        private bool SetWizardRequest(string wizard)
+        {
+            switch (wizard.ToUpperInvariant())
+            {
+                case "START_LIVE_BACKUP":
+                    eAppWizardType = WizardType.StartLiveBackup;
+                    break;
+                case "START_ONLINE_BACKUP":
+                    eAppWizardType = WizardType.AutoBackup;
+                    eAutoBackupType = AutoBackupType.OnlineBackup;
+                    break;
+                case "FILE_BACKUP":
+                    eAppWizardType = WizardType.Backup_File;
+                    break;
+                case "DRIVE_BACKUP":
+                    eAppWizardType = WizardType.Backup_Drive;
+                    break;
+                case "START_SYNC":
+                    eAppWizardType = WizardType.Sync_CreateNew;
+                    break;
+                case "MANAGE_BACKUP":
+                    eAppWizardType = WizardType.Manage_Backup;
+                    break;
+                case "FILE_AND_DRIVE_RESTORE":
+                    eAppWizardType = WizardType.Restore_FileAndDrive;
+                    break;
+                default:
+                    return false;
+            }
+            return true;
+        }
     }
 }

@@ -171,6 +171,10 @@ namespace TalriZa
                         this.StartupType = StartupType.NaviToMobileBackup;
                         break;
                     }
+                    else if (SetWizardRequest(value))
+                    {
+                        break;
+                    }
                 }
             }
 

@@ -45,6 +45,20 @@ namespace TalriZa.Tests.TalriZa.Home
         }
 
         [Fact]
+        public void JumpListEntriesStartTheirWizards()
+        {
+            Assert.Equal(WizardType.StartLiveBackup, Parse("/WIZARD:START_LIVE_BACKUP").eAppWizardType);
+            CommandLineInformation online = Parse("/WIZARD:START_ONLINE_BACKUP");
+            Assert.Equal(WizardType.AutoBackup, online.eAppWizardType);
+            Assert.Equal(AutoBackupType.OnlineBackup, online.eAutoBackupType);
+            Assert.Equal(WizardType.Backup_File, Parse("/WIZARD:FILE_BACKUP").eAppWizardType);
+            Assert.Equal(WizardType.Backup_Drive, Parse("/WIZARD:DRIVE_BACKUP").eAppWizardType);
+            Assert.Equal(WizardType.Sync_CreateNew, Parse("/WIZARD:START_SYNC").eAppWizardType);
+            Assert.Equal(WizardType.Manage_Backup, Parse("/WIZARD:MANAGE_BACKUP").eAppWizardType);
+            Assert.Equal(WizardType.Restore_FileAndDrive, Parse("/WIZARD:FILE_AND_DRIVE_RESTORE").eAppWizardType);
+        }
+
+        [Fact]
         public void StopAnywhereStopsAndUnknownArgumentsStartNothing()
         {
             CommandLineInformation stop = Parse(@"C:\Jobs\Daily.nji", "-STOP");
