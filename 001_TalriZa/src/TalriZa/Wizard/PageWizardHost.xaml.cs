@@ -1773,7 +1773,11 @@ namespace TalriZa.Wizard
                 
                 WizardPage source = WizardPage.AutoBackup_Options;
                 textBlockTitle.Text = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_AUTOBACKUP_STRING);
-                this.AutoBackupType = AutoBackupType.OnlineBackup;
+                // Started with no task (the top bar) it opens the online pages; a job keeps its type.
+                if (status == TaskStatus.None)
+                {
+                    this.AutoBackupType = AutoBackupType.OnlineBackup;
+                }
                 if (this.AutoBackupType == AutoBackupType.LocalBackup)
                 {
                     if (status == TaskStatus.TaskStop ||
