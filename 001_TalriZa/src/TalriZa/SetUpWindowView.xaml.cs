@@ -25,6 +25,7 @@ namespace TalriZa {
       InitializeComponent();
       var app = App.Current as App;
       var viewModel     = app.SetupWindowViewModelInatance;
+      viewModel.TargetSelectionViewModel.Owner = this;
 
        // F5 re-reads the drive list on the target selection page.
        new KeyCommand(new KeyGesture(Key.F5), this, viewModel.TargetSelectionViewModel.RefreshDriveListCommand);

@@ -33,7 +33,8 @@ namespace TalriZa.Home
             this.welcomeViewModel = mainWindow.PageWelcomeViewModel;
             this.viewModel.SourceString = this.welcomeViewModel.BackupData;
             this.viewModel.DetinationString = this.welcomeViewModel.BackupDestination;
-            this.viewModel.IntervalTime = this.welcomeViewModel.JobIntervalTime.ToString();
+            // The job keeps the interval in minutes; the box shows hours.
+            this.viewModel.IntervalTime = (this.welcomeViewModel.JobIntervalTime / 60).ToString();
             this.viewModel.SourcePathColl = this.welcomeViewModel.SourcePathsColl;
             if (this.welcomeViewModel.TargetDriveInfo != null)
             {
@@ -75,7 +76,7 @@ namespace TalriZa.Home
                     this.welcomeViewModel.IsDefaultTargetPath = false;
                 }
 
-                this.welcomeViewModel.JobIntervalTime = Convert.ToInt32(this.viewModel.IntervalTime);
+                this.welcomeViewModel.JobIntervalTime = Convert.ToInt32(this.viewModel.IntervalTime) * 60;
                 this.welcomeViewModel.SaveData(this.viewModel.IsSourceConfigured ? this.sourceSelection.GetSelectedDriveItems() : null);
             }
 

@@ -134,6 +134,15 @@ namespace TalriZa.SetUpWizard
             }
         }
 
+        /// <summary>
+        /// The window on whose dispatcher the scanner's reports run; the first-run setup window
+        /// sets itself here, as its view model is made before it.
+        /// </summary>
+        public Window Owner
+        {
+            set { _owner = value; }
+        }
+
         public ICommand ListBoxSelectionChangedCommand
         {
             get

@@ -86,7 +86,7 @@ namespace TalriZa.Sync
                 if (string.IsNullOrEmpty(LeftFolder)
                     || !Directory.Exists(LeftFolder))
                 {
-                    return UtilityFunctions.LoadString(NBRES_RESID.NBRES_IDS_SYNC_SELECT_RIGHT_PATH);
+                    return UtilityFunctions.LoadString(NBRES_RESID.NBRES_IDS_SYNC_SELECT_LEFT_PATH);
                 }
 
                 // This catches the left folder lying inside the right one. RightErrorText runs the

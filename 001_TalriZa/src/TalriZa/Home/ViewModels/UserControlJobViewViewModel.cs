@@ -226,9 +226,9 @@ namespace TalriZa.Home.ViewModels
             }
         }
         /// <summary>
-        /// The wizard copies the job from its file path. If the name dialog is cancelled, the
-        /// wizard still starts without a preset copy name. A name flagged as duplicate resets the
-        /// flag and returns without opening the wizard.
+        /// The wizard copies the job from its file path. If the name dialog is cancelled or the
+        /// name is empty, no wizard starts. A name flagged as duplicate resets the flag and
+        /// returns without opening the wizard.
         /// </summary>
         private void CopyJob(object parameter)
         {
@@ -253,6 +253,10 @@ namespace TalriZa.Home.ViewModels
                     MainWindow.WizardHost.CopyJobName = inputControl.EnteredName;
                 }
                 
+            }
+            else
+            {
+                return;
             }
 
             WizardOptions opt = new WizardOptions();

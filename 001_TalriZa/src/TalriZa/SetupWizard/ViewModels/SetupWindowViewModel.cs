@@ -42,8 +42,8 @@ namespace TalriZa.SetupWizard.ViewModels
         public SetupWindowViewModel()
         {
             this._wizardHost = new PageWizardHost();
-            // _windowParent is not assigned yet at this point, so the target selection view model
-            // receives null here.
+            // The setup window does not exist yet; it makes itself the target selection view
+            // model's owner when it is created (SetUpWindowView).
             this._targetSelectionViewModel = new TargetSelectionViewModel(this._wizardHost, this._windowParent);
 
             _finishBtnToolTip = UtilityFunctions.CreateTooltip(new ToolTipData("IDS_START"));
