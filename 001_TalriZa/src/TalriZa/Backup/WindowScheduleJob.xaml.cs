@@ -424,10 +424,10 @@ namespace TalriZa.Backup
             }
 
             // idle minutes
-            if ((jobType == JobType.eJobOnIdle && this.textBoxIdleMinutes.IsEnabled && (String.IsNullOrEmpty(this.textBoxIdleMinutes.Text) == true)) ||
+            if (jobType == JobType.eJobOnIdle && this.textBoxIdleMinutes.IsEnabled && ((String.IsNullOrEmpty(this.textBoxIdleMinutes.Text) == true) ||
                                         (UtilityFunctions.IsNumber(this.textBoxIdleMinutes.Text) == false) ||
                                         ((UtilityFunctions.IsNumber(this.textBoxIdleMinutes.Text) == true) && 
-                                         (Convert.ToInt32(this.textBoxIdleMinutes.Text) > 999 || Convert.ToInt32(this.textBoxIdleMinutes.Text) < 1)))
+                                         (Convert.ToInt32(this.textBoxIdleMinutes.Text) > 999 || Convert.ToInt32(this.textBoxIdleMinutes.Text) < 1))))
             {
                 // The accepted range is 1 to 999 minutes, which fits the box's MaxLength of 3.
                 message = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_VALID_IDLE_MINUTES);
