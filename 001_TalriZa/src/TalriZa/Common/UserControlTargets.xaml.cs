@@ -673,6 +673,17 @@ namespace TalriZa.Common
                         {
                             selectedTargetPath = "ftp://" + deviceInfo.Text + deviceInfo.RootDirectory;
                             SelectedTargetSize = deviceInfo.TotalSize;
+                            // The entry's profile, from the list LoadFtpProfileList built it from.
+                            for (uint i = 0; i < nbOnlineStorageProfileColl.GetCount(); i++)
+                            {
+                                NBProfile nbProfile = nbOnlineStorageProfileColl.At(i) as NBProfile;
+                                if (nbProfile != null && nbProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_HOSTNAME) as string == deviceInfo.Text &&
+                                    nbProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_ROOTFOLDER) as string == deviceInfo.RootDirectory)
+                                {
+                                    nbRemoteProfile = nbProfile;
+                                    break;
+                                }
+                            }
                         }
                         HostName = deviceInfo.Text;
                     }
