@@ -14,6 +14,9 @@ namespace TalriZa.GlobalOptions.Models
             NbServerTypeList = new Collection<NBServerTypeComboboxItem>();
             IndexOfTransferMode = -1;
             SelectedIndexOfServerType = -1;
+            TextBoxUserName = TextBoxHostName = TextBoxFolderOnFtpServer = TextBoxHostAddress = string.Empty;
+            TextBoxPortNumber = TextBoxReconnectAttempts = TextBoxRetryDelay = string.Empty;
+            IsTextBoxUserNameEnabled = IsPasswordBoxPasswordEnabled = true;
         }
 
         public Collection<NBServerTypeComboboxItem> NbServerTypeList { get; private set; }
