@@ -65,6 +65,15 @@ namespace TalriZa.GlobalOptions
         }
 
         /// <summary>
+        /// The list's SingleEventCommand serves the double-click, so the selection change, which
+        /// re-checks OK, reaches its command here.
+        /// </summary>
+        private void listViewRemoteFilesFolders_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            this._viewModel.LVRemoteFilesFoldersSelectionChanged.Execute(null);
+        }
+
+        /// <summary>
         /// OnCloseCmd runs only when CanExecute allows it, so the view model can block closing.
         /// </summary>
         private void buttonCancel_Click(object sender, RoutedEventArgs e)
