@@ -1263,7 +1263,7 @@ namespace TalriZa.Common
             GlobalOptions.WindowGlobalOptions dlg = new GlobalOptions.WindowGlobalOptions();
             if (dlg == null) return;
             dlg.Owner = Window.GetWindow(this);
-            dlg.tabControlAdvSettings.SelectedValue = dlg.tabControlAdvSettings.Items[4] as TabItem;
+            dlg.tabControlAdvSettings.SelectedValue = dlg.tabItemFileFilter;
             //If any filter is selected
             BackupFilter item = listViewFilters.SelectedItem as BackupFilter;
             if (item != null)

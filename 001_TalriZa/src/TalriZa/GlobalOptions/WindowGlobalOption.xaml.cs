@@ -30,7 +30,7 @@ namespace TalriZa.GlobalOptions
 
         /// <summary>
         /// The pages must be created by AddPagesToDictionary before any frame navigates. Otherwise
-        /// pageGeneral, pageRemote and pageLiveUpdate would not yet be built.
+        /// pageGeneral, pageRemote, pageLiveUpdate and pageFileFilter would not yet be built.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -39,6 +39,7 @@ namespace TalriZa.GlobalOptions
             frameGlobalOptionGeneral.Navigate(viewmodel.pageGeneral);
             frameGlobalOptionRemote.Navigate(viewmodel.pageRemote);
             frameGlobalOptionLiveUpdate.Navigate(viewmodel.pageLiveUpdate);
+            frameGlobalOptionFileFilter.Navigate(viewmodel.pageFileFilter);
         }
 
         /// <summary>

@@ -22,8 +22,8 @@ namespace TalriZa.GlobalOptions.ViewModels
     internal class WindowGlobalOptionsViewModel : ViewModelBase, IDisposable
     {
         /// <summary>
-        /// Only General, Remote and LiveUpdate are ever filled in by AddPagesToDictionary, so indexing
-        /// the dictionaries with any other member throws KeyNotFoundException.
+        /// Only General, Remote, LiveUpdate and FileFilter are ever filled in by AddPagesToDictionary,
+        /// so indexing the dictionaries with any other member throws KeyNotFoundException.
         /// </summary>
         public enum GlobalOptions
         {
@@ -106,6 +106,7 @@ namespace TalriZa.GlobalOptions.ViewModels
         public PageGeneralOptions pageGeneral;
         public PageRemoteNew pageRemote;
         public PageLiveUpdate pageLiveUpdate;
+        public PageFileFilter pageFileFilter;
 
         /// <summary>
         /// The finalizer passes false, so pages and view models are released only through an
@@ -184,11 +185,18 @@ namespace TalriZa.GlobalOptions.ViewModels
                 // built here and assigned as DataContext.
                 _globalOptionsViewModels.Add(GlobalOptions.LiveUpdate, pageLiveUpdate.PageLiveUpdateViewMode);
 
+                //Add page file filter, with the filter the expert options' Manage... had selected
+                pageFileFilter = new PageFileFilter();
+                pageFileFilter.PageFileFilterViewModel.SelectedFilterName = SelectedFilterName;
+                pageFileFilter.PageFileFilterViewModel.SelectExpertOptionsFilter();
+                _globalOptionsViewModels.Add(GlobalOptions.FileFilter, pageFileFilter.PageFileFilterViewModel);
+
                 // Pages are registered only after all view models succeed, so a failure while
                 // building any page leaves globalOptionsPages empty.
                 globalOptionsPages.Add(GlobalOptions.General, pageGeneral);
                 globalOptionsPages.Add(GlobalOptions.Remote, pageRemote);
                 globalOptionsPages.Add(GlobalOptions.LiveUpdate, pageLiveUpdate);
+                globalOptionsPages.Add(GlobalOptions.FileFilter, pageFileFilter);
 
             }
             catch (System.Runtime.InteropServices.COMException)
@@ -210,10 +218,11 @@ namespace TalriZa.GlobalOptions.ViewModels
         {
             try
             {
-                // General is saved first. If it throws, LiveUpdate is not saved and the exception
-                // is only logged.
+                // General is saved first. If it throws, LiveUpdate and FileFilter are not saved
+                // and the exception is only logged.
                 _globalOptionsViewModels[GlobalOptions.General].SaveData();
                 _globalOptionsViewModels[GlobalOptions.LiveUpdate].SaveData();
+                _globalOptionsViewModels[GlobalOptions.FileFilter].SaveData();
             }
             catch (Exception e)
             {
