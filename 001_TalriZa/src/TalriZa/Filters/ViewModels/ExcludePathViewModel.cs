@@ -18,9 +18,6 @@ namespace TalriZa.Filters.ViewModels
     /// </summary>
     public class ExcludePathViewModel : ExcludeFileViewModel
     {
-        //A list of the paths to exclude from the job
-        private ObservableCollection<string> _excludedList = new ObservableCollection<string>();
-
         //Tooltips for the different buttons
         private ToolTip _buttonAddToolTip;
         private ToolTip _buttonRemoveToolTip;
@@ -28,14 +25,6 @@ namespace TalriZa.Filters.ViewModels
         private ToolTip _buttonOKToolTip;
         private ToolTip _buttonCancelToolTip;
 
-        /// <summary>
-        /// Gets a value of the filled list of excluded paths
-        /// </summary>
-        public ObservableCollection<string> ExcludedList
-        {
-            get { return _excludedList; }
-        }
-       
         /// <summary>
         /// Gets or sets the value of the button ButtonAddCommand
         /// </summary>
@@ -125,18 +114,8 @@ namespace TalriZa.Filters.ViewModels
         /// <param name="excludePath">The exclude path to add</param>
         public void AddExcludedPath(string excludePath)
         {
-            //Check if the passed exclude path is not in the list
-            if (_excludedList.IndexOf(excludePath) < 0)
-            {
-                // Duplicates are skipped; adding the same path twice leaves one entry.
-                _excludedList.Add(excludePath);
-            }
-            //Check if there are items in the list
-            if (_excludedList.Count > 0)
-            {
-                //Enable the "OK" button since the user has already made some changes
-                IsOKButtonEnabled = true;
-            }
+            // The base class's list, which its selection and Remove commands work on.
+            AddExcludedFile(excludePath);
         }
     }
 }
