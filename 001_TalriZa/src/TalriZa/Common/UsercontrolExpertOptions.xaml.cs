@@ -250,7 +250,7 @@ namespace TalriZa.Common
                         }
                             
                         comboBoxSplitArchiveSize.SelectedIndex = (int)eArchSizeIndex;
-                        textBoxSplitArchiveSize.Text = (maxArchiveSizeKB).ToString();
+                        textBoxSplitArchiveSize.Text = (eArchSizeIndex == ARCHVE_SIZE.eMB ? maxArchiveSizeKB / KBSize : maxArchiveSizeKB).ToString();
                     }
                     // Hidden, not collapsed, keeps the layout space; this option applies to drive
                     // backups only.
@@ -1073,7 +1073,7 @@ namespace TalriZa.Common
                     SplitSizeInSingeUnit = Convert.ToInt64(textBoxSplitArchiveSize.Text);
                     // Index 2 is TB, 1 is GB, and 0 is MB, matching ARCHVE_SIZE and the combo box
                     // items.
-                    SplitSizeInSingeUnit = (comboBoxSplitArchiveSize.SelectedIndex == 2) ? SplitSizeInSingeUnit * GBSize : ((comboBoxSplitArchiveSize.SelectedIndex == 1) ? SplitSizeInSingeUnit * MBSize : SplitSizeInSingeUnit);
+                    SplitSizeInSingeUnit = (comboBoxSplitArchiveSize.SelectedIndex == 2) ? SplitSizeInSingeUnit * GBSize : ((comboBoxSplitArchiveSize.SelectedIndex == 1) ? SplitSizeInSingeUnit * MBSize : SplitSizeInSingeUnit * KBSize);
                     wizardHost.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_MAXARCHIVESIZE, SplitSizeInSingeUnit);
                 }
             }
