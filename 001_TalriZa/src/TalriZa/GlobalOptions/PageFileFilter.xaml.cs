@@ -33,6 +33,15 @@ namespace TalriZa.GlobalOptions
         }
         #endregion
 
+        /// <summary>
+        /// The list's SingleEventCommand serves the double-click, so the selection change, which
+        /// enables Edit and Remove for the selected filter, reaches its command here.
+        /// </summary>
+        private void listViewExistingFilters_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            _pageFileFilterViewModel.SelectionChanged.Execute(null);
+        }
+
         #region members
 
         private PageFileFilterViewModel _pageFileFilterViewModel;
