@@ -908,10 +908,25 @@ namespace Ellemex.TalriZa.Navigation
                     {
                         break;
                     }
+                    bool wasShown = index == SelectedIndex;
                     RemoveSteps(index, 1);
-                    // After removal the selected index may point at a different step or past the
-                    // end; going back picks the nearest enabled step before it.
-                    OnGoBack();
+                    if (wasShown)
+                    {
+                        // The shown step is gone, so nothing is left to leave; show the nearest
+                        // enabled step before it, or else the next one after it.
+                        SelectedIndex = -1;
+                        int target = GetPreviousEnabledStep(index);
+                        if (target == -1)
+                        {
+                            target = GetNextEnabledStep(index - 1);
+                        }
+                        NavigateTo(target);
+                    }
+                    else
+                    {
+                        // Going back picks the nearest enabled step before the selected index.
+                        OnGoBack();
+                    }
                     break;
 
                 case "ToolTipString":
