@@ -322,9 +322,9 @@ namespace TalriZa.AutoBackup
                         onlineData = null;
                     }
                 }
-                // Preselects the second entry, which raises SelectionChanged and fills the
-                // transfer rate.
-                this.comboBoxBackupSpaceAndDuration.SelectedIndex = 1;
+                // Preselects the second entry, or the first when there is only one, which raises
+                // SelectionChanged and fills the transfer rate.
+                this.comboBoxBackupSpaceAndDuration.SelectedIndex = Math.Min(1, this.comboBoxBackupSpaceAndDuration.Items.Count - 1);
 
             }
             catch (Exception)
