@@ -374,6 +374,7 @@ namespace TalriZa.AutoBackup
             }
             catch (COMException)
             {
+                Mouse.OverrideCursor = null;
                 bRetVal = false;
             }
             return bRetVal;
