@@ -590,8 +590,11 @@ namespace TalriZa.AutoBackup
                     Mouse.OverrideCursor = null;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Mouse.OverrideCursor = null;
+                Debug.WriteLine("Exception caught at buttonChangePassword_Click(): " + ex.Message);
+                CustomMessageBox.Show(ex.Message, csTitle, MessageBoxButton.OK, MessageBoxImage.Information);
             }
         }
 
