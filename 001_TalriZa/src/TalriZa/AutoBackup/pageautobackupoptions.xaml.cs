@@ -270,7 +270,10 @@ namespace TalriZa.AutoBackup
             bool bEnable = false;
             // The task state is queried even when the file is missing. A job counts as existing
             // only when its file is present and its scheduled task is enabled.
-            TaskScheduler.IsTaskEnable(strJobName, out bEnable);
+            if (TaskScheduler != null)
+            {
+                TaskScheduler.IsTaskEnable(strJobName, out bEnable);
+            }
             if (File.Exists(strJobPath))
             {
                 return bEnable;
