@@ -1280,6 +1280,7 @@ namespace TalriZa.Backup
             if (this.isAutoMode)
             {
                 this.LeftContent = null; this.IsLoadingStatusBarData = false;
+                this.UpdatePieUIWhenSumChanged(sender, info, isCompleted);
             }
 
             AutoSearchCategoryInfo musicInfo = autoSearchMediaTypes.First(item => item.Category == AutoSearchCategoryInfo.CategoryType.Music);
