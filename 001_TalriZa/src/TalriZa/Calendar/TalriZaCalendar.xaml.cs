@@ -440,7 +440,7 @@ namespace TalriZa.Calendar
 		private int GetWeekOfYear(DateTime date)
 		{
 			// calculates week of the given date and also checks month
-			DateTime dt1 = this.CurrentDate;
+			DateTime dt1 = new DateTime(date.Year, 1, 1);
 			if(date.Year < this.CurrentDate.Year)
 			{
 				DateTime dt = date.AddDays(7);
@@ -593,14 +593,15 @@ namespace TalriZa.Calendar
 
 		public void dayCell_KeyDown(Object sender, KeyEventArgs e)
 		{
-            // Pressing Ctrl only arms the flag. It is cleared only after a Ctrl+Page key is
-            // handled.
+            // Pressing Ctrl only arms the flag. It is cleared after a Ctrl+Page key is
+            // handled, or once Ctrl is no longer held.
             if (e.Key == Key.LeftCtrl || e.Key == Key.RightCtrl)
             {
                 bMoveYear = true;
                 return;
             }
             
+            bMoveYear = bMoveYear && (Keyboard.Modifiers & ModifierKeys.Control) != 0;
             if ((bMoveYear) && (e.Key == Key.Prior))
             {
                 this.CurrentDate = this.CurrentDate.AddYears(1);
