@@ -156,6 +156,7 @@ namespace TalriZa.Calendar
             // This is copied once per Load, so later changes to IsEnableDaysToolTip reach the
             // month grid only on the next Load.
             this.userControlMonthCalendar.IsEnableDaysToolTip = this.IsEnableDaysToolTip;
+            this.userControlMonthCalendar.HighlightedDays = GetHighlightedDays();
             this.userControlMonthCalendar.DisplayMonth(this.CurrentDate);
         }
 
