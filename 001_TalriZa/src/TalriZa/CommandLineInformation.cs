@@ -95,9 +95,9 @@ namespace TalriZa
                     return;
                 }
 
-                // Same substring match as above, so any argument containing "stop" in any case,
-                // e.g. "/StopNow", selects Stop.
-                if (System.Text.RegularExpressions.Regex.Match(parameter, "[/|\\\\|-]?Stop", RegexOptions.IgnoreCase).Success)
+                // Any argument starting with "stop" in any case, after an optional switch
+                // character, e.g. "/StopNow", selects Stop.
+                if (System.Text.RegularExpressions.Regex.Match(parameter, "^[/|\\\\|-]?Stop", RegexOptions.IgnoreCase).Success)
                 {
                     StartupType = StartupType.Stop;
                     return;

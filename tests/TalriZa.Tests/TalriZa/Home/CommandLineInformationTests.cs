@@ -72,6 +72,15 @@ namespace TalriZa.Tests.TalriZa.Home
         }
 
         [Fact]
+        public void BackupFileWithStopInItsPathOpensRestore()
+        {
+            CommandLineInformation backup = Parse(@"D:\Backups\Stopwatch.nbi");
+            Assert.Equal(TaskStatus.None, backup.eTaskStatus);
+            Assert.Equal(WizardType.Restore_FileAndDrive, backup.eAppWizardType);
+            Assert.Equal(@"D:\Backups\Stopwatch.nbi", backup.BackupFilePath);
+        }
+
+        [Fact]
         public void PathListTakesOnlyPathsEndedBySemicolon()
         {
             CommandLineInformation commandLine = Parse(@"/PATHLIST:C:\a;;D:\b;E:\c");
