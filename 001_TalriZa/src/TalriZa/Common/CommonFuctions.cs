@@ -37,7 +37,7 @@ namespace TalriZa.Common
 
             if (increment >= 2)
             {
-                CommonFuctions.lastTimestamp = 0;
+                CommonFuctions.lastTimestamp = timestamp;
                 CommonFuctions.lastPressedKey = string.Empty;
             }
 
