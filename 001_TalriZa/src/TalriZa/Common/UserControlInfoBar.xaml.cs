@@ -276,10 +276,9 @@ namespace TalriZa.Common
                     size = value;
                     if (PropertyChanged != null)
                     {
-                        // The notification uses the lowercase name "size", not the property name
-                        // "Size". A binding on Size is therefore not told about changes and
-                        // updates only when the content is reset.
-                        PropertyChanged(this, new PropertyChangedEventArgs("size"));
+                        // The notification uses the property name "Size". A binding on Size is
+                        // therefore told about changes as they happen.
+                        PropertyChanged(this, new PropertyChangedEventArgs("Size"));
                     }
                 }
                 get
