@@ -958,14 +958,14 @@ namespace TalriZa.Common
                             {
                                 return false;
                             }
-                            // hostName and selectedTargetPath are assigned as the loop runs. After
-                            // it finishes, HostName and SelectedTargetPath hold the last FTP
-                            // profile's values.
-                            remoteProfile.HostName = hostName = nbProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_HOSTNAME) as string;
+                            // Each profile's host name and root folder are read into locals, so
+                            // HostName and SelectedTargetPath keep the committed values.
+                            string profileHostName = nbProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_HOSTNAME) as string;
+                            remoteProfile.HostName = profileHostName;
                             remoteProfile.HostType = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_FTP);
-                            selectedTargetPath = nbProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_ROOTFOLDER) as string;
+                            string profileRootFolder = nbProfile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_ROOTFOLDER) as string;
                             RemoteProfilesColl.Add(remoteProfile);
-                            _collectionOnlineStorage.Add(new DeviceInfo { Text = hostName, RootDirectory = @selectedTargetPath, IsEnabled = true, Type = DriveType.NoRootDirectory, ImagePath = "\\Resources\\Images\\Internet32x32.png", CusType = CustomType.eCustomFTP, FreeSpace = "ftp://" + remoteProfile.HostName + @selectedTargetPath });
+                            _collectionOnlineStorage.Add(new DeviceInfo { Text = profileHostName, RootDirectory = @profileRootFolder, IsEnabled = true, Type = DriveType.NoRootDirectory, ImagePath = "\\Resources\\Images\\Internet32x32.png", CusType = CustomType.eCustomFTP, FreeSpace = "ftp://" + remoteProfile.HostName + @profileRootFolder });
                         }
                     }
                     // The new-connection entry is always last. Its CusType makes
@@ -1129,7 +1129,10 @@ namespace TalriZa.Common
                                         string deviceNameForIndex = partitionLabel + " (" + partitionRoot + ")";
                                         // Free space comes from the live volume, while total comes
                                         // from the engine's actual size.
-                                        freeSpace = UtilityFunctions.GetStringForSizeInHighestUnit(driveInfo.AvailableFreeSpace) + "/" + UtilityFunctions.GetStringForSizeInHighestUnit(totalBytes);
+                                        if (driveInfo.IsReady)
+                                        {
+                                            freeSpace = UtilityFunctions.GetStringForSizeInHighestUnit(driveInfo.AvailableFreeSpace) + "/" + UtilityFunctions.GetStringForSizeInHighestUnit(totalBytes);
+                                        }
                                         string strUsed = UtilityFunctions.GetStringForSizeInHighestUnit(usedBytes) + " used of " + UtilityFunctions.GetStringForSizeInHighestUnit(totalBytes);
                                         if (bIsRemovale)
                                         {
