@@ -116,8 +116,8 @@ namespace TalriZa.Common
             // Visible.
             InitForm();
 
-            // Collapsed falls into the else branch and shows the form, so only Hidden hides it.
-            if (Visibility == Visibility.Hidden)
+            // Hidden and Collapsed both hide the form; only Visible shows it.
+            if (Visibility != Visibility.Visible)
             {
                 winForm.Visible = false;
                 webBrowser1.Visible = false;
@@ -144,6 +144,21 @@ namespace TalriZa.Common
         {
             if (winForm == null)
             {
+                if (webBrowser1.IsDisposed)
+                {
+                    webBrowser1 = new System.Windows.Forms.WebBrowser();
+                    webBrowser1.AllowWebBrowserDrop = false;
+                    webBrowser1.ScriptErrorsSuppressed = true;
+                    webBrowser1.IsWebBrowserContextMenuEnabled = false;
+                    webBrowser1.WebBrowserShortcutsEnabled = false;
+                    webBrowser1.Visible = true;
+                    webBrowser1.ScrollBarsEnabled = false;
+                    webBrowser1.DocumentCompleted += OnDocumentCompleted;
+                    htmlScrollHeight = -1;
+                    if (Uri != null)
+                        webBrowser1.Url = Uri;
+                }
+
                 // A borderless form with no taskbar entry sits over the WPF control, so the
                 // WinForms browser draws above WPF content.
                 winForm = new Form();
@@ -267,6 +282,7 @@ namespace TalriZa.Common
             {
                 webBrowser1.Dispose();
                 winForm.Dispose();
+                winForm = null;
             }
             catch (Exception)
             {
@@ -314,6 +330,7 @@ namespace TalriZa.Common
         {
             // The scroll bar stays disabled until the first document finishes, so scroll math
             // never runs without a body.
+            htmlScrollHeight = -1;
             PART_VerticalScrollBar.IsEnabled = true;
         }
 
