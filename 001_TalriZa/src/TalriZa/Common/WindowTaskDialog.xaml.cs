@@ -64,6 +64,7 @@ namespace TalriZa.Common
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // now we will add buttons according to button info
+            CommandLinkButton markedDefaultButton = null;
             foreach (ButtonInfo info in buttons)
             {
                 // Buttons are built only once, at Loaded, so items added to Buttons after that
@@ -90,13 +91,27 @@ namespace TalriZa.Common
                 commandLinkButton.Click += Button_Click;
                 commandLinkButton.IsUsageRestriction = info.IsRestricted;
                 this.stackPanelButtons.Children.Add(commandLinkButton);
+                if (info.IsDefaultButton && markedDefaultButton == null)
+                {
+                    markedDefaultButton = commandLinkButton;
+                }
             }
 
-            // Focus goes to the second button in Buttons order, whatever its Id. With a single
-            // button, no focus is set here.
-            if (this.stackPanelButtons.Children.Count > 1)
+            // Focus goes to the button whose ButtonInfo is marked default (No when deleting a
+            // job); without one, to the Yes button, otherwise to the first button in Buttons order.
+            if (this.stackPanelButtons.Children.Count > 0)
             {
-                this.stackPanelButtons.Children[1].Focus();
+                UIElement focusTarget = markedDefaultButton;
+                foreach (UIElement child in this.stackPanelButtons.Children)
+                {
+                    CommandLinkButton linkButton = child as CommandLinkButton;
+                    if (focusTarget == null && linkButton != null && linkButton.IsDefault)
+                    {
+                        focusTarget = linkButton;
+                        break;
+                    }
+                }
+                (focusTarget ?? this.stackPanelButtons.Children[0]).Focus();
             }
         }
 
