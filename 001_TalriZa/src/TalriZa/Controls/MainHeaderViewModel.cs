@@ -1130,13 +1130,14 @@ namespace TalriZa.Controls
             switch (args.Status)
             {
                 case EllemexGuideStatus.Active:
-                    // These sets count as user changes unless a callback cleared the flag, so an
-                    // Active event arriving while the box is unchecked runs the toggle logic in
-                    // the setter.
-                    IsLiveGuideChecked = true;
+                    // The checkbox only mirrors the reported status here, so the setter's guide
+                    // calls are bypassed.
+                    isLiveGuideChecked = true;
+                    RaisePropertyChanged("IsLiveGuideChecked");
                     break;
                 case EllemexGuideStatus.Inactive:
-                    IsLiveGuideChecked = false;
+                    isLiveGuideChecked = false;
+                    RaisePropertyChanged("IsLiveGuideChecked");
                     break;
             }
         }
