@@ -747,7 +747,7 @@ namespace TalriZa.DrivesExplorer
                             label = (string)driveItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_LABEL);
                             // The label is trimmed so that one stored with padding gives the same
                             // display text as the tree node.
-                            label = label.Trim();
+                            label = label == null ? null : label.Trim();
                             if (!string.IsNullOrEmpty(label))
                             {
                                 driveData.Label = label;
