@@ -470,7 +470,7 @@ namespace TalriZa.FileExplorerDatas
           return res;
         }
         var result =
-          Directory.EnumerateDirectories(FullPath).Where((o) => CommonProvider.CheckFileAttributes(o) && (CommonProvider.IsContains(o, filter)))
+          Directory.EnumerateDirectories(FullPath).Where((o) => CommonProvider.CheckFileAttributes(o) && (CommonProvider.IsContains(Path.GetFileName(o), filter)))
             .Select((o) => GetFileSystemEntryDataFromPath(o));
         return result;
 
