@@ -314,12 +314,16 @@ namespace TalriZa.FilesExplorer
                 fileBackupItemChild = _backupItem.GetCollection(NB_FILEBACKUPITEM_COLLECTION_TYPE.NB_FILEBACKUPITEM_COLLECTION_CHILD) as IFileBackupItem;
                 // When stepping back, the child cursor is rebuilt from the first child and walked
                 // forward, because the chain only offers NEXT links. pageNo was already advanced
-                // past the page now shown, so (pageNo - 1) * PAGE_SIZE raw links are skipped; with
-                // PAGE_SIZE 50 and pageNo 3 that is 100. The walk counts raw siblings, including
-                // hidden and filtered ones, while pages are filled with visible matches only.
+                // past the page now shown, so (pageNo - 1) * PAGE_SIZE visible matches are skipped;
+                // with PAGE_SIZE 50 and pageNo 3 that is 100. Hidden and filtered siblings are
+                // passed over without being counted, as pages are filled with visible matches only.
                 int pagesCount = (pageNo - 1) * PAGE_SIZE;
-                for (int i = 0; i < pagesCount; i++)
+                int skipped = 0;
+                while (fileBackupItemChild != null && skipped < pagesCount)
                 {
+                    DataSourceBackup skippedItem = new DataSourceBackup(fileBackupItemChild);
+                    if (skippedItem.IsVisible == Visibility.Visible && skippedItem.IsFolder == _getFolders)
+                        skipped++;
                     fileBackupItemChild = fileBackupItemChild.GetCollection(NB_FILEBACKUPITEM_COLLECTION_TYPE.NB_FILEBACKUPITEM_COLLECTION_NEXT) as IFileBackupItem;
                 }
             }
