@@ -561,12 +561,19 @@ namespace TalriZa.FilesExplorer
         private SpecialFolderType CheckSpecialFolderType(IShellFolder parent, IntPtr parentPIDL, IntPtr pidl)
         {
             IntPtr pNewPidl = ShellAPI.ILCombine(parentPIDL, pidl);
-            for (int i = 0; i < listSpecialFolders.Count; i++)
+            try
             {
-                if (shellRoot.CompareIDs(0, listSpecialFolders[i].PIDL, pNewPidl) == 0)
+                for (int i = 0; i < listSpecialFolders.Count; i++)
                 {
-                    return listSpecialFolders[i].FolderType;
+                    if (shellRoot.CompareIDs(0, listSpecialFolders[i].PIDL, pNewPidl) == 0)
+                    {
+                        return listSpecialFolders[i].FolderType;
+                    }
                 }
+            }
+            finally
+            {
+                Marshal.FreeCoTaskMem(pNewPidl);
             }
             return SpecialFolderType.None;
         }
