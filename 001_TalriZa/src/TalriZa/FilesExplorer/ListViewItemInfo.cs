@@ -259,9 +259,11 @@ namespace TalriZa.FilesExplorer
                 else if (isChecked == null && srcPath.Contains(this.DataSource.Path) && this.DataSource.Path.Contains("\\")  
                     && srcPath != this.DataSource.Path)
                 {
+                    int countBefore = srcPathList.Count;
                     if (IsPathValid(srcPath, this.DataSource.Path, true) == true)
                     {
-                        srcPathList.RemoveAt(i);
+                        if (srcPathList.Count == countBefore)
+                            srcPathList.RemoveAt(i);
                         i--;
                     }
                 }
