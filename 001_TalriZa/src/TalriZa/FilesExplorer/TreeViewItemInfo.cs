@@ -1014,13 +1014,17 @@ namespace TalriZa.FilesExplorer
         ListViewItemInfo item = new ListViewItemInfo(this, children[i]);
 
         bool isChecked = false;
-        // A partly checked folder marks only the files it has listed. A fully checked folder, or
-        // one in excluded mode, records each file and marks it checked.
+        // A partly checked folder marks only the files it has listed, or in excluded mode the
+        // files it has not listed. A fully checked folder records each file and marks it checked.
         if (IsChecked == null && _containsSelected)
         {
           isChecked = (SelectedFiles.IndexOf(item.DataSource.Path) >= 0);
         }
-        else if (IsChecked == true || (IsChecked == null && _containsSelected == false))
+        else if (IsChecked == null && _containsSelected == false)
+        {
+          isChecked = (SelectedFiles.IndexOf(item.DataSource.Path) < 0);
+        }
+        else if (IsChecked == true)
         {
           if (SelectedFiles.IndexOf(item.DataSource.Path) < 0)
           {
@@ -1038,9 +1042,9 @@ namespace TalriZa.FilesExplorer
         collectionFiles.Add(item);
       }
 
-      // After the page has been recorded, the list holds chosen files again, and linked nodes with
-      // the same path are switched to the same mode.
-      if (SelectedFiles.Count > 0 && _containsSelected == false)
+      // After a fully checked folder's page has been recorded, the list holds chosen files again,
+      // and linked nodes with the same path are switched to the same mode.
+      if (IsChecked == true && SelectedFiles.Count > 0 && _containsSelected == false)
       {
         _containsSelected = true;
         for (int i = 0; i < LinkedItems.Count; i++)
@@ -1072,7 +1076,7 @@ namespace TalriZa.FilesExplorer
         // the new path lies inside an existing entry, it is not added.
         if (selectedPaths[i] != srcPath)
         {
-          if (selectedPaths[i].Contains(srcPath))
+          if (selectedPaths[i].Contains(srcPath) && !this.IsPathDistinct(selectedPaths[i], srcPath))
           {
             selectedPaths.RemoveAt(i);
             i--;
