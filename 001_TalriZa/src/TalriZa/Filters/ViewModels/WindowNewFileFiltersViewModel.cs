@@ -1556,6 +1556,10 @@ namespace TalriZa.Filters.ViewModels
             {
                 this.CanButtonOKEnabled =  this.IsButtonOKEnabled = false;
             }
+            catch (OverflowException)
+            {
+                this.CanButtonOKEnabled = this.IsButtonOKEnabled = false;
+            }
         }
 
 #endregion
