@@ -447,10 +447,10 @@ namespace TalriZa.GlobalOptions
             {
                 // get email profile collection from preferences
                 EmailProfileColl = App.NBPreferences.GetCollection(NB_PREFERENCES_COLLECTION_TYPE.NB_PREFERENCES_COLLECTION_EMAIL_PROFILE) as NBCollection;
-                // If no collection is stored, loading counts as successful and the table stays
-                // empty.
+                // If no collection is stored, an empty one is used so the table is bound and new
+                // accounts can be added.
                 if (EmailProfileColl == null)
-                    return bRetValue;
+                    emailProfileColl = new NBCollectionClass();
 
                 // reset for safety, if previously loaded
                 if (emailAccountList != null)
