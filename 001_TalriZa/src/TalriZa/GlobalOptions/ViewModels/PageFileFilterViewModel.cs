@@ -538,10 +538,11 @@ namespace TalriZa.GlobalOptions.ViewModels
             catch (COMException)
             {
                 //If some error occurs, it should be handled here.
+                return false;
             }
 
-            // Always returns true, so the options window closes even when SetCollection threw a
-            // COMException.
+            // Returns false when SetCollection threw a COMException, so the options window stays
+            // open and the changes are kept.
             return true;
         }
 
@@ -996,6 +997,10 @@ namespace TalriZa.GlobalOptions.ViewModels
                 {
                     string strFilterDescription = string.Empty;
                     FilterData.SetFilterData(ref profileNew,windowNewFileFilters,ref strFilterDescription);
+                    if (null == profileNew)
+                    {
+                        return;
+                    }
 
                     BackupFilter backupFilter = new BackupFilter();
 

@@ -17,7 +17,7 @@ namespace TalriZa.GlobalOptions.ViewModels
 {
     /// <summary>
     /// View model of the options window. It owns the settings pages and their view models, keyed by
-    /// GlobalOptions, and disposes both on save or on an explicit Dispose.
+    /// GlobalOptions, and disposes both on a successful save or on an explicit Dispose.
     /// </summary>
     internal class WindowGlobalOptionsViewModel : ViewModelBase, IDisposable
     {
@@ -212,25 +212,34 @@ namespace TalriZa.GlobalOptions.ViewModels
         }
 
         /// <summary>
-        /// Saves the data on all the pages
+        /// Saves the data on all the pages; false when a page reports that it could not write its
+        /// settings.
         /// </summary>
-        private void SaveAllPagesData()
+        private bool SaveAllPagesData()
         {
+            bool isSaved = true;
             try
             {
                 // General is saved first. If it throws, LiveUpdate and FileFilter are not saved
                 // and the exception is only logged.
-                _globalOptionsViewModels[GlobalOptions.General].SaveData();
-                _globalOptionsViewModels[GlobalOptions.LiveUpdate].SaveData();
-                _globalOptionsViewModels[GlobalOptions.FileFilter].SaveData();
+                isSaved = _globalOptionsViewModels[GlobalOptions.General].SaveData();
+                isSaved &= _globalOptionsViewModels[GlobalOptions.LiveUpdate].SaveData();
+                isSaved &= _globalOptionsViewModels[GlobalOptions.FileFilter].SaveData();
             }
             catch (Exception e)
             {
                 LogHelper.UILogger.Debug("SaveAllPagesData", e);
             }
 
-            // Every save, successful or not, disposes all pages and view models.
+            // A page that could not save keeps the pages and view models, so the window can stay
+            // open with the changes; otherwise all are disposed.
+            if (!isSaved)
+            {
+                return false;
+            }
+
             Dispose();
+            return true;
         }
 
         private void ReloadDefaultSettings()
@@ -355,7 +364,10 @@ namespace TalriZa.GlobalOptions.ViewModels
         /// </summary>
         void ExecuteOK()
         {
-            SaveAllPagesData();
+            if (!SaveAllPagesData())
+            {
+                return;
+            }
 
             View.Close();
         }
