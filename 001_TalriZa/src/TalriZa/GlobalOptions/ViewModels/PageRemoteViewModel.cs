@@ -1381,9 +1381,9 @@ namespace TalriZa.GlobalOptions.ViewModels
     /// </summary>
     private void ExecuteSystemSettingsChecked()
     {
-      // Choosing system settings disables the local proxy option. The proxy type combo box is not
-      // touched here.
-      IsLocalProxyEnabled = false;
+      // Choosing system settings disables the proxy type combo box. The local proxy option stays
+      // enabled so it can be chosen again.
+      IsProxySeverTypeEnabled = false;
       // Choosing system settings counts as a user change once loading is done.
       if (_isDataLoaded)
       {
@@ -1398,6 +1398,7 @@ namespace TalriZa.GlobalOptions.ViewModels
     {
       IsLocalProxyEnabled = true;
       IsSystemSettingsEnabled = true;
+      IsCheckBoxUsePasswordAndUserEnabled = true;
       // The cast requires the local proxy radio state to be non-null. The field starts as false,
       // so it is non-null unless a binding sets it to null. The type combo box comes back only
       // when the local proxy option is the one selected.
