@@ -630,11 +630,11 @@ namespace TalriZa.GlobalOptions.ViewModels
                     return;
 
                 // Under root "/" the name is appended directly, giving "/x.nba". Otherwise
-                // separators at both ends are trimmed and one '/' is added, so "/data/" becomes
-                // "data/" before the name.
+                // trailing separators are trimmed and one '/' is added, so "/data/" becomes
+                // "/data/" before the name.
                 if ((_itemPath.Trim().Length != 1) || (!_itemPath.Trim().Equals(@"/")))
                 {
-                    _itemPath = _itemPath.Trim(new char[] { '/', '\\' });
+                    _itemPath = _itemPath.TrimEnd(new char[] { '/', '\\' });
                     _itemPath += @"/";
                 }
 
