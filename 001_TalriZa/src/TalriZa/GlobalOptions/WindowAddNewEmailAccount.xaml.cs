@@ -211,7 +211,10 @@ namespace TalriZa.GlobalOptions
                     return;
                 }
 
-                SaveProfile();
+                if (!SaveProfile())
+                {
+                    return;
+                }
                 // DialogResult true tells the caller the profile object now holds the edited
                 // values.
                 this.DialogResult = true;
@@ -368,6 +371,7 @@ namespace TalriZa.GlobalOptions
                         radioButtonNo.IsChecked = true;
                         radioButtonSSL.IsChecked = false;
                     }
+                    textBoxPortNo.Text = iValue.ToString();
                 }
             }
             catch (COMException)
@@ -570,7 +574,7 @@ namespace TalriZa.GlobalOptions
 
             if (!radioButtonNo.IsChecked.Value)
             {
-                portNo = "625";
+                portNo = "465";
             }
 
             textBlockDefaultPort.Text = portNo;
