@@ -190,9 +190,8 @@ namespace TalriZa.Home.Calendar
 					switch(data.JobType)
 					{
 						case JobType.BackupOnly:
-							// Compares only the day of month, so a run on the same day number of
-							// another month also shows.
-							if (data.LastExecuted.Day == currentDate.Date.Day)
+							// Shows only on the calendar date of the last run.
+							if (data.LastExecuted.Date == currentDate.Date.Date)
 							{
 								LoadJobItem(i, data.LastExecuted, data);
 							}
