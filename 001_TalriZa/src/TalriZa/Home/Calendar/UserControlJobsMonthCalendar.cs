@@ -456,6 +456,8 @@ namespace TalriZa.Home.Calendar
             {
                 UserControlJobsMonthCalendarCell cell = src as UserControlJobsMonthCalendarCell;
                 this.currentDate = cell.Date;
+                selectedCell.X = Grid.GetRow(cell) - 1;
+                selectedCell.Y = Grid.GetColumn(cell) - 1;
                 if (selectedDateChanged != null)
                 {
                     selectedDateChanged();
