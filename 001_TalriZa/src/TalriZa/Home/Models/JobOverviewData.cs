@@ -150,9 +150,9 @@ namespace TalriZa.Home.Models
                 // here.
                 if (jobExecutionStatus == NBEngineLib.JobStatus.eJobStarted)
                 {
-                    // Sets the field directly, so no IsProgressBarPanelVisible change notification
-                    // is raised and a bound view does not see the switch from this setter.
-                    isProgressBarPanelVisible = Visibility.Visible;
+                    // Sets through the property, so the IsProgressBarPanelVisible change
+                    // notification is raised and a bound view sees the switch.
+                    IsProgressBarPanelVisible = Visibility.Visible;
                 }
                 this.OnPropertyChanged("JobExecutionStatus");
             }
