@@ -552,7 +552,9 @@ namespace TalriZa.Home
         protected virtual void Dispose(bool disposing)
         {
             TalriZa.Common.UtilityFunctions.DisposeCOMObject(PageJobList.taskScheduler);
+            PageJobList.taskScheduler = null;
             TalriZa.Common.UtilityFunctions.DisposeCOMObject(PageJobList.elevatedTaskScheduler);
+            PageJobList.elevatedTaskScheduler = null;
             TalriZa.Common.UtilityFunctions.DisposeCOMObject(this.historyList);
         }
 
