@@ -45,7 +45,7 @@ namespace TalriZa.Home
 			
 			jobsList = new ObservableCollection<UIJobData>();
 
-			// Assigning JobsList later does not change DataContext, so the list keeps showing this
+			// Assigning JobsList later also updates DataContext, so the list shows the new
 			// collection.
 			this.DataContext = jobsList;
 
@@ -96,6 +96,7 @@ namespace TalriZa.Home
 			set
 			{
 				jobsList = value;
+				this.DataContext = jobsList;
 			}
 		}
 
