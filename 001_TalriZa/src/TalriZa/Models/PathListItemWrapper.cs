@@ -176,7 +176,7 @@ namespace TalriZa.Models
 		}
 
 		/// <summary>
-		/// Returns the first path of the first item that has a paths collection. It returns null
+		/// Returns the first path of the first item that has a non-empty paths collection. It returns null
 		/// for a null or empty collection.
 		/// </summary>
 		public static string FirstPath(NBEngineLib.INBCollection sourceNBCollection)
@@ -189,7 +189,7 @@ namespace TalriZa.Models
 			for (ulong i = 0; i < sourceNBCollection.GetCount(); i++)
 			{
 				var itemWrapper = Converter(sourceNBCollection.At(i) as NBEngineLib.IPathListItem);
-				if (itemWrapper != null && itemWrapper.Paths != null)
+				if (itemWrapper != null && itemWrapper.Paths != null && itemWrapper.Paths.Count > 0)
 				{
 					srcRootFolder = itemWrapper.Paths[0].Path;
 					break;
