@@ -63,7 +63,7 @@ namespace TalriZa.Notification
         {
             if (!CreateXmlDocForNormalNotification()) return null;
             string contentRaws = normalNotificationDoc.SelectSingleNode(@"Toast/Content").InnerText;
-            if (!contentRaws.IsNullOrEmpty()) return contentRaws.Replace("[IDS_NOTIFICATION_MISSINGDRIVEORDISC_CONTENT]", ResourceProvider.LoadString(PLACEHOLDER_CONTENT));
+            if (!contentRaws.IsNullOrEmpty()) return contentRaws.Replace("[IDS_NOTIFICATION_MISSINGDRIVEORDISC_CONTENT]", ResourceProvider.LoadString(PLACEHOLDER_CONTENT)).Replace("[JOB_NAME]", jobName);
             return string.Empty;
         }
     }
