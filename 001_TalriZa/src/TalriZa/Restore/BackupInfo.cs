@@ -40,7 +40,7 @@ namespace TalriZa.Restore {
             set {
                 isDriveComboBoxVisible = value;
                 if (PropertyChanged != null)
-                    PropertyChanged(this, new PropertyChangedEventArgs("IsDriveExpVisible"));
+                    PropertyChanged(this, new PropertyChangedEventArgs("IsDriveComboBoxVisible"));
             }
         }
 
@@ -285,10 +285,6 @@ namespace TalriZa.Restore {
             // Sets the field directly, which has the same effect as setting BackupPassword.
             this.password = rhs.password;
             this.PasswordHint = rhs.PasswordHint;
-            // The handlers of rhs replace this instance's own handlers. Changes set before this
-            // line notify the old subscribers. SubscriptionID and TargetLocation, set after it,
-            // notify the subscribers of rhs.
-            PropertyChanged = rhs.PropertyChanged;
             this.RestoreTargetPath = rhs.RestoreTargetPath;
             this.SubscriptionID = rhs.SubscriptionID;
             this.TargetLocation = rhs.TargetLocation;
