@@ -85,7 +85,7 @@ namespace TalriZa.Restore.Models
             {
                 isDriveComboBoxVisible = value;
                 if (null != PropertyChanged)
-                    PropertyChanged(this, new PropertyChangedEventArgs("IsDriveExpVisible"));
+                    PropertyChanged(this, new PropertyChangedEventArgs("IsDriveComboBoxVisible"));
             }
         }
         bool isDriveRadioChecked;
@@ -515,10 +515,7 @@ namespace TalriZa.Restore.Models
             // This copies the field without going through the property, and raises no event.
             password = rhs.password;
             PasswordHint = rhs.PasswordHint;
-            // From here on this object's listeners are replaced by rhs's, so the setters above
-            // notify the old listeners and the setters below notify the copied ones. The old
-            // listeners get no further notifications.
-            PropertyChanged = rhs.PropertyChanged;
+            // This object's own listeners are kept and are notified by all the setters.
             RestoreTargetPath = rhs.RestoreTargetPath;
             SubscriptionID = rhs.SubscriptionID;
             TargetLocation = rhs.TargetLocation;
