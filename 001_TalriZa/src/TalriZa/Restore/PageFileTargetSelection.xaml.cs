@@ -554,9 +554,13 @@ namespace TalriZa.Restore
                     string headText = App.NBEngine.LoadString(NBRES_RESID.NBRES_IDS_READY_TO_RESTORE);
                     string descriptionText = UtilityFunctions.LoadString("IDS_RESTRICTIONCHECK");
                     // The "%s" in the description is replaced with the file system name, such as
-                    // NTFS, of the drive holding the text box path.
-                    DriveInfo driveContainRestorePath = new DriveInfo(this.textBoxRestorePath.Text);
-                    string fileSystemText = driveContainRestorePath.DriveFormat;
+                    // NTFS, of the drive holding the text box path, or with nothing when no path is entered.
+                    string fileSystemText = string.Empty;
+                    if (!string.IsNullOrEmpty(this.textBoxRestorePath.Text))
+                    {
+                        DriveInfo driveContainRestorePath = new DriveInfo(this.textBoxRestorePath.Text);
+                        fileSystemText = driveContainRestorePath.DriveFormat;
+                    }
                     descriptionText = descriptionText.Replace("%s", fileSystemText);
                     
                     string strExtraInfo = UtilityFunctions.LoadString("IDS_CHOOSEANOTHERTARGET");
