@@ -446,7 +446,10 @@ namespace TalriZa.Restore
             {
                 // Passing true makes the partition manager run Create rather than CanCreate, so
                 // target partitions are prepared before the target items are gathered below.
-                CanCreatePartition(true);
+                if (!CanCreatePartition(true))
+                {
+                    return false;
+                }
                 NBEngineLib.INBCollection targetDriveItemsCollection = GetSelectedDriveItems(GetSelectedDiskNumber());
                 if (targetDriveItemsCollection == null)
                 {
@@ -614,7 +617,7 @@ namespace TalriZa.Restore
                     // Only partition targets compare sector sizes. Any mismatch blocks the
                     // restore, and only the 512/4096 pairs get their own text.
                     // _currentTargetDeviceInfo holds the last target picked in the list.
-                    if (_currentTargetDeviceInfo.BytesPerSector != SourceDrive.BytesPerSector)
+                    if (_currentTargetDeviceInfo != null && _currentTargetDeviceInfo.BytesPerSector != SourceDrive.BytesPerSector)
                     {
                         Trace.WriteLine("BytesPerSector mismatched!!");
                         if (_currentTargetDeviceInfo.BytesPerSector.Equals(512) && SourceDrive.BytesPerSector.Equals(4096))
@@ -675,7 +678,7 @@ namespace TalriZa.Restore
                             {
                                 if (CustomMessageBox.Show(strMessage, caption,
                                 MessageBoxButton.YesNo, MessageBoxImage.Asterisk) ==
-                                MessageBoxResult.Cancel)
+                                MessageBoxResult.No)
                                 {
                                     return false;
                                 }
