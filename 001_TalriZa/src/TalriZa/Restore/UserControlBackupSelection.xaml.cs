@@ -699,7 +699,7 @@ namespace TalriZa.Restore
                             NBEngineLib.INBProfile nbFtpSrcprofile = null;
                             // The job's FTP profile is kept on the item, so a later open restores
                             // this source.
-                            nbFtpSrcprofile = wizardHost.Data.GetCollection(NBEngineLib.NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATACOLNTYPE_FTP) as NBEngineLib.INBProfile;
+                            nbFtpSrcprofile = jobData.GetCollection(NBEngineLib.NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATACOLNTYPE_FTP) as NBEngineLib.INBProfile;
                             backupInfo.NBFtpSourceProfile = nbFtpSrcprofile;
                             break;
 
