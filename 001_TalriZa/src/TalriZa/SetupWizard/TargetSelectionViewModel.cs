@@ -608,8 +608,9 @@ namespace TalriZa.SetUpWizard
                 }
 
                 // The scheduling result is left in application properties under "TaskRun" for code
-                // elsewhere to read; the method itself returns false on every path.
+                // elsewhere to read; the method also returns it, and returns false on error.
                 Application.Current.Properties["TaskRun"] = bResult;
+                return bResult;
             }
             catch (COMException)
             {
