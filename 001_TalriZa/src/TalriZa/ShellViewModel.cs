@@ -216,15 +216,17 @@ namespace TalriZa
                     this.proxyAuthenticationDialog = new ProxyAuthenticationDialog(args);
                     this.proxyAuthenticationDialog.PopupDialog();
 
-                    CustomEventPool.ProxyAuthenticationParam proxyAuthenticationParam = e.utility.Content as CustomEventPool.ProxyAuthenticationParam;
+                    CustomEventPool.ProxyAuthenticationParam proxyAuthenticationParam = utility != null ? utility.Content as CustomEventPool.ProxyAuthenticationParam : null;
 
                     if (proxyAuthenticationParam == null)
                     {
+                        this.proxyAuthenticationDialog = null;
                         return;
                     }
 
                     if (proxyAuthenticationParam.ProxyAuthenticationEvent == null)
                     {
+                        this.proxyAuthenticationDialog = null;
                         return;
                     }
 
