@@ -108,8 +108,14 @@ namespace TalriZa.SmartPhone
             try
             {           
                 _serviceController.Stop();
-                // WaitForStatus without a timeout blocks until the service reports Stopped.
-                _serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                // WaitForStatus gives up after MaxWaitMilSeconds if the service has not reported Stopped.
+                try
+                {
+                    _serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(MaxWaitMilSeconds));
+                }
+                catch (System.ServiceProcess.TimeoutException)
+                {
+                }
 
                 // the service may rarely fail to stop, so recheck the status
                 _isServiceRunning = (_serviceController.Status == ServiceControllerStatus.Running);
