@@ -105,8 +105,8 @@ namespace TalriZa.Tools
 
         /// <summary>
         /// Writes the drive and disc type into the job, saves it in the cache folder and has the
-        /// task scheduler create and run the task. False when no scheduler is there or the task is
-        /// already running.
+        /// task scheduler create and run the task. False when no scheduler is there, the task is
+        /// already running or an engine call fails.
         /// </summary>
         public bool SaveData(bool isExecute)
         {
@@ -155,9 +155,9 @@ namespace TalriZa.Tools
             }
             catch (COMException)
             {
-                // As on the standalone sync client page, engine errors while switching views are
-                // not shown.
-                return true;
+                // As on the standalone sync client page, a COM failure means the job was not
+                // created or started.
+                return false;
             }
             return true;
         }

@@ -160,8 +160,8 @@ namespace TalriZa.Tools
         /// <summary>
         /// The order matters: job data is filled in, saved to a file, and only then handed to the
         /// task scheduler by that file's path. It returns false only when no scheduler is available
-        /// or the task is already running. A failed start still returns true after a message, and
-        /// so does any COMException.
+        /// or the task is already running, or when a COMException occurs. A failed start still
+        /// returns true after a message.
         /// </summary>
         public bool SaveData(bool isExecute)
         {
@@ -275,8 +275,8 @@ namespace TalriZa.Tools
             }
             catch (COMException)
             {
-                // Hide exception as switching views creates an exception while loading profiles
-                return true;
+                // A COM failure means the job was not created or started
+                return false;
             }
             return true;
         }
