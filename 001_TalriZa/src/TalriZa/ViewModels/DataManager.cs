@@ -692,6 +692,10 @@ namespace TalriZa.ViewModels
                     case UpDatingEnum.eAdd:
                         // A new job starts with an empty backup list. Its backups are attached
                         // later through UpdateBackupList.
+                        if (JobBackupList.Any(jb => jb.JobData.JobGuid == jobData.JobGuid))
+                        {
+                            break;
+                        }
                         JobBackupData newJB = new JobBackupData();
                         newJB.JobData = jobData;
                         JobBackupList.Add(newJB);
@@ -778,7 +782,21 @@ namespace TalriZa.ViewModels
                             JobBackupData thisJobBackupData = JobBackupList[i];
                             if (thisJobBackupData.JobData.JobGuid == jobData.JobGuid)
                             {
-                                thisJobBackupData.BackupDataList.Add(jobData);
+                                bool replaced = false;
+                                for (int j = 0; j < thisJobBackupData.BackupDataList.Count; j++)
+                                {
+                                    if (thisJobBackupData.BackupDataList[j].JobFilePath == jobData.JobFilePath)
+                                    {
+                                        thisJobBackupData.BackupDataList.RemoveAt(j);
+                                        thisJobBackupData.BackupDataList.Insert(j, jobData);
+                                        replaced = true;
+                                        break;
+                                    }
+                                }
+                                if (!replaced)
+                                {
+                                    thisJobBackupData.BackupDataList.Add(jobData);
+                                }
                             }
                         }
                         break;
