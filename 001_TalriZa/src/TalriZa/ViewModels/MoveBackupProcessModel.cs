@@ -332,7 +332,7 @@ namespace TalriZa.ViewModels
                 _isSelectAgain = false;
                 BackupPathErrorMessage = null;
                 // Moving a backup onto its own path is rejected before any size scan starts.
-                if (OldPath.Equals(NewPath))
+                if (string.Equals(NormalizePath(OldPath), NormalizePath(NewPath), StringComparison.OrdinalIgnoreCase))
                 {
                     BackupPathErrorMessage = UtilityFunctions.LoadString("IDS_MOBILE_MOVEBACKUP_SAMEPATH");
                     return;
@@ -428,6 +428,22 @@ namespace TalriZa.ViewModels
         #endregion
 
         #region Private Method
+
+        private static string NormalizePath(string path)
+        {
+            if (path == null)
+            {
+                return path;
+            }
+            try
+            {
+                path = Path.GetFullPath(path);
+            }
+            catch (Exception)
+            {
+            }
+            return path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+        }
 
         /// <summary>
         /// Deletes only the top-level folders recorded during the scan, never OldPath itself, and
@@ -672,7 +688,7 @@ namespace TalriZa.ViewModels
         {
             foreach (var fileInfo in fileInfoList)
             {
-                if (_isCancel)
+                if (_isCancel || _error != ErrorType.None)
                 {
                     break;
                 }
@@ -730,6 +746,13 @@ namespace TalriZa.ViewModels
             try
             {
                 CopyAllFile(NewPath, obj as List<FileInformation>, 0); 
+                // After a cancel, an error or a set of empty files no queued update ends the wait,
+                // so a final one is queued here.
+                if (_isCancel || _error != ErrorType.None || _totalFileSize == 0)
+                {
+                    long finalSize = Math.Max(_totalFileSize, 1);
+                    this._owner.Dispatcher.BeginInvoke(DispatcherPriority.SystemIdle, new Action<FileProcessArgs>(UpdateCopyProgress), new FileProcessArgs { TotalFileSize = finalSize, FilePosition = finalSize });
+                }
 
             }
             catch (Exception exc)
