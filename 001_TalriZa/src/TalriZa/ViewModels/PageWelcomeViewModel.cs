@@ -2422,9 +2422,10 @@ namespace TalriZa.ViewModels
 
         protected virtual void Dispose(bool disposing)
         {
-            // Removes the static event subscription, releases the COM objects held by this page
-            // and stops the periodic check timer.
+            // Removes the static event subscription, stops the countdown timers, releases the COM
+            // objects held by this page and stops the periodic check timer.
             WindowMain.DeviceChanged -= OnDeviceChanged;
+            DisposeCountDownTimer();
 
             if (_oneClickBackupData != null)
             {
