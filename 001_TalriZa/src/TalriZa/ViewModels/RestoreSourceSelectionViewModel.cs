@@ -858,6 +858,10 @@ namespace TalriZa.ViewModels
             if (UserControlFileSearchResultViewModel.IsSearching)
             {
                 //Cancel current search
+                if (this._cancelFileSearchTimer != null)
+                {
+                    this._cancelFileSearchTimer.Stop();
+                }
                 this._cancelFileSearchTimer = new DispatcherTimer();
                 this._cancelFileSearchTimer.Interval = TimeSpan.FromMilliseconds(500);
                 this._cancelFileSearchTimer.Tick += new EventHandler(_cancelFileSearchTimer_Tick);
@@ -1062,6 +1066,7 @@ namespace TalriZa.ViewModels
                 NB_ERROR_CODE eResult = wizardHost.Data.Load(READ_DATA_TYPES.RD_READ_CONFIG_ONLINE_BACKUP, file, false, true);
                 if (eResult != NB_ERROR_CODE.EC_SUCCESS)
                 {
+                    ShowWaitWindow(false, string.Empty, false);
                     return;
                 }
                 IJobData jd = wizardHost.Data;
@@ -1079,6 +1084,7 @@ namespace TalriZa.ViewModels
 
                 if (TaskScheduler == null)
                 {
+                    ShowWaitWindow(false, string.Empty, false);
                     return;
                 }
                 // The scheduler takes its parameters from the job file just saved.
