@@ -123,9 +123,10 @@ namespace TalriZa.ViewModels
         public bool CanSaveData()
         {
             // The numeric checks run only after IsNumber passes, because || stops at the first
-            // true test; a number too large for Int32 still makes Convert.ToInt32 throw.
+            // true test; a number too large for Int32 fails int.TryParse and counts as invalid.
+            int interval;
             if (string.IsNullOrEmpty(IntervalTime) || !UtilityFunctions.IsNumber(IntervalTime) ||
-                (UtilityFunctions.IsNumber(IntervalTime) && Convert.ToInt32(IntervalTime) == 0 || Convert.ToInt32(IntervalTime) < 1 || Convert.ToInt32(IntervalTime) >= 24))
+                !int.TryParse(IntervalTime, out interval) || interval == 0 || interval < 1 || interval >= 24)
             {
                 string applicationName = App.AppTitle;
                 string iConfigurationErrorMsg = UtilityFunctions.LoadString("IDS_INVALID_NUMBER");
