@@ -618,7 +618,7 @@ namespace TalriZa
                 {
                     _selectSyncCommand = new DelegateCommand(OnSelectSync, CanSelectSync);
                 }
-                return _createSyncCommand;
+                return _selectSyncCommand;
             }
         }
 
