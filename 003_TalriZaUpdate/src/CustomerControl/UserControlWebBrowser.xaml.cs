@@ -131,6 +131,7 @@ namespace TalriZaUpdate.CustomerControl
                 // The focus callback is only passed on if it was set before Loaded.
                 windowWebBrowser.SetFocusControl = SetFocus;
             }
+            MoveWindowWebBrowseContainer();
             windowWebBrowser.Show();
             windowWebBrowser.Focus();
         }
