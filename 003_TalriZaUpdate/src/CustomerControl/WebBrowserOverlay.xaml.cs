@@ -66,9 +66,9 @@ namespace TalriZaUpdate.CustomerControl
         {
             try
             {
-                var ptTranslate = _placementTarget.TranslatePoint(new Point(), Owner);
+                var ptTranslate = _placementTarget.TranslatePoint(new Point(), _owner);
                 var ptSize = new Point(_placementTarget.ActualWidth, _placementTarget.ActualHeight);
-                var ownerSource = (HwndSource)PresentationSource.FromVisual(Owner);
+                var ownerSource = (HwndSource)PresentationSource.FromVisual(_owner);
                 var ownerComTarget = ownerSource.CompositionTarget;
 
                 // TranslatePoint works in device-independent units; this scales them to pixels.
@@ -84,7 +84,7 @@ namespace TalriZaUpdate.CustomerControl
 
                 var intPtSize = new Win32.POINT(ptSize);
 
-                Win32.MoveWindow(((HwndSource)PresentationSource.FromVisual(this)).Handle, pt.X, pt.Y, intPtSize.X, intPtSize.Y,true);
+                Win32.MoveWindow(_form.Handle, pt.X, pt.Y, intPtSize.X, intPtSize.Y,true);
             }
             catch (System.Exception ex)
             {
