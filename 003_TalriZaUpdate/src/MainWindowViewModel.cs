@@ -351,6 +351,10 @@ namespace TalriZaUpdate
                     if (!process.IsSuccess)
                     {
                         IsFirstTimeConnectToServer = false;
+                        if (CurrentUIState == UIState.NetWorkError)
+                        {
+                            ShowNetWorkErrorUI();
+                        }
                         CurrentUIState = UIState.NetWorkError;
                     }
                     break;
