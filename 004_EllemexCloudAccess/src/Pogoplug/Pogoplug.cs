@@ -150,7 +150,7 @@ namespace Ellemex.CloudAccess.Pogoplug
 
             // The country code comes from the UI culture's region, in lower case, e.g. "us" for an
             // en-US culture.
-            string countryISOCode = new RegionInfo(Thread.CurrentThread.CurrentUICulture.LCID).TwoLetterISORegionName;
+            string countryISOCode = new RegionInfo(CultureInfo.CreateSpecificCulture(Thread.CurrentThread.CurrentUICulture.Name).Name).TwoLetterISORegionName;
             countryISOCode = countryISOCode.ToLower();
 
             NBOnlineServiceLib.NBDataPaires accountInfo = new NBOnlineServiceLib.NBDataPaires();
@@ -207,7 +207,7 @@ namespace Ellemex.CloudAccess.Pogoplug
         {
             List<ICloudPlan> planList = null;
             //  to be consistent with pogoplug's cloud env, we send the currency symbol to get available plan list which currency is matched user current country characters.
-            string currency = new RegionInfo(Thread.CurrentThread.CurrentUICulture.LCID).ISOCurrencySymbol;
+            string currency = new RegionInfo(CultureInfo.CreateSpecificCulture(Thread.CurrentThread.CurrentUICulture.Name).Name).ISOCurrencySymbol;
             // The list is requested in the currency of the UI culture's region, e.g. "EUR" for
             // de-DE, so only plans priced in that currency come back.
             NBOnlineServiceLib.INBDataCollection nbParis = _pogoplug.GetPlanList(currency);

@@ -115,6 +115,16 @@ namespace TalriZa.Tests.CloudAccess
         }
 
         [Fact]
+        public void QueryPlans_TakesTheCurrencyOfANeutralUICulture()
+        {
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
+            ICloudService cloud = Service("[plan USD]\n" + (int)Plan.POGOPLUG_PLAN_DATAPAIR_NAME + "=Basic\n" +
+                                          "[plan EUR]\n" + (int)Plan.POGOPLUG_PLAN_DATAPAIR_NAME + "=Basis\n");
+
+            Assert.Equal("Basic", Assert.Single(cloud.QueryPlans()).Name);
+        }
+
+        [Fact]
         public void QueryFileInfos_ListsTheEntriesOfAFolder()
         {
             ICloudService cloud = Service(Ann + AnnTerms + AnnFiles);
