@@ -171,20 +171,21 @@ namespace NBFileWatcher
                 hDevice = Kernel32API.CreateFile(sDrive, 0, Kernel32API.FILE_SHARE_READ | Kernel32API.FILE_SHARE_WRITE,
                    IntPtr.Zero, Kernel32API.OPEN_EXISTING, 0, IntPtr.Zero);
 
-                if (hDevice != null)
+                if (hDevice != null && !hDevice.IsInvalid)
                 {
                     int dataLength = Marshal.SizeOf(typeof(STORAGE_HOTPLUG_INFO));
                     IntPtr addrMemForData = Marshal.AllocHGlobal(dataLength);
                     uint bytesReturned = 0;
 
-                    Kernel32API.DeviceIoControl(hDevice, Kernel32API.STORAGE_GET_HOTPLUG_INFO, IntPtr.Zero, 0, addrMemForData,
-                        dataLength, ref bytesReturned, IntPtr.Zero);
-
-                    STORAGE_HOTPLUG_INFO sHotPlug = (STORAGE_HOTPLUG_INFO)Marshal.PtrToStructure(addrMemForData, typeof(STORAGE_HOTPLUG_INFO));
-
-                    if (sHotPlug.DeviceHotplug != 0)
+                    if (Kernel32API.DeviceIoControl(hDevice, Kernel32API.STORAGE_GET_HOTPLUG_INFO, IntPtr.Zero, 0, addrMemForData,
+                        dataLength, ref bytesReturned, IntPtr.Zero) != 0)
                     {
-                        isFixedDrive = false;
+                        STORAGE_HOTPLUG_INFO sHotPlug = (STORAGE_HOTPLUG_INFO)Marshal.PtrToStructure(addrMemForData, typeof(STORAGE_HOTPLUG_INFO));
+
+                        if (sHotPlug.DeviceHotplug != 0)
+                        {
+                            isFixedDrive = false;
+                        }
                     }
 
                     Marshal.FreeHGlobal(addrMemForData);
