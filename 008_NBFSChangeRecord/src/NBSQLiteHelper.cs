@@ -156,7 +156,7 @@ namespace NBFSChangeRecord
             data.Add(DBChangeType, nChangeType.ToString());
             // Seconds precision only; 12:00:00.900 is stored as 12:00:00, so a query at 12:00:00
             // does not see it as newer.
-            data.Add(DBModifiedTime, dtModifiedTime.ToString("yyyy-MM-dd HH:mm:ss"));
+            data.Add(DBModifiedTime, dtModifiedTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
             try
             {
@@ -180,7 +180,7 @@ namespace NBFSChangeRecord
             try
             {
                 // Check sub folders and files
-                string sqlString = string.Format("select * from {0} where {1} like '{2}%' and {3} > dateTime('{4}');", TableName, DBFilePath, SQLiteDatabase.EscapeLiteral(folderPath), DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                string sqlString = string.Format("select * from {0} where {1} like '{2}%' and {3} > dateTime('{4}');", TableName, DBFilePath, SQLiteDatabase.EscapeLiteral(folderPath), DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
                 dbDataTable = _SQLiteDB.Query(sqlString);
 			}
@@ -258,7 +258,7 @@ namespace NBFSChangeRecord
 
             try
             {
-                string sqlString = string.Format("select * from {0} WHERE {1} = '{2}' and {3} > dateTime('{4}');", TableName, DBFilePath, SQLiteDatabase.EscapeLiteral(filePath), DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                string sqlString = string.Format("select * from {0} WHERE {1} = '{2}' and {3} > dateTime('{4}');", TableName, DBFilePath, SQLiteDatabase.EscapeLiteral(filePath), DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
                 dbDataTable = _SQLiteDB.Query(sqlString);
 			}
@@ -308,11 +308,11 @@ namespace NBFSChangeRecord
                 if (string.IsNullOrEmpty(folderPath))
                 {
                     // With no folder the cutoff applies to the whole table.
-                    sqlString = string.Format("{0} <= dateTime('{1}')", DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                    sqlString = string.Format("{0} <= dateTime('{1}')", DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else
                 {
-                    sqlString = string.Format("{0} like '{1}%' and {2} <= dateTime('{3}')", DBFilePath, SQLiteDatabase.EscapeLiteral(folderPath), DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                    sqlString = string.Format("{0} like '{1}%' and {2} <= dateTime('{3}')", DBFilePath, SQLiteDatabase.EscapeLiteral(folderPath), DBModifiedTime, dateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 }
 
                 _SQLiteDB.Delete(TableName, sqlString);
@@ -331,7 +331,7 @@ namespace NBFSChangeRecord
         {
             System.Collections.Generic.Dictionary<string, string> data = new System.Collections.Generic.Dictionary<string, string>();
             data.Add(DBChangeType, nChangeType.ToString());
-            data.Add(DBModifiedTime, modifiedTime.ToString("yyyy-MM-dd HH:mm:ss"));
+            data.Add(DBModifiedTime, modifiedTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
             try
             {

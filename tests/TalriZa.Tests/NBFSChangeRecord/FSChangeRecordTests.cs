@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using NBFSChangeRecord;
 using Xunit;
 
@@ -22,6 +24,26 @@ namespace TalriZa.Tests.NBFSChangeRecord
 
             FSChangeRecord.Instance.RemoveEntries(Folder, DateTime.Now.AddMinutes(1));
             Assert.False(FSChangeRecord.Instance.IsAnyFileChanged(Folder, before));
+        }
+
+        [Fact]
+        public void ChangesAreFoundUnderACultureWithADotTimeSeparator()
+        {
+            CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.DateTimeFormat.TimeSeparator = ".";
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = culture;
+            try
+            {
+                string file = Folder + @"\dots\a.txt";
+                FSChangeRecord.Instance.AddEntry(file, 1, DateTime.Now);
+
+                Assert.True(FSChangeRecord.Instance.IsFileChanged(file, DateTime.Now.AddMinutes(-1)));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
         }
     }
 }
