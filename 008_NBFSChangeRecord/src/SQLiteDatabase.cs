@@ -155,6 +155,7 @@ namespace NBFSChangeRecord
                 {
                     SQLiteCommand sqLiteCommand = new SQLiteCommand(sqlString, _sqLiteConnection);
                     sqLiteCommand.ExecuteNonQuery();
+                    bReturn = true;
                 }
                 catch (Exception ex)
                 {
@@ -195,6 +196,14 @@ namespace NBFSChangeRecord
             }
 
             return total;
+        }
+
+        private int ExecuteOrThrow(string sqlString)
+        {
+            using (SQLiteCommand sqLiteCommand = new SQLiteCommand(sqlString, _sqLiteConnection))
+            {
+                return sqLiteCommand.ExecuteNonQuery();
+            }
         }
 
         /// <summary>
@@ -258,7 +267,7 @@ namespace NBFSChangeRecord
                 sqlValues = sqlValues.Substring(0, sqlValues.Length - 1);
                 try
                 {
-                    this.ExecuteNonQuery(string.Format("insert into {0}({1}) values({2});", tableName, sqlColumns, sqlValues));
+                    this.ExecuteOrThrow(string.Format("insert into {0}({1}) values({2});", tableName, sqlColumns, sqlValues));
                 }
                 catch (Exception ex)
                 {
@@ -284,8 +293,7 @@ namespace NBFSChangeRecord
 
             lock (this)
             {
-                // With no data the set clause is empty and the statement fails inside
-                // ExecuteNonQuery.
+                // With no data the set clause is empty and the statement fails.
                 if (data.Count >= 1)
                 {
                     foreach (KeyValuePair<string, string> keyValue in data)
@@ -296,7 +304,7 @@ namespace NBFSChangeRecord
                 }
                 try
                 {
-                    this.ExecuteNonQuery(string.Format("update {0} set {1} where {2};", tableName, sqlSets, sqlCondition));
+                    this.ExecuteOrThrow(string.Format("update {0} set {1} where {2};", tableName, sqlSets, sqlCondition));
                 }
                 catch
                 {
@@ -323,7 +331,7 @@ namespace NBFSChangeRecord
                 {
                     sqlString = string.Format("delete from {0} where {1};", tableName, sqlCondition);
 
-                    this.ExecuteNonQuery(sqlString);
+                    this.ExecuteOrThrow(sqlString);
                 }
                 catch (Exception ex)
                 {
@@ -344,7 +352,7 @@ namespace NBFSChangeRecord
             {           
                 try
                 {
-                    this.ExecuteNonQuery(string.Format("delete from {0};", tableName));
+                    this.ExecuteOrThrow(string.Format("delete from {0};", tableName));
                     return true;
                 }
                 catch 
