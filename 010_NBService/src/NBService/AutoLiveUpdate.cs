@@ -53,33 +53,33 @@ namespace NBService
             // The flag is set first so timer ticks already queued return without starting new
             // work.
             isCancelled = true;
-            // checkLoginTimer is null once a login was detected, so the manager and the other
-            // timers are only torn down in this branch while it is still set.
+            LiveUpdateManager.Instance.Cancel();
+            LiveUpdateManager.Instance.Destory();
+
+            // checkLoginTimer is null once a login was detected, so it is only torn down while it
+            // is still set.
             if (checkLoginTimer != null)
             {
-                LiveUpdateManager.Instance.Cancel();
-                LiveUpdateManager.Instance.Destory();
-
                 lock (checkLoginTimer)
                 {
                     checkLoginTimer.Enabled = false;
                     checkLoginTimer.Dispose();
                     checkLoginTimer = null;
                 }
+            }
 
-                if (runLiveUpdateProcessTimer != null)
-                {
-                    runLiveUpdateProcessTimer.Enabled = false;
-                    runLiveUpdateProcessTimer.Dispose();
-                    runLiveUpdateProcessTimer = null;
-                }
+            if (runLiveUpdateProcessTimer != null)
+            {
+                runLiveUpdateProcessTimer.Enabled = false;
+                runLiveUpdateProcessTimer.Dispose();
+                runLiveUpdateProcessTimer = null;
+            }
 
-                if (checkingMainAppProcessTimer != null)
-                {
-                    checkingMainAppProcessTimer.Enabled = false;
-                    checkingMainAppProcessTimer.Dispose();
-                    checkingMainAppProcessTimer = null;
-                }
+            if (checkingMainAppProcessTimer != null)
+            {
+                checkingMainAppProcessTimer.Enabled = false;
+                checkingMainAppProcessTimer.Dispose();
+                checkingMainAppProcessTimer = null;
             }
 
             // The callback is unhooked last, so downloads cancelled above cannot report back to
@@ -203,6 +203,11 @@ namespace NBService
         }
         private void checkingMainAppProcessTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (isCancelled)
+            {
+                return;
+            }
+
             if (IsMainAppRunning())
             {
                 return;
