@@ -96,7 +96,14 @@ namespace NBWcfRestLib.Files
                 FileShare.None))
             {
                 byte[] content = new byte[TheServiceInfo.MaxChunkSize];
-                int written = stream.Read(content, 0, TheServiceInfo.MaxChunkSize);
+                int written = 0;
+                int read;
+                while (written < TheServiceInfo.MaxChunkSize
+                    && (read = stream.Read(content, written, TheServiceInfo.MaxChunkSize - written)) > 0)
+                {
+                    written += read;
+                }
+
                 chunkFile.Write(content, 0, written);
 
                 CurrentChunkInfo.Offset += written;
