@@ -95,19 +95,32 @@ namespace NBWcfRestLib.Files
             DirectoryInfo targetDir = UtilityFunctions.CreateDirectory(toPath);
             string targetPath = targetDir.FullName;
 
+            bool result = true;
+            string rootTargetPath = Path.GetFullPath(ToFullPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             DirectoryInfo[] subDirs = sourceDir.GetDirectories();
             foreach (var subDir in subDirs)
             {
-                CopyFolder(subDir.FullName, Path.Combine(targetPath, subDir.Name));
+                if (string.Compare(subDir.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), rootTargetPath, true) == 0)
+                {
+                    continue;
+                }
+
+                if (!CopyFolder(subDir.FullName, Path.Combine(targetPath, subDir.Name)))
+                {
+                    result = false;
+                }
             }
 
             FileInfo[] files = sourceDir.GetFiles();
             foreach (var file in files)
             {
-                CopyFile(file.FullName, Path.Combine(targetPath, file.Name));
+                if (!CopyFile(file.FullName, Path.Combine(targetPath, file.Name)))
+                {
+                    result = false;
+                }
             }
 
-            return true;
+            return result;
         }
         #endregion
     }
