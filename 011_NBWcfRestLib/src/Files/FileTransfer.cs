@@ -258,13 +258,14 @@ namespace NBWcfRestLib.Files
                     return null;
                 }
 
-                FileStream fileStream = new FileStream(requestFullPath, FileMode.Open);
+                FileStream fileStream = new FileStream(requestFullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 OutgoingResponse.ContentType = ".*";
                 return fileStream;
             }
             catch (Exception)
             {
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return null;
@@ -304,13 +305,14 @@ namespace NBWcfRestLib.Files
                     return null;
                 }
 
-                FileStream fileStream = new FileStream(requestFullPath, FileMode.Open);
+                FileStream fileStream = new FileStream(requestFullPath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 OutgoingResponse.ContentType = ".*";
                 return fileStream;
             }
             catch (Exception)
             { 
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return null;
@@ -357,6 +359,7 @@ namespace NBWcfRestLib.Files
             }
             catch (Exception)
             {
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return;
@@ -442,6 +445,7 @@ namespace NBWcfRestLib.Files
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(ex);
+                WriteWebReponseStatus(ErrorCode.Unknown);
                 return null;
             }
         }
@@ -576,6 +580,8 @@ namespace NBWcfRestLib.Files
                 {
                     return GetMetadata(param.DeviceName, param.ToPath, false);
                 }
+
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
             catch (Exception)
             {
@@ -622,6 +628,8 @@ namespace NBWcfRestLib.Files
                 {
                     return GetMetadata(param.DeviceName, param.ToPath, false);
                 }
+
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
             catch (Exception)
             {
@@ -659,7 +667,11 @@ namespace NBWcfRestLib.Files
                 if (deleteOp.CanPerform)
                 {
                     metadata = GetMetadata(param.DeviceName, param.WorkingPath, false);
-                    deleteOp.PerformOperation();
+                    if (!deleteOp.PerformOperation())
+                    {
+                        metadata = null;
+                        WriteWebReponseStatus(ErrorCode.Unknown);
+                    }
                 }
                 else
                 {
@@ -668,6 +680,8 @@ namespace NBWcfRestLib.Files
             }
             catch (Exception)
             {
+                metadata = null;
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return metadata;

@@ -178,6 +178,34 @@ namespace TalriZa.Tests.NBWcfRestLib
         }
 
         [Fact]
+        public void AChunkLongerThanOneReadIsStoredWhole()
+        {
+            string devicePath = CreateDevice("chunks-2");
+            string body = new string('x', 1024 * 1024);
+
+            string first = Post("chunked_upload?upload_id=&offset=0", body);
+            Assert.Contains("\"offset\":" + body.Length, first);
+            string uploadId = first.Substring(first.IndexOf("\"upload_id\":\"") + 13, 32);
+            Post("commit_chunked_upload", "{\"device_name\":\"chunks-2\",\"path\":\"big.bin\",\"upload_id\":\"" + uploadId + "\"}");
+
+            Assert.Equal(body.Length, new FileInfo(Path.Combine(devicePath, "big.bin")).Length);
+        }
+
+        [Fact]
+        public void AFileOpenForReadingElsewhereIsDownloaded()
+        {
+            string devicePath = CreateDevice("shared-1");
+            string file = Path.Combine(devicePath, "a.txt");
+            File.WriteAllText(file, "shared");
+
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal("shared", Get("file?device_name=shared-1&path=a.txt"));
+                Assert.Equal("shared", Post("download", "{\"device_name\":\"shared-1\",\"path\":\"a.txt\"}"));
+            }
+        }
+
+        [Fact]
         public void MetadataDescribesOneFileAndListsAFolder()
         {
             string devicePath = CreateDevice("meta-1");
@@ -214,6 +242,19 @@ namespace TalriZa.Tests.NBWcfRestLib
             Assert.False(File.Exists(Path.Combine(devicePath, "b.txt")));
             Assert.Equal("data", File.ReadAllText(Path.Combine(devicePath, "c.txt")));
             Assert.True(File.Exists(Path.Combine(devicePath, "new", "e.txt")));
+        }
+
+        [Fact]
+        public void AFolderIsCopiedIntoItsOwnSubfolderOnce()
+        {
+            string devicePath = CreateDevice("ops-2");
+            Directory.CreateDirectory(Path.Combine(devicePath, "album"));
+            File.WriteAllText(Path.Combine(devicePath, "album", "a.txt"), "data");
+
+            Assert.Contains("\"is_dir\":true", Post("fileops/copy", "{\"device_name\":\"ops-2\",\"from_path\":\"album\",\"to_path\":\"album/copy\"}"));
+
+            Assert.Equal("data", File.ReadAllText(Path.Combine(devicePath, "album", "copy", "a.txt")));
+            Assert.False(Directory.Exists(Path.Combine(devicePath, "album", "copy", "copy")));
         }
 
         [Fact]
