@@ -96,6 +96,7 @@ namespace NBWcfRestLib.Files
             catch ( Exception error )
             {
                 Trace.WriteLine( error );
+                return false;
             }
 
             return true;
