@@ -66,8 +66,30 @@ namespace NBWcfRestLib.Files
             get 
             { 
                 return ( UtilityFunctions.IsValidPathName( WorkingPath ) &&
+                         StaysUnderBase( WorkingPath ) &&
                          !String.IsNullOrWhiteSpace( UploadID ) );
             }
+        }
+
+        /// <summary>
+        /// Uses the same traversal rule as OnePathOpParams.StaysUnderBase.
+        /// </summary>
+        private static bool StaysUnderBase( string relativePath )
+        {
+            if ( Path.IsPathRooted( relativePath ) )
+            {
+                return false;
+            }
+
+            foreach ( string segment in relativePath.Split( '\\', '/' ) )
+            {
+                if ( segment.Contains( ".." ) && segment.Trim( ' ', '.' ).Length == 0 )
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
     }
 }
