@@ -31,7 +31,7 @@ namespace NBWcfRestLib
 
         private static readonly int defaultPort  = 8231;
         /// <summary>
-        /// Records the port of the last failed AddPort call. DeletePort removes an entry only when
+        /// Records the port of the last AddPort call that failed or opened a global port. DeletePort removes an entry only when
         /// asked for this same port while IsGlobalPortAdded is true.
         /// </summary>
         private static int portToAdd  = defaultPort;
@@ -112,6 +112,7 @@ namespace NBWcfRestLib
                     // Only this pre-Vista branch sets the flag to true, and DeletePort removes
                     // entries only through that older API.
                     IsGlobalPortAdded = true;
+                    PortToAdd = port;
                 }
             }
             catch (Exception e)
