@@ -269,7 +269,7 @@ namespace ZennoRo.Data
                             // If any child is a lazy-load marker, the children are replaced by a
                             // single placeholder and the node stays unloaded; otherwise the
                             // converted children are added and the node is marked loaded.
-                            var isNeedLazyLoad = item.ChildNodes.FirstOrDefault(o => o.IsDefaultNull);
+                            var isNeedLazyLoad = item.ChildNodes.FirstOrDefault(o => o != null && o.IsDefaultNull);
                             if (isNeedLazyLoad != null)
                             {
                                 folder.ChildNodes.Add(new FolderInfo { IsDefaultNull = true });//指定占位用的即有子结点，但延后加载
