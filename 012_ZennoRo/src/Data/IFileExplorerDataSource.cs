@@ -477,9 +477,8 @@ namespace ZennoRo.Data
                     return Directory.EnumerateDirectories(FullPath).Where(o => CommonProvider.CheckFileAttributes(o)).Select(o => GetFileSystemEntryDataFromPath(o));
                 }
 
-                // Folders are matched on their full path, not just the name, so a filter text
-                // found in a parent folder matches every child.
-                return Directory.EnumerateDirectories(FullPath).Where(o => CommonProvider.CheckFileAttributes(o) && CommonProvider.IsContains(o, filter))
+                // Folders are matched on their folder name only.
+                return Directory.EnumerateDirectories(FullPath).Where(o => CommonProvider.CheckFileAttributes(o) && CommonProvider.IsContains(Path.GetFileName(o), filter))
                     .Select(o => GetFileSystemEntryDataFromPath(o));
             }
             catch (Exception exp)
