@@ -639,7 +639,10 @@ namespace ZennoRo.SumFiles
                             break;
                         }
                     }
-                    CheckRemoveList();
+                    lock (_scanFolderList)
+                    {
+                        CheckRemoveList();
+                    }
                     OnFolderScanCompleted(true);
                     _scanEvent.WaitOne();
                     // Reset runs after WaitOne. A Set that comes between the two is lost, but the
@@ -669,6 +672,7 @@ namespace ZennoRo.SumFiles
                 {
                     foreach (string removedFolder in removedFolderCollection)
                     {
+                        isAddFolderContainsRemoveFolder = false;
                         var addFolderCollection = _addFolderDic.Keys;
                         if (addFolderCollection != null)
                         {
@@ -928,6 +932,7 @@ namespace ZennoRo.SumFiles
                                 if (_cachedFolderDic.ContainsKey(subFolderLwr))
                                 {
                                     subSumInfo.Add(_cachedFolderDic[subFolderLwr]);
+                                    notNullcount = _cachedFolderDic[subFolderLwr].TotalFolderCount;
                                     isInCache = true;
                                 }
                             }
@@ -957,6 +962,7 @@ namespace ZennoRo.SumFiles
                                 if (_cachedFolderDic.ContainsKey(subFolderLwr))
                                 {
                                     sumInfo.Add(_cachedFolderDic[subFolderLwr]);
+                                    notNullfolderCount += _cachedFolderDic[subFolderLwr].TotalFolderCount;
                                     isInCache = true;
                                 }
                             }

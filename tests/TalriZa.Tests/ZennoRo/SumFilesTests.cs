@@ -97,5 +97,34 @@ namespace TalriZa.Tests.ZennoRo
             Assert.Equal(1, result.DocumentInfo.FileCount);
             Assert.Equal(0, result.MusicInfo.FileCount);
         }
+
+        [Fact]
+        public void CountsFoldersOfAnEarlierSumWhenItsParentIsAdded()
+        {
+            Directory.CreateDirectory(Path.Combine(_root, "photos", "deep"));
+            File.WriteAllBytes(Path.Combine(_root, "photos", "deep", "d.txt"), new byte[1]);
+            var sumFiles = new SumFilesImpl();
+            SumaryInfo result = null;
+            int files = 3;
+            var done = new ManualResetEvent(false);
+            sumFiles.FolderScanCompleted += (sender, info, isCompleted) =>
+            {
+                if (isCompleted && info.TotalFileCount == files)
+                {
+                    result = info;
+                    done.Set();
+                }
+            };
+            sumFiles.AddFile(Path.Combine(_root, "photos").Replace('/', '\\'));
+            Assert.True(done.WaitOne(10000));
+            files = 4;
+            done.Reset();
+            sumFiles.AddFile(_root.Replace('/', '\\'));
+            Assert.True(done.WaitOne(10000));
+            sumFiles.Destory();
+
+            // The root, photos and photos\deep each hold a counted file.
+            Assert.Equal(3, result.TotalFolderCount);
+        }
     }
 }
