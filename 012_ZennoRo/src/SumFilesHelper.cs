@@ -321,47 +321,55 @@ namespace ZennoRo
         }
 
         /// <summary>
-        /// Aborts the shared threads but leaves them in the table, so the completion flag stays
-        /// false until the table is emptied elsewhere.
+        /// Aborts the shared threads and removes them from the table, so a later tick of the same
+        /// path starts a new sum.
         /// </summary>
         public void Dispose()
         {
-            foreach (var d in collectThreads)
+            lock (collectThreads)
             {
-                if (d.Value != null && d.Value.IsAlive)
+                foreach (var d in collectThreads)
                 {
-                    try
+                    if (d.Value != null && d.Value.IsAlive)
                     {
-                        d.Value.Abort();
-                    }
-                    catch
-                    {
+                        try
+                        {
+                            d.Value.Abort();
+                        }
+                        catch
+                        {
+                        }
                     }
                 }
+
+                collectThreads.Clear();
             }
         }
 
         /// <summary>
-        /// Runs without taking the collectThreads lock.
+        /// Runs under the collectThreads lock.
         /// </summary>
         public static void StopAll()
         {
-            if (collectThreads.FirstOrDefault().Value != null)
+            lock (collectThreads)
             {
-                foreach (var item in collectThreads.ToList())
+                if (collectThreads.FirstOrDefault().Value != null)
                 {
-                    try
+                    foreach (var item in collectThreads.ToList())
                     {
-                        if (item.Value != null && item.Value.IsAlive)
+                        try
                         {
-                            item.Value.Abort();
+                            if (item.Value != null && item.Value.IsAlive)
+                            {
+                                item.Value.Abort();
+                            }
                         }
-                    }
-                    catch
-                    {
-                    }
+                        catch
+                        {
+                        }
 
-                    collectThreads.Remove(item.Key);
+                        collectThreads.Remove(item.Key);
+                    }
                 }
             }
         }
@@ -611,10 +619,10 @@ namespace ZennoRo
                 }
 
                 string dir = GetDirectoryName(data.FullPath);
-                var hasFiles = this._allCheckedFolders.Where(o => CommonProvider.IsPathEqual(o, dir));
-                if (CommonProvider.IsNull(hasFiles))
+                lock (this._allCheckedFolders)
                 {
-                    lock (this._allCheckedFolders)
+                    var hasFiles = this._allCheckedFolders.Where(o => CommonProvider.IsPathEqual(o, dir));
+                    if (CommonProvider.IsNull(hasFiles))
                     {
                         this._allCheckedFolders.Add(dir);
                     }
@@ -641,7 +649,7 @@ namespace ZennoRo
             {
                 // Only folders without a shell object are counted here; shell folders such as
                 // Computer are skipped.
-                if (data.ShellObject == null)
+                if (data.ShellObject == null && !this._allCheckedFolders.Any(o => CommonProvider.IsPathEqual(o, data.FullPath)))
                 {
                     this._allCheckedFolders.Add(data.FullPath);
                 }
