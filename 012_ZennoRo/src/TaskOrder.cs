@@ -54,7 +54,12 @@ namespace ZennoRo {
                 var ex = preTask.Exception;//取 task 的异常信息
 
                 //标记状态为闲置
-                this.isRuning=false;
+                lock(this.dictTaskStatus) {
+                    this.isRuning=false;
+                    if(!this.isStopAll&&this.dictTaskStatus.ContainsValue(TaskStatus.Wait)) {
+                        this.start();
+                    }
+                }
             });
          }
 
@@ -85,20 +90,33 @@ namespace ZennoRo {
                 }
 
                 //标记任务执行状态为doing
-                dictTaskStatus[task.key]=TaskStatus.Doing;
+                this.setStatus(task,TaskStatus.Doing);
 
                 try {
                     // A failing task is recorded as Exception with its text and does not stop the
                     // following tasks.
                     task.Result=  task.ExecMethod.DynamicInvoke(task.Args);
-                    dictTaskStatus[task.key]=TaskStatus.Done;
+                    this.setStatus(task,TaskStatus.Done);
                 } catch(Exception ex) {
-                    dictTaskStatus[task.key]=TaskStatus.Exception;
+                    this.setStatus(task,TaskStatus.Exception);
                     task.ExceptionContent=ex.ToString();
                 }
 
                 //清空变量,help gc
                 task=null;
+            }
+        }
+
+        /// <summary>
+        /// Writes the status only while this task is still the one queued under its key, so a
+        /// task cleared by StopAll neither re-adds its key nor marks a newer task of that key.
+        /// </summary>
+        private void setStatus(TaskInfo task,TaskStatus status) {
+            lock(this.dictTaskStatus) {
+                TaskInfo queued;
+                if(this.dictTasks.TryGetValue(task.key,out queued)&&queued==task) {
+                    this.dictTaskStatus[task.key]=status;
+                }
             }
         }
 
@@ -121,11 +139,8 @@ namespace ZennoRo {
         public void StopAll() {
             this.isStopAll=true;
 
-            lock(this.dictTasks) {
-                this.dictTasks.Clear();
-            }
-
             lock(this.dictTaskStatus) {
+                this.dictTasks.Clear();
                 this.dictTaskStatus.Clear();
             }
         }
@@ -145,11 +160,13 @@ namespace ZennoRo {
             TaskInfo task = new TaskInfo() { key=taskKey,ExecMethod=method,Args=args };
 
             //添加到任务队列
-            this.dictTasks.Add(taskKey,task);
-            this.dictTaskStatus.Add(taskKey,TaskStatus.Wait);
+            lock(this.dictTaskStatus) {
+                this.dictTasks.Add(taskKey,task);
+                this.dictTaskStatus.Add(taskKey,TaskStatus.Wait);
 
-            //开始执行
-            this.start();
+                //开始执行
+                this.start();
+            }
         }
 
         /// <summary>

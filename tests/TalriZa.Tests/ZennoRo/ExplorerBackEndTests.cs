@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using ZennoRo;
 using ZennoRo.Providers;
@@ -48,6 +49,29 @@ namespace TalriZa.Tests.ZennoRo
                 helper.StopCollectPathAsync();
             }
             Assert.Single(firstOnly);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TaskQueuedAgainAfterStopAllRunsWithItsOwnResult(bool oldTaskEndsFirst)
+        {
+            var key = "zt-" + Guid.NewGuid().ToString("N");
+            var release = new ManualResetEvent(false);
+            TaskOrder.Instance.BeginInvoke(key, new Func<string>(() => { release.WaitOne(10000); return "old"; }));
+            Assert.True(SpinWait.SpinUntil(() => TaskOrder.Instance.QueryStatus(key) == TaskStatus.Doing, 10000));
+
+            TaskOrder.Instance.StopAll();
+            if (oldTaskEndsFirst)
+            {
+                release.Set();
+                Thread.Sleep(300);
+            }
+            TaskOrder.Instance.BeginInvoke(key, new Func<string>(() => "new"));
+            release.Set();
+
+            Assert.True(SpinWait.SpinUntil(() => TaskOrder.Instance.QueryStatus(key) == TaskStatus.Done, 10000));
+            Assert.Equal("new", TaskOrder.Instance.QueryResult(key));
         }
 
         [Fact]
