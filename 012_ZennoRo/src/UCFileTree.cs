@@ -60,7 +60,7 @@ namespace ZennoRo
         void UCFileTree_Loaded(object sender, RoutedEventArgs e)
         {
             // These flags are read only here, so setting IsAutoRefreshDrive or
-            // IsAutoRefreshLibrary after the first Loaded has no effect.
+            // IsAutoRefreshLibrary has no effect until the next Loaded.
             if (IsAutoRefreshDrive && _driveHelper == null)
             {
                 _driveHelper = new DriveHelper();
@@ -100,15 +100,23 @@ namespace ZennoRo
         }
 
         /// <summary>
-        /// Unloaded stops the helpers but keeps the instances, so a later Loaded skips creating
-        /// them and does not start them again.
+        /// Unloaded stops and releases the helpers, so a later Loaded creates and starts them
+        /// again.
         /// </summary>
         void UCFileTree_Unloaded(object sender, RoutedEventArgs e)
         {
             if (_driveHelper != null)
+            {
                 _driveHelper.Stop();
+                _driveHelper.DriveChanged -= _driveHelper_DriveChanged;
+                _driveHelper = null;
+            }
             if (_libraryHelper != null)
+            {
                 _libraryHelper.Stop();
+                _libraryHelper.ShellChanged -= _libraryHelper_ShellItemsChanged;
+                _libraryHelper = null;
+            }
         }
 
         private void treeDirectory_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
@@ -316,7 +324,7 @@ namespace ZennoRo
             this.Focus();
             // Falls back to the first root item when nothing is selected, so the view model always
             // gets a starting node; an empty tree returns without selecting.
-            if (this.treeDirectory.Items == null)
+            if (this.treeDirectory.Items.Count == 0)
                 return;
             FolderInfo folder = treeDirectory.SelectedItem as FolderInfo;
             if (folder == null)
