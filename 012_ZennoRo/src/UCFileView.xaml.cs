@@ -836,16 +836,16 @@ namespace ZennoRo
             if (dataSource != null)
             {
                 // This takes the same three-state rule as the click handler: none checked gives
-                // false, a mix gives null, all checked gives true. Reading .Value throws if any
-                // item's IsChecked is null. An empty list gives false.
-                var tmp1 = dataSource.FirstOrDefault(o => o.IsChecked.Value);
+                // false, a mix gives null, all checked gives true. An item whose IsChecked is
+                // null counts as not checked. An empty list gives false.
+                var tmp1 = dataSource.FirstOrDefault(o => o.IsChecked == true);
                 if (tmp1 == null)
                 {
                     chkAll.IsChecked = false;
                 }
                 else
                 {
-                    var tmp2 = dataSource.FirstOrDefault(o => !o.IsChecked.Value);
+                    var tmp2 = dataSource.FirstOrDefault(o => o.IsChecked != true);
                     if (tmp2 != null)
                     {
                         chkAll.IsChecked = null;
