@@ -151,7 +151,7 @@ namespace ZennoRo
                        })
                         .ThenBy(o =>
                         {
-                            return o.SortName;
+                            return o == null ? null : o.SortName;
                         });
                     if (CommonProvider.IsNotNull(ec))
                     {
@@ -311,7 +311,7 @@ namespace ZennoRo
                 {
                     fileitem.IsChecked = true;
                 }
-                if (checkedItems.Any(o => CommonProvider.CheckIsTopLevel(o, fileitem.FullPath)))
+                else if (checkedItems.Any(o => CommonProvider.CheckIsTopLevel(o, fileitem.FullPath)))
                 {
                     fileitem.IsChecked = true;
                 }
