@@ -117,9 +117,12 @@ namespace ZennoRo
         {
             if (IsEnableSearchSummary)
             {
+                fileView.ItemCollectionChanged -= fileView_ItemCollectionChanged;
                 fileView.ItemCollectionChanged += fileView_ItemCollectionChanged;
+                fileView.SearchFinished -= fileView_SearchFinished;
                 fileView.SearchFinished += fileView_SearchFinished;
 
+                searchSummary.SearchCategoryChanged -= searchSummary_SearchCategoryChanged;
                 searchSummary.SearchCategoryChanged += searchSummary_SearchCategoryChanged;
             }
 
@@ -127,7 +130,11 @@ namespace ZennoRo
             if (IsSumFiles && _sumFilesHelper == null) {
 
                 _sumFilesHelper = new SumFilesHelperEx();
+            }
 
+            if (_sumFilesHelper != null)
+            {
+                _sumFilesHelper.InfoUpdated -= _sumFilesHelper_InfoUpdated;
                 _sumFilesHelper.InfoUpdated += _sumFilesHelper_InfoUpdated;
             }
         }
@@ -513,9 +520,8 @@ namespace ZennoRo
                 fileView.SetDefaultCheckedItems(collection.ToList());
             }
 
-            // The sum runs over the whole loaded data source. A null collection reaches ToList
-            // here when IsSumFiles is set.
-            if (IsSumFiles) {
+            // The sum runs over the whole loaded data source. A null collection skips the sum.
+            if (IsSumFiles && collection != null) {
 
                 if (_sumFilesHelper == null)
                 {
@@ -553,7 +559,7 @@ namespace ZennoRo
                 fileView.SetDefaultCheckedItems(collection.ToList());
             }
 
-            if (isSumFiles)
+            if (isSumFiles && collection != null)
             {
 
                 if (_sumFilesHelper == null)
