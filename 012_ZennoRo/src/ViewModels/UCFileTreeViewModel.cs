@@ -56,6 +56,8 @@ namespace ZennoRo.ViewModels
 
         private List<string> defaultCheckedItems = new List<string>();
 
+        private readonly object defaultCheckedItemsLock = new object();
+
         private string findTargetPath = string.Empty;
 
         private Collection<string> _selectedFileSystemEntries = new Collection<string>();
@@ -237,7 +239,6 @@ namespace ZennoRo.ViewModels
             // interleave with a page load of this folder.
             lock (folder)
             {
-                folder.IsLoaded = null;
                 if (childData.IsFolder)
                 {
                     if (folder.ChildNodes == null)
@@ -562,17 +563,20 @@ namespace ZennoRo.ViewModels
 
             if (thread != null)
             {
-                if (this.defaultCheckedItems == null)
-                {
-                    this.defaultCheckedItems = new List<string>();
-                }
-
                 List<string> paths = checkedItems.ToList();
-                foreach (var item in paths)
+                lock (this.defaultCheckedItemsLock)
                 {
-                    if (!CommonProvider.IsContains(this.defaultCheckedItems, item))
+                    if (this.defaultCheckedItems == null)
                     {
-                        this.defaultCheckedItems.Add(item);
+                        this.defaultCheckedItems = new List<string>();
+                    }
+
+                    foreach (var item in paths)
+                    {
+                        if (!CommonProvider.IsContains(this.defaultCheckedItems, item))
+                        {
+                            this.defaultCheckedItems.Add(item);
+                        }
                     }
                 }
             }
@@ -1995,7 +1999,7 @@ namespace ZennoRo.ViewModels
 
         /// <summary>
         /// Applies the checks that SetCheckedItems queued while loading ran. Items are taken one at
-        /// a time from the head of the list, and the list is then replaced by an empty one.
+        /// a time from the head of the list, and an emptied list is then replaced by a new one.
         /// </summary>
         private void SetDefaultCheckedItems()
         {
@@ -2011,7 +2015,11 @@ namespace ZennoRo.ViewModels
 
             lock (this.defaultCheckedItems)
             {
-                string item = this.defaultCheckedItems.FirstOrDefault();
+                string item;
+                lock (this.defaultCheckedItemsLock)
+                {
+                    item = this.defaultCheckedItems.FirstOrDefault();
+                }
 
                 while (item != null)
                 {
@@ -2028,18 +2036,27 @@ namespace ZennoRo.ViewModels
                         SetShellItem(item, true);
                     }
 
-                    if (this.defaultCheckedItems != null)
+                    lock (this.defaultCheckedItemsLock)
                     {
-                        this.defaultCheckedItems.Remove(item);
-                        item = this.defaultCheckedItems.FirstOrDefault();
-                    }
-                    else
-                    {
-                        item = null;
-                        break;
+                        if (this.defaultCheckedItems != null)
+                        {
+                            this.defaultCheckedItems.Remove(item);
+                            item = this.defaultCheckedItems.FirstOrDefault();
+                        }
+                        else
+                        {
+                            item = null;
+                            break;
+                        }
                     }
                 }
-                this.defaultCheckedItems = new List<string>();
+                lock (this.defaultCheckedItemsLock)
+                {
+                    if (this.defaultCheckedItems == null || this.defaultCheckedItems.Count == 0)
+                    {
+                        this.defaultCheckedItems = new List<string>();
+                    }
+                }
             }
         }
 
