@@ -50,9 +50,8 @@ namespace ZennoRo
             // folder, and changes to bound state are marshalled to the UI thread through Invoke.
             lock (_currentFolder)
             {
-                if (CommonProvider.IsNotNull(_currentFolder.ChildNodes))
                 {
-                    var renameFolder = _currentFolder.ChildNodes.FirstOrDefault(o => CommonProvider.IsPathEqual(o.FullPath, e.OldFullPath));
+                    var renameFolder = CommonProvider.IsNotNull(_currentFolder.ChildNodes) ? _currentFolder.ChildNodes.FirstOrDefault(o => CommonProvider.IsPathEqual(o.FullPath, e.OldFullPath)) : null;
                     if (renameFolder != null)
                     {
                         Action a = delegate ()
