@@ -9,14 +9,13 @@ namespace UIControls
     public class ButtonShapeRadioButton : RadioButton
     {
         /// <summary>
-        /// The default is null, so reading CornerRadius before any value is assigned fails the
-        /// cast.
+        /// The default is an empty CornerRadius until a value is assigned.
         /// </summary>
         public static readonly DependencyProperty CornerRadiusProperty =
 	DependencyProperty.Register("CornerRadius", // Property name
 	typeof(CornerRadius),  // Property type
 	typeof(ButtonShapeRadioButton),  // Parent type
-        new UIPropertyMetadata(null));
+        new UIPropertyMetadata(default(CornerRadius)));
         
         public CornerRadius CornerRadius
         {
