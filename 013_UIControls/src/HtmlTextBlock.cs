@@ -120,8 +120,17 @@ namespace UIControls
                 // here.
                 if (hyperlink.Command == null)
                 {
-                    if (e.Uri.IsAbsoluteUri && !string.IsNullOrEmpty(e.Uri.AbsoluteUri))
-                        Process.Start(e.Uri.AbsoluteUri);
+                    if (e.Uri.IsAbsoluteUri && !string.IsNullOrEmpty(e.Uri.AbsoluteUri)
+                        && (e.Uri.Scheme == Uri.UriSchemeHttp || e.Uri.Scheme == Uri.UriSchemeHttps || e.Uri.Scheme == Uri.UriSchemeMailto))
+                    {
+                        try
+                        {
+                            Process.Start(e.Uri.AbsoluteUri);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
                 }
             }
             // Always handled, so navigation never goes on to a parent frame or window.
