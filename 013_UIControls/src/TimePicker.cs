@@ -104,6 +104,7 @@ namespace UIControls
         private RepeatButton _incrementButton;
         private RepeatButton _decrementButton;
         private TextBox _selectedTextBox;
+        private bool _isTextUpdating;
 
         /// <summary>选中的时间</summary>
         public static readonly DependencyProperty SelectedTimeProperty;
@@ -434,24 +435,26 @@ namespace UIControls
         //显示当前时间
         protected void DisplaySelectedTime(TimeSpan newSelectedTime)
         {
-            // Returns before the template is applied. The minute, second and AM/PM boxes are then
-            // assumed present whenever the hour box exists.
+            // Returns before the template is applied. The minute, second and AM/PM boxes are each
+            // written only when present.
             if (this._hourTextBox == null)
                 return;
             TimeSpan timeSpan = newSelectedTime;
             string strFormat = "D2";
             if (this.Use12Hour)
-                this.IsMorning = timeSpan.Hours <= 12;
+                this.IsMorning = timeSpan.Hours < 12;
             else
                 this.IsMorning = true;
-            if (this.Use12Hour)
+            if (this.Use12Hour && this._ampmTextBox != null)
                 this._ampmTextBox.Text = this.IsMorning ? _amDesignator : _pmDesignator;
-            int hours = this.IsMorning ? timeSpan.Hours : timeSpan.Hours - 12;
+            int hours = this.IsMorning || timeSpan.Hours == 12 ? timeSpan.Hours : timeSpan.Hours - 12;
             // Writing these texts raises TextChanged, which calls OnTextChanged and sets
             // SelectedTime again from the boxes.
             this._hourTextBox.Text = hours.ToString(strFormat);
-            this._minuteTextBox.Text = timeSpan.Minutes.ToString(strFormat);
-            this._secondTextBox.Text = timeSpan.Seconds.ToString(strFormat);
+            if (this._minuteTextBox != null)
+                this._minuteTextBox.Text = timeSpan.Minutes.ToString(strFormat);
+            if (this._secondTextBox != null)
+                this._secondTextBox.Text = timeSpan.Seconds.ToString(strFormat);
         }
 
         /// <summary>
@@ -460,6 +463,8 @@ namespace UIControls
         private static void OnSelectedTimeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             TimePicker timePicker = (TimePicker)d;
+            if (!timePicker._isTextUpdating)
+                timePicker.DisplaySelectedTime((TimeSpan)e.NewValue);
             timePicker.OnSelectedTimeChanged((TimeSpan)e.OldValue, (TimeSpan)e.NewValue);
         }
 
@@ -719,7 +724,7 @@ namespace UIControls
                 TextBox textBox = orderedTextBoxes[index];
                 // Read-only or hidden boxes are skipped, so a read-only hour field is never
                 // reached by navigation.
-                if (!textBox.IsReadOnly && textBox.Visibility == Visibility.Visible)
+                if (textBox != null && !textBox.IsReadOnly && textBox.Visibility == Visibility.Visible)
                 {
                     targetTextBox = textBox;
                     break;
@@ -769,7 +774,7 @@ namespace UIControls
                 return false;
             }
             // Accepts only one or two ASCII-style digits; signs, spaces and longer values fail.
-            bool flag = Regex.IsMatch(stringToBeTest, "^\\d{1,2}$");
+            bool flag = Regex.IsMatch(stringToBeTest, "^[0-9]{1,2}$");
             return flag;
         }
 
@@ -809,9 +814,17 @@ namespace UIControls
         {
             // Rebuilds the whole time from all three boxes on every edit. The setter then clamps
             // the result to MinTime and MaxTime.
-            this.SelectedTime = new TimeSpan(this.GetValidHour(_hourTextBox),
-                                             this.GetValidMinute(_minuteTextBox),
-                                             this.GetValidSecond(_secondTextBox));
+            this._isTextUpdating = true;
+            try
+            {
+                this.SelectedTime = new TimeSpan(this.GetValidHour(_hourTextBox),
+                                                 this.GetValidMinute(_minuteTextBox),
+                                                 this.GetValidSecond(_secondTextBox));
+            }
+            finally
+            {
+                this._isTextUpdating = false;
+            }
         }
 
         /// <summary>
@@ -877,19 +890,19 @@ namespace UIControls
             else if(this._selectedTextBox == this._minuteTextBox)
             {
                 int num = this.SelectedTime.Minutes + step;
-                if (num > this.MaxTime.Minutes)
-                    num = this.MinTime.Minutes;
-                else if (num < this.MinTime.Minutes)
-                    num = this.MaxTime.Minutes;
+                if (num > MaxValidTime.Minutes)
+                    num = MinValidTime.Minutes;
+                else if (num < MinValidTime.Minutes)
+                    num = MaxValidTime.Minutes;
                 timeSpan = new TimeSpan(this.SelectedTime.Hours, num, this.SelectedTime.Seconds);
             }
             else if(this._selectedTextBox == this._secondTextBox)
             {
                 int num = this.SelectedTime.Seconds + step;
-                if (num > this.MaxTime.Seconds)
-                    num = this.MinTime.Seconds;
-                else if (num < this.MinTime.Seconds)
-                    num = this.MaxTime.Seconds;
+                if (num > MaxValidTime.Seconds)
+                    num = MinValidTime.Seconds;
+                else if (num < MinValidTime.Seconds)
+                    num = MaxValidTime.Seconds;
                 timeSpan = new TimeSpan(this.SelectedTime.Hours, this.SelectedTime.Minutes, num);
             }
             else
