@@ -471,9 +471,27 @@ namespace NBEngineLib
 		}
 
 		public void Dispose() {
-			// The finalizer's cleanup runs immediately, and SuppressFinalize stops the runtime
-			// from running it a second time.
-			typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+			// Unadvises every sink still connected and releases the connection point, so the
+			// source stops calling handlers that were never removed.
+			System.Threading.Monitor.Enter(this);
+			try
+			{
+				if (this.m_ConnectionPoint != null)
+				{
+					foreach (_IInstanceManagerEvents_SinkHelper tmp in this.m_aEventSinkHelpers)
+						this.m_ConnectionPoint.Unadvise(tmp.m_dwCookie);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+					this.m_ConnectionPoint = null;
+					this.m_aEventSinkHelpers = null;
+				}
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				System.Threading.Monitor.Exit(this);
+			}
 			GC.SuppressFinalize(this);
 		}
 
@@ -682,7 +700,27 @@ namespace NBEngineLib
 		}
 
 		public void Dispose() {
-			typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+			// Unadvises every sink still connected and releases the connection point, so the
+			// source stops calling handlers that were never removed.
+			System.Threading.Monitor.Enter(this);
+			try
+			{
+				if (this.m_ConnectionPoint != null)
+				{
+					foreach (_INBRemoteHostEvents_SinkHelper tmp in this.m_aEventSinkHelpers)
+						this.m_ConnectionPoint.Unadvise(tmp.m_dwCookie);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+					this.m_ConnectionPoint = null;
+					this.m_aEventSinkHelpers = null;
+				}
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				System.Threading.Monitor.Exit(this);
+			}
 			GC.SuppressFinalize(this);
 		}
 
@@ -832,7 +870,27 @@ namespace NBEngineLib
 		}
 
 		public void Dispose() {
-			typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+			// Unadvises every sink still connected and releases the connection point, so the
+			// source stops calling handlers that were never removed.
+			System.Threading.Monitor.Enter(this);
+			try
+			{
+				if (this.m_ConnectionPoint != null)
+				{
+					foreach (_INBJobEvents_SinkHelper tmp in this.m_aEventSinkHelpers)
+						this.m_ConnectionPoint.Unadvise(tmp.m_dwCookie);
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+					this.m_ConnectionPoint = null;
+					this.m_aEventSinkHelpers = null;
+				}
+			}
+			catch (Exception)
+			{
+			}
+			finally
+			{
+				System.Threading.Monitor.Exit(this);
+			}
 			GC.SuppressFinalize(this);
 		}
 

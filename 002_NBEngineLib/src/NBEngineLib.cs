@@ -215,10 +215,29 @@ internal sealed partial class _IHistoryListEvents_EventProvider : _IHistoryListE
     }
     
     /// <summary>
-    /// Runs the finalizer's cleanup now, then tells the GC not to run it a second time.
+    /// Unadvises every sink still connected and releases the connection point, so the source
+    /// stops calling handlers that were never removed.
     /// </summary>
     public void Dispose() {
-        this.GetType().GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+        bool lockTaken = false;
+        try {
+            System.Threading.Monitor.Enter(this, ref lockTaken);
+            if ((this.m_ConnectionPoint != null)) {
+                foreach (_IHistoryListEvents_SinkHelper sinkHelper in this.m_aEventSinkHelpers) {
+                    this.m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                }
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                this.m_ConnectionPoint = null;
+                this.m_aEventSinkHelpers = null;
+            }
+        }
+        catch (System.Exception) {
+        }
+        finally {
+            if (lockTaken) {
+                System.Threading.Monitor.Exit(this);
+            }
+        }
         System.GC.SuppressFinalize(this);
     }
 }

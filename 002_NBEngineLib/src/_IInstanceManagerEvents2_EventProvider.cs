@@ -94,9 +94,27 @@ namespace NBEngineLib
 
         public void Dispose()
         {
-            // Finalize is virtual, so invoking it through reflection runs this object's override.
-            // Finalization is then suppressed so that work is not repeated.
-            typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+            // Unadvises every sink still connected and releases the connection point, so the
+            // source stops calling handlers that were never removed.
+            System.Threading.Monitor.Enter(this);
+            try
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (_IInstanceManagerEvents2_SinkHelper CurSink in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(CurSink.m_dwCookie);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(this);
+            }
             System.GC.SuppressFinalize(this);
         }
 

@@ -418,11 +418,34 @@ namespace NBBridgeLib
         }
 
         /// <summary>
-        /// Only suppresses finalization. Advised sinks stay connected until their handlers are
-        /// removed.
+        /// Unadvises every remaining sink, releases the connection point and suppresses
+        /// finalization.
         /// </summary>
         public void Dispose()
         {
+            System.Threading.Monitor.Enter(this);
+            try
+            {
+                if ((this.m_ConnectionPoint != null))
+                {
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int inx = 0; (inx < count); inx = (inx + 1))
+                    {
+                        NBBridgeLib._INBBridgeEvents_SinkHelper sinkHelper = ((NBBridgeLib._INBBridgeEvents_SinkHelper)(this.m_aEventSinkHelpers[inx]));
+                        this.m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(this);
+            }
             System.GC.SuppressFinalize(this);
         }
     }
