@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace TalriZa.GlobalOptions
 {
     /// <summary>
-    /// PageGeneral.xaml 的交互逻辑
+    /// PageGeneralOptions.xaml 的交互逻辑
     /// </summary>
     public partial class PageGeneralOptions : Page
     {        
