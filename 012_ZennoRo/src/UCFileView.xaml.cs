@@ -838,15 +838,15 @@ namespace ZennoRo
                 // This takes the same three-state rule as the click handler: none checked gives
                 // false, a mix gives null, all checked gives true. An item whose IsChecked is
                 // null counts as not checked. An empty list gives false.
-                var tmp1 = dataSource.FirstOrDefault(o => o.IsChecked == true);
-                if (tmp1 == null)
+                var firstChecked = dataSource.FirstOrDefault(o => o.IsChecked == true);
+                if (firstChecked == null)
                 {
                     chkAll.IsChecked = false;
                 }
                 else
                 {
-                    var tmp2 = dataSource.FirstOrDefault(o => o.IsChecked != true);
-                    if (tmp2 != null)
+                    var firstUnchecked = dataSource.FirstOrDefault(o => o.IsChecked != true);
+                    if (firstUnchecked != null)
                     {
                         chkAll.IsChecked = null;
                     }
