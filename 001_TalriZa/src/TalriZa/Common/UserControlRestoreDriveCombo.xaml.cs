@@ -47,7 +47,6 @@ namespace TalriZa.Common
         #endregion
         #region Events
 
-        //Resolved Coverity issue  no. 48608 
         private void userControlDrivesCombo_Loaded(object sender, RoutedEventArgs e)
         {
             if (!toolTipsLoaded)
@@ -65,7 +64,7 @@ namespace TalriZa.Common
             {
                 // Runs again whenever ItemsSource is reset by the load methods. Only an index that
                 // passes these checks is used to index partitionList.
-                if (null != partitionList && this.comboBoxDriveList.SelectedIndex != -1 && null != this.comboBoxDriveList.SelectedItem && this.comboBoxDriveList.SelectedIndex <= partitionList.Count) //fix for coverty issue
+                if (null != partitionList && this.comboBoxDriveList.SelectedIndex != -1 && null != this.comboBoxDriveList.SelectedItem && this.comboBoxDriveList.SelectedIndex <= partitionList.Count)
                 {
                     int index = this.comboBoxDriveList.SelectedIndex;
                     if (null != partitionList[index].DiskItem)
@@ -200,7 +199,6 @@ namespace TalriZa.Common
         /// If partition not present relative to disk then display
         /// only disk and grey out partition.
         /// </summary>
-        /// Resolved defect no. 683074
         public void LoadRestoreDriveList(INBCollection driveCollection)
         {
             try
@@ -299,7 +297,6 @@ namespace TalriZa.Common
                         }
                         else if (!disk)
                         {
-                            //resolved issue 749122:Drive and partition details not loaded in restore wizard
                             bool isExtended = ((bool)item.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_EXTENDED));
                             bool isDynamic = ((bool)item.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_DYNAMIC_VOLUME));
                             byte partitiontype = (byte)(item.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_PARTITIONTYPE));
@@ -338,7 +335,7 @@ namespace TalriZa.Common
                                     {
                                         hddata.DisplayString += " : (" + szVolumeLabel + ")";
                                     }
-                                    else if (!string.IsNullOrEmpty(szFileSystemType))//Resolved issue 363961:Unlabelled partition is not getting displayed on Restore and Backup Custom data screens.
+                                    else if (!string.IsNullOrEmpty(szFileSystemType))
                                     {
                                         hddata.DisplayString += " : (" + szFileSystemType + ")";
                                     }
@@ -500,7 +497,7 @@ namespace TalriZa.Common
             }
             // Creates the engine collection from its COM class id. This call is outside the try
             // below.
-            NBCollection pBackArray = (NBCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("F95C38E4-FBA7-464E-8026-F4A98128FD64"))); //added for coverity fix
+            NBCollection pBackArray = (NBCollection)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("F95C38E4-FBA7-464E-8026-F4A98128FD64")));
             if (null == pBackArray)
             {
                 return null;
@@ -532,9 +529,9 @@ namespace TalriZa.Common
                         }
                         else
                         {
-                            long pStartsize = ((long)(pDriveItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_ACTUALSIZE))); //added for coverity fix
-                            long pStartSector = ((long)(pDriveItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_STARTSECTOR))); //added for coverity fix
-                            long pEndSector = ((long)(pDriveItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_ENDSECTOR))); //added for coverity fix
+                            long pStartsize = ((long)(pDriveItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_ACTUALSIZE)));
+                            long pStartSector = ((long)(pDriveItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_STARTSECTOR)));
+                            long pEndSector = ((long)(pDriveItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_ENDSECTOR)));
                             // Otherwise an item is marked only when all three values equal the
                             // selected item's. For example, size 100, start 2048 and end 206847
                             // must all match. Any item sharing all three is marked too.
@@ -587,7 +584,7 @@ namespace TalriZa.Common
                 if (null == this.partitionList)
                 {
                     this.partitionList = new ObservableCollection<HardDiskData>();
-                    if (null == this.partitionList) // added for coverity
+                    if (null == this.partitionList)
                     {
                         return;
                     }
@@ -659,7 +656,7 @@ namespace TalriZa.Common
                 if (null == this.partitionList)
                 {
                     this.partitionList = new ObservableCollection<HardDiskData>();
-                    if (null == this.partitionList) // added for coverity
+                    if (null == this.partitionList)
                     {
                         return;
                     }
@@ -722,7 +719,7 @@ namespace TalriZa.Common
                 if (null == this.partitionList)
                 {
                     this.partitionList = new ObservableCollection<HardDiskData>();
-                    if (null == this.partitionList) // added for coverity
+                    if (null == this.partitionList)
                     {
                         return;
                     }

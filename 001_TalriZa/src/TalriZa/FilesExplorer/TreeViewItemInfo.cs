@@ -573,7 +573,7 @@ namespace TalriZa.FilesExplorer
 
 
     /// <summary>
-    /// bug851818 combined with 58662. while the m path is not expand, create new backup plan and 
+    /// While the m path is not expand, create new backup plan and 
     /// restore backup. backup files don't checked. ensure check
     /// </summary>
     public void AddPathsFromSourcePathList(Collection<string> selectedPaths)

@@ -774,7 +774,7 @@ namespace TalriZa.Restore
                             if (isCheckedForRestore)
                             {
 
-                                //Fix the bug 13785 -Restore compressed file/folder failed when users select directory as the source of restoration. 
+                                //Compressed files and folders are restored also when users select a directory as the source of restoration.
                                 string strDriveLetter = driveBackupItem.GetProperty(NB_DRIVEBACKUPITEM_PROPERTY_TYPE.NB_DRIVEBACKUPITEM_PROPERTY_LETTER) as string;
                                 if ((String.IsNullOrEmpty(strDriveLetter)) || (!System.IO.Directory.Exists(strDriveLetter)))
                                 {
@@ -804,7 +804,7 @@ namespace TalriZa.Restore
                 for (ulong i = 0; i < containerPathCollection.GetCount(); i++)
                 {
                     // get the drive letter
-                    //Fix the bug 13785 -Restore compressed file/folder failed when users select directory as the source of restoration. 
+                    //Compressed files and folders are restored also when users select a directory as the source of restoration.
                     string driveLetter = System.IO.Path.GetPathRoot(containerPathCollection.At(i) as string);
                     if (!System.IO.Directory.Exists(driveLetter))
                     {

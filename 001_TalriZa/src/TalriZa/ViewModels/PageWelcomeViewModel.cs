@@ -1568,7 +1568,7 @@ namespace TalriZa.ViewModels
             // running at the same time as the countdown.
             _timerContinuouslyCheck = new System.Timers.Timer();
             _timerContinuouslyCheck.Elapsed += new ElapsedEventHandler(OnContinuouslyCheck);
-			_timerContinuouslyCheck.Interval = 10000; // for #47215
+			_timerContinuouslyCheck.Interval = 10000;
             _timerContinuouslyCheck.Start();
         }
 
@@ -1798,7 +1798,6 @@ namespace TalriZa.ViewModels
         private void OnUpdateProperties()
         {
             // WarningBackupDataMode and WarningDestinationMode
-            //for #47955
             WarningIconMode warnningType = WarningIconMode.enumNone;
             // Destination warning: a known target that cannot be reached or is too small for the
             // backup data. With no target at all, the warning appears only once a backup has been

@@ -247,7 +247,7 @@ namespace TalriZa.ViewModels {
         /// Does the initial default selection for the ListBox
         /// </summary>
         public void DefaultSelect() {
-            if(_owner != null && _owner.ListBoxDriveList != null && _owner.ListBoxDriveList.Items.Count > 0) { //BID Bug #17234
+            if(_owner != null && _owner.ListBoxDriveList != null && _owner.ListBoxDriveList.Items.Count > 0) {
                 var partitionDataItem = _owner.ListBoxDriveList.Items[0] as PartitionData;
                 // The first item is chosen when its radio button is visible or it is the only
                 // item. Otherwise the second is chosen, which passes over a first system
