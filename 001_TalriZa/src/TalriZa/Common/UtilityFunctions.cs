@@ -1159,7 +1159,7 @@ namespace TalriZa.Common
             }
 
             targetDrive = new DriveInfo(targetPath);
-            return IsTargetDriveExist(targetDrive) ? (bool?)null : false;
+            return IsTargetDriveExist(targetDrive) ? null : false;
         }
 
         /// <summary>

@@ -98,14 +98,14 @@ namespace TalriZa.SmartPhone
         public bool ValidateData()
         {
             var stepController = this.DataContext as INavigationStepController;
-            var res = (ResultCode)(stepController != null ? stepController.LeaveTo(_stepMySelf, null) : ResultCode.OK);
+            var res = stepController != null ? stepController.LeaveTo(_stepMySelf, null) : ResultCode.OK;
             return res == ResultCode.OK;
         }
 
         public bool SaveData(bool isExecute)
         {
             var stepController = this.DataContext as INavigationStepController;
-            var res = (ResultCode)(stepController != null ? stepController.SaveData(_stepMySelf) : ResultCode.OK);
+            var res = stepController != null ? stepController.SaveData(_stepMySelf) : ResultCode.OK;
             return res == ResultCode.OK;
         }
 

@@ -10,7 +10,7 @@ namespace TalriZa.Theme
     {
         public static ToolTip CreateTooltip(ToolTipData toolTipData)
         {
-            return UtilityFunctions.CreateTooltip(toolTipData) as ToolTip;
+            return UtilityFunctions.CreateTooltip(toolTipData);
         }
     }
 }

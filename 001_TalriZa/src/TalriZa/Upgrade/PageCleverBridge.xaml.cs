@@ -102,7 +102,7 @@ namespace TalriZa.Upgrade
         {
             var stepController = this.DataContext as INavigationStepController;
             // Without a step controller, leaving the page is allowed.
-            var res = (ResultCode)(stepController != null ? stepController.LeaveTo(_stepMySelf, null) : ResultCode.OK);
+            var res = stepController != null ? stepController.LeaveTo(_stepMySelf, null) : ResultCode.OK;
             return res == ResultCode.OK;
         }
 
@@ -110,7 +110,7 @@ namespace TalriZa.Upgrade
         {
             var stepController = this.DataContext as INavigationStepController;
             // Saving is delegated even though isExecute is ignored here.
-            var res = (ResultCode)(stepController != null ? stepController.SaveData(_stepMySelf) : ResultCode.OK);
+            var res = stepController != null ? stepController.SaveData(_stepMySelf) : ResultCode.OK;
             return res == ResultCode.OK;
         }
 

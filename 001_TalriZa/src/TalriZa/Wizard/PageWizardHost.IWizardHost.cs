@@ -74,7 +74,7 @@ namespace TalriZa.Wizard
             waitWindow = new WindowWait(UtilityFunctions.LoadString(NBRES_RESID.NBRES_IDS_PLEASE_WAIT),
                 (sender, e) => App.NBEngine.ExecuteQuery(stopQuery, strDriveLetter));
             waitWindow.Title = App.AppTitle;
-            Window mainWindow = ((Application)EllemexApplication.Current).MainWindow;
+            Window mainWindow = EllemexApplication.Current.MainWindow;
             if (mainWindow != null && mainWindow.IsVisible)
             {
                 waitWindow.Owner = mainWindow;
