@@ -70,26 +70,5 @@ namespace NBWcfRestLib.Files
                          !String.IsNullOrWhiteSpace( UploadID ) );
             }
         }
-
-        /// <summary>
-        /// Uses the same traversal rule as OnePathOpParams.StaysUnderBase.
-        /// </summary>
-        private static bool StaysUnderBase( string relativePath )
-        {
-            if ( Path.IsPathRooted( relativePath ) )
-            {
-                return false;
-            }
-
-            foreach ( string segment in relativePath.Split( '\\', '/' ) )
-            {
-                if ( segment.Contains( ".." ) && segment.Trim( ' ', '.' ).Length == 0 )
-                {
-                    return false;
-                }
-            }
-
-            return true;
-        }
     }
 }

@@ -129,6 +129,28 @@ namespace NBWcfRestLib.Files
         }
 
         /// <summary>
+        /// Rejects rooted paths and any segment that holds ".." and is made up only of dots and
+        /// spaces, such as ".." or ". .". A name like "a..b" is allowed.
+        /// </summary>
+        protected static bool StaysUnderBase( string relativePath )
+        {
+            if( Path.IsPathRooted( relativePath ) )
+            {
+                return false;
+            }
+
+            foreach( string segment in relativePath.Split( '\\', '/' ) )
+            {
+                if( segment.Contains( ".." ) && segment.Trim( ' ', '.' ).Length == 0 )
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
         /// 不支持的路径名称
         /// </summary>
         public static readonly char[] InvalidFileNameChars = Path.GetInvalidFileNameChars();

@@ -64,27 +64,5 @@ namespace NBWcfRestLib.Files
                 return UtilityFunctions.IsValidPathName(WorkingPath) && StaysUnderBase(WorkingPath);
             }
         }
-
-        /// <summary>
-        /// Rejects rooted paths and any segment that holds ".." and is made up only of dots and
-        /// spaces, such as ".." or ". .". A name like "a..b" is allowed.
-        /// </summary>
-        private static bool StaysUnderBase(string relativePath)
-        {
-            if (Path.IsPathRooted(relativePath))
-            {
-                return false;
-            }
-
-            foreach (string segment in relativePath.Split('\\', '/'))
-            {
-                if (segment.Contains("..") && segment.Trim(' ', '.').Length == 0)
-                {
-                    return false;
-                }
-            }
-
-            return true;
-        }
     }
 }

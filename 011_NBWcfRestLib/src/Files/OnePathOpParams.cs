@@ -33,26 +33,5 @@ namespace NBWcfRestLib.Files
                 return UtilityFunctions.IsValidPathName(WorkingPath) && StaysUnderBase(WorkingPath);
             }
         }
-
-        /// <summary>
-        /// Uses the same traversal rule as MetaDataOpParams.StaysUnderBase.
-        /// </summary>
-        private static bool StaysUnderBase(string relativePath)
-        {
-            if (Path.IsPathRooted(relativePath))
-            {
-                return false;
-            }
-
-            foreach (string segment in relativePath.Split('\\', '/'))
-            {
-                if (segment.Contains("..") && segment.Trim(' ', '.').Length == 0)
-                {
-                    return false;
-                }
-            }
-
-            return true;
-        }
     }
 }

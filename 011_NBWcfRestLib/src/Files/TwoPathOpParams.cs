@@ -33,37 +33,14 @@ namespace NBWcfRestLib.Files
                 if(!UtilityFunctions.IsValidPathName(DeviceName) ||
                     !UtilityFunctions.IsValidPathName(FromPath) ||
                     !UtilityFunctions.IsValidPathName(ToPath) ||
-                    EscapesBase(FromPath) ||
-                    EscapesBase(ToPath))
+                    !StaysUnderBase(FromPath) ||
+                    !StaysUnderBase(ToPath))
                 {
                     return false;
                 }
 
                 return true;
             }
-        }
-
-        /// <summary>
-        /// Uses the same traversal rule as OnePathOpParams.StaysUnderBase, inverted.
-        /// </summary>
-        private static bool EscapesBase(string path)
-        {
-            if (path == null)
-            {
-                return false;
-            }
-            if (Path.IsPathRooted(path))
-            {
-                return true;
-            }
-            foreach (string segment in path.Split('/', '\\'))
-            {
-                if (segment.Contains("..") && segment.Trim(' ', '.').Length == 0)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }
