@@ -67,7 +67,15 @@ namespace TalriZa.Common
 		{
 			this.InitializeComponent();
             dpVisibility.AddValueChanged(this, this.OnVisibilityChanged);
+            SetUpBrowser();
+		}
 
+        /// <summary>
+        /// Sets the options and the completion handler of webBrowser1; used for the first browser
+        /// and for the one created again after an unload.
+        /// </summary>
+        private void SetUpBrowser()
+        {
             webBrowser1.AllowWebBrowserDrop = false;
             webBrowser1.ScriptErrorsSuppressed = true;
 
@@ -147,13 +155,7 @@ namespace TalriZa.Common
                 if (webBrowser1.IsDisposed)
                 {
                     webBrowser1 = new System.Windows.Forms.WebBrowser();
-                    webBrowser1.AllowWebBrowserDrop = false;
-                    webBrowser1.ScriptErrorsSuppressed = true;
-                    webBrowser1.IsWebBrowserContextMenuEnabled = false;
-                    webBrowser1.WebBrowserShortcutsEnabled = false;
-                    webBrowser1.Visible = true;
-                    webBrowser1.ScrollBarsEnabled = false;
-                    webBrowser1.DocumentCompleted += OnDocumentCompleted;
+                    SetUpBrowser();
                     htmlScrollHeight = -1;
                     if (Uri != null)
                         webBrowser1.Url = Uri;
