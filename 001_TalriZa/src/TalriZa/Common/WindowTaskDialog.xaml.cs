@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.ComponentModel;
@@ -101,17 +102,10 @@ namespace TalriZa.Common
             // job); without one, to the Yes button, otherwise to the first button in Buttons order.
             if (this.stackPanelButtons.Children.Count > 0)
             {
-                UIElement focusTarget = markedDefaultButton;
-                foreach (UIElement child in this.stackPanelButtons.Children)
-                {
-                    CommandLinkButton linkButton = child as CommandLinkButton;
-                    if (focusTarget == null && linkButton != null && linkButton.IsDefault)
-                    {
-                        focusTarget = linkButton;
-                        break;
-                    }
-                }
-                (focusTarget ?? this.stackPanelButtons.Children[0]).Focus();
+                UIElement focusTarget = markedDefaultButton
+                    ?? this.stackPanelButtons.Children.OfType<CommandLinkButton>().FirstOrDefault(b => b.IsDefault)
+                    ?? this.stackPanelButtons.Children[0];
+                focusTarget.Focus();
             }
         }
 
