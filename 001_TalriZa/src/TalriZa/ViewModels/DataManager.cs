@@ -782,18 +782,12 @@ namespace TalriZa.ViewModels
                             JobBackupData thisJobBackupData = JobBackupList[i];
                             if (thisJobBackupData.JobData.JobGuid == jobData.JobGuid)
                             {
-                                bool replaced = false;
-                                for (int j = 0; j < thisJobBackupData.BackupDataList.Count; j++)
+                                int j = thisJobBackupData.BackupDataList.FindIndex(jb => jb.JobFilePath == jobData.JobFilePath);
+                                if (j >= 0)
                                 {
-                                    if (thisJobBackupData.BackupDataList[j].JobFilePath == jobData.JobFilePath)
-                                    {
-                                        thisJobBackupData.BackupDataList.RemoveAt(j);
-                                        thisJobBackupData.BackupDataList.Insert(j, jobData);
-                                        replaced = true;
-                                        break;
-                                    }
+                                    thisJobBackupData.BackupDataList[j] = jobData;
                                 }
-                                if (!replaced)
+                                else
                                 {
                                     thisJobBackupData.BackupDataList.Add(jobData);
                                 }

@@ -126,7 +126,7 @@ namespace TalriZa.ViewModels
             // true test; a number too large for Int32 fails int.TryParse and counts as invalid.
             int interval;
             if (string.IsNullOrEmpty(IntervalTime) || !UtilityFunctions.IsNumber(IntervalTime) ||
-                !int.TryParse(IntervalTime, out interval) || interval == 0 || interval < 1 || interval >= 24)
+                !int.TryParse(IntervalTime, out interval) || interval < 1 || interval >= 24)
             {
                 string applicationName = App.AppTitle;
                 string iConfigurationErrorMsg = UtilityFunctions.LoadString("IDS_INVALID_NUMBER");

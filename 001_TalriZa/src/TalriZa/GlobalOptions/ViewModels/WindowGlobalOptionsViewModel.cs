@@ -233,13 +233,11 @@ namespace TalriZa.GlobalOptions.ViewModels
 
             // A page that could not save keeps the pages and view models, so the window can stay
             // open with the changes; otherwise all are disposed.
-            if (!isSaved)
+            if (isSaved)
             {
-                return false;
+                Dispose();
             }
-
-            Dispose();
-            return true;
+            return isSaved;
         }
 
         private void ReloadDefaultSettings()
