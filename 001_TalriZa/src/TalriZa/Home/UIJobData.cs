@@ -765,7 +765,7 @@ namespace TalriZa.Home
                 CRYPT_ALGO_TYPE retVal = CRYPT_ALGO_TYPE.ALGO_NONE;
                 if (jobData != null)
                 {
-                    retVal = (CRYPT_ALGO_TYPE)(jobData.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_TYPE));
+                    retVal = (CRYPT_ALGO_TYPE)(jobData.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_CRYPTALGOTYPE));
                 }
                 return retVal;
             }

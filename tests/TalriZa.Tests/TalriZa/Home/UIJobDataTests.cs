@@ -6,7 +6,8 @@ namespace TalriZa.Tests.TalriZa.Home
 {
     /// <summary>
     /// The job lists' Run now and Enable/Disable find a job's task by UIJobData.JobFileName, the
-    /// plain "Name.nji" the backup settings create every scheduled task under.
+    /// plain "Name.nji" the backup settings create every scheduled task under. Its encryption type
+    /// is the job's own algorithm.
     /// </summary>
     public class UIJobDataTests
     {
@@ -19,8 +20,15 @@ namespace TalriZa.Tests.TalriZa.Home
             }
         }
 
+        [Fact]
+        public void EncryptionTypeIsTheJobsAlgorithm()
+        {
+            Assert.Equal(CRYPT_ALGO_TYPE.CRYPT_ALGO_AES, new UIJobData(new Job(JobType.eJobOnce), true).EncryptionType);
+        }
+
         /// <summary>
-        /// A job holding only its name and its type as the engine gives them.
+        /// A job holding only its name, its type and its encryption algorithm as the engine
+        /// gives them.
         /// </summary>
         private class Job : EngineJob
         {
@@ -39,6 +47,8 @@ namespace TalriZa.Tests.TalriZa.Home
                         return "Docs";
                     case NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOB_TYPE:
                         return type;
+                    case NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_CRYPTALGOTYPE:
+                        return CRYPT_ALGO_TYPE.CRYPT_ALGO_AES;
                     default:
                         return null;
                 }
