@@ -249,7 +249,7 @@ namespace TalriZa.AutoBackup
                 string sConfigPath = this.WizardHost.Preferences.GetProperty(NB_PREFERENCES_PROPERTY_TYPE.NB_PREFERENCES_PROPERTY_CACHEFILESPATH) as string;
                 // The file name is fixed, so every save replaces the same job file in the cache
                 // folder.
-                sConfigPath = Path.Combine(sConfigPath, VersionControl.OnlineAutoDeleteJobFileName);
+                sConfigPath = Path.Combine(sConfigPath, VersionControl.OnlineAutoRestoreJobFileName);
 
                 // Removing the old file first means a failed Save leaves no earlier job file at
                 // this path for the task to pick up.
