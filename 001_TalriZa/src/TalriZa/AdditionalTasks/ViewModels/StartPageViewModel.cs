@@ -27,7 +27,7 @@ namespace TalriZa.AdditionalTasks.ViewModels
 
         public string Title
         {
-            get { return string.Format(CultureInfo.CurrentCulture, "Title2", Ellemex.Framework.Wpf.EllemexApplication.Current.Name); }
+            get { return Ellemex.Framework.Wpf.EllemexApplication.Current.Name; }
         }
 
         [ImportMany(typeof(ITaskGroup), AllowRecomposition = true)]
