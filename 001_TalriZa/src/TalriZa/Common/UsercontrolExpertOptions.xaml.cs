@@ -722,9 +722,9 @@ namespace TalriZa.Common
                 //Number of last backups to keep
                 if ((tabControlAdvSettings.Items[(int)ExpertOptions.ePurge] as TabItem).Visibility == Visibility.Visible)
                 {                    
-                    // The count is checked only when recycle-bin moving is on: it must be a
-                    // positive number.
-                    if (checkBoxMoveToRecycleBin.IsChecked == true)
+                    // The count is checked whenever "Keep last" is on, as SaveData then converts
+                    // it: it must be a positive number.
+                    if (textBoxNoOfLastbackupsToKeep.IsEnabled)
                     {
                         //Check if configured no. of backup is less than zero
                         if (String.IsNullOrEmpty(textBoxNoOfLastbackupsToKeep.Text) || !UtilityFunctions.IsNumber(textBoxNoOfLastbackupsToKeep.Text) ||
