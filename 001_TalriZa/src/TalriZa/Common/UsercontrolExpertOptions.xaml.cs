@@ -741,9 +741,10 @@ namespace TalriZa.Common
 
                 if ((tabControlAdvSettings.Items[(int)ExpertOptions.eMiscelleneous] as TabItem).Visibility == Visibility.Visible)
                 {
-                    // The seconds value is clamped to 0..86400, one day. Empty, non-numeric or
-                    // negative text becomes 0, and 90000 becomes 86400.
-                    if (checkBoxTimeDiff.IsChecked == true && textBoxTimeDiff.IsEnabled)
+                    // The seconds value is clamped to 0..86400, one day, whenever SaveData
+                    // converts it. Empty, non-numeric or negative text becomes 0, and 90000
+                    // becomes 86400.
+                    if (checkBoxTimeDiff.IsEnabled)
                     {
                         if (String.IsNullOrEmpty(textBoxTimeDiff.Text) || !UtilityFunctions.IsNumber(textBoxTimeDiff.Text) || (UtilityFunctions.IsNumber(textBoxTimeDiff.Text) && Convert.ToInt32(textBoxTimeDiff.Text) < 0))
                         {
@@ -906,9 +907,7 @@ namespace TalriZa.Common
                         if (checkBoxTimeDiff.IsEnabled)
                         {
                             wizardHost.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_IGNORE_TIME_DIFF, (checkBoxTimeDiff.IsChecked == true));
-                            // ValidateData has normalised this text only if the ignore box was
-                            // checked. Unchecked with an unparsable value, Convert throws, and the
-                            // catch below then skips the remaining saves.
+                            // ValidateData has normalised this text, checked or not.
                             wizardHost.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_TIME_TO_IGNORE_ON_FILE_COMPARISON, Convert.ToInt32(textBoxTimeDiff.Text));
                         }
                     }
