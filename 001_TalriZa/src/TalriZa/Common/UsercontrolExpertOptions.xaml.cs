@@ -949,9 +949,11 @@ namespace TalriZa.Common
             }
             catch (COMException)
             {
+                return false;
             }
             catch (Exception)
             {
+                return false;
             }
             return true;
         }
