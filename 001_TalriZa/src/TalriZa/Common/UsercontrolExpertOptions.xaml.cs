@@ -843,7 +843,9 @@ namespace TalriZa.Common
                     if (wizardHost.Data == null) return false;
                     bool bChecked = (bool)checkBoxEmailNotification.IsChecked;
                     wizardHost.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_ENABLE_EMAIL_NOTIFICATION, bChecked);
-                    if (bChecked == true)
+                    // With no account picked no profile is written, and the tabs below are still
+                    // saved.
+                    if (bChecked == true && comboBoxEmailProfile.SelectedIndex != -1)
                     {
                         if (comboBoxEmailProfile == null || nbEmailProfileColl == null) return true;
                         int profileIndex = comboBoxEmailProfile.SelectedIndex;
