@@ -1583,8 +1583,8 @@ namespace TalriZa.ViewModels
                     if (FillBackupInfo(ref jobData, ref backupInfo))
                     {
                         // FillBackupInfo returns true for any non-null input, so a job is shown or
-                        // hidden only by whether it has backups.
-                        var collection = _dicTable[backupInfo.JobGUID];
+                        // hidden only by whether it has backups; one with no GUID entry has none.
+                        var collection = (!string.IsNullOrEmpty(backupInfo.JobGUID) && _dicTable.ContainsKey(backupInfo.JobGUID)) ? _dicTable[backupInfo.JobGUID] : null;
                         if (collection != null &&collection.Count > 0)
                         {
                             BackupInfoList.Add(backupInfo);
