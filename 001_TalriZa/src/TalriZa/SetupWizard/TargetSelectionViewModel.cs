@@ -58,8 +58,8 @@ namespace TalriZa.SetUpWizard
             this._wizardHost = wizardHost;
             this._owner = owner;
 
-            // Source information is loaded before the drive list, but _nFileSize stays 0 on this
-            // path, so GetDriveList is asked about drives for a zero-byte backup.
+            // Source information, and with it _nFileSize, is loaded before the drive list, so
+            // GetDriveList is asked about drives for the backup's size.
             LoadSourceInformation();
             LoadTargetDrives();
 
@@ -503,6 +503,8 @@ namespace TalriZa.SetUpWizard
             // Loads the smart-backup configuration for the user tied to the local auto-backup task
             // into the wizard's job data.
             _wizardHost.Data.Load(eReadDataType, username, false, true);
+            // In bytes, as the other constructor's callers pass it.
+            _nFileSize = TalriZa.Common.UtilityFunctions.GetLocalAutoBackupSourceFileSize(null, _wizardHost.Data) * 1073741824;
         }
 
         /// <summary>
