@@ -1075,10 +1075,11 @@ namespace TalriZa.AutoBackup
                 strJobFileName = VersionControl.LocalAutobackupJobFileName;
                 if (TaskScheduler.IsTaskExist(strJobFileName))
                 {
-                    // Disabling clears TaskRun so a running countdown stops on its next tick.
-                    // Enabling runs the job immediately rather than counting down.
+                    // Disabling stops a running countdown, which would otherwise run the job on
+                    // its next tick. Enabling runs the job immediately rather than counting down.
                     if (!status)
                     {
+                        DisposeCountDownTimer();
                         if (Application.Current.Properties.Contains("TaskRun"))
                         {
                             Application.Current.Properties["TaskRun"] = (bool)false;
