@@ -22,9 +22,10 @@ namespace TalriZaUpdate.Utility
                     {
                         case TalriZa.LiveUpdate.LiveUpdateOption.None:
                             strategy = new NullUpdateStrategy();break;
-                        // This option maps to AutomaticallyStrategy.
+                        // Letting the user decide when to download only reports a new version;
+                        // the user starts the download from the window.
                         case TalriZa.LiveUpdate.LiveUpdateOption.DefineWhenToDownload:
-                            strategy = new AutomaticallyStrategy();break;
+                            strategy = new OnlyCheckForUpdateStrategy();break;
                         case TalriZa.LiveUpdate.LiveUpdateOption.DefineWhenToInstall:
                             strategy = new AutoDownloadStrategy();break;
                         case TalriZa.LiveUpdate.LiveUpdateOption.Manually:

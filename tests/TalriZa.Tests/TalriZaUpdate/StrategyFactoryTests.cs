@@ -53,7 +53,7 @@ namespace TalriZa.Tests.TalriZaUpdate
 
         [Theory]
         [InlineData(LiveUpdateOption.Automatically, typeof(FullCustomerControlStrategy))]
-        [InlineData(LiveUpdateOption.DefineWhenToDownload, typeof(AutomaticallyStrategy))]
+        [InlineData(LiveUpdateOption.DefineWhenToDownload, typeof(OnlyCheckForUpdateStrategy))]
         [InlineData(LiveUpdateOption.DefineWhenToInstall, typeof(AutoDownloadStrategy))]
         [InlineData(LiveUpdateOption.Manually, typeof(OnlyCheckForUpdateStrategy))]
         [InlineData(LiveUpdateOption.Never, typeof(NullUpdateStrategy))]
