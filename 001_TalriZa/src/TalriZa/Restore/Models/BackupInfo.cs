@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using NBEngineLib;
@@ -524,9 +525,15 @@ namespace TalriZa.Restore.Models
             IsDeleteButtonVisible = rhs.IsDeleteButtonVisible;
             IsRemoveButtonVisible = rhs.IsRemoveButtonVisible;
             IsArchiveBackup = rhs.IsArchiveBackup;
-            // After this both entries hold the same COM collection, and Dispose on either one
-            // hands that shared collection to DisposeCOMObject.
+            // Both entries hold the same COM collection; this one takes its own reference on it, so
+            // Dispose on either one releases only that entry's reference.
             RestoreTargetPaths = rhs.RestoreTargetPaths;
+            if (RestoreTargetPaths != null)
+            {
+                IntPtr unknown = Marshal.GetIUnknownForObject(RestoreTargetPaths);
+                RestoreTargetPaths = (NBEngineLib.INBCollection)Marshal.GetObjectForIUnknown(unknown);
+                Marshal.Release(unknown);
+            }
         }
         /// <summary>
         /// Returns true only when currentPath exactly matches an entry in RestoreTargetPaths or
