@@ -247,6 +247,11 @@ namespace ZennoRo
                     }
                     Action a = delegate ()
                      {
+                         // Starts the child list with this folder when the folder had none yet.
+                         if (_currentFolder.ChildNodes == null)
+                         {
+                             _currentFolder.ChildNodes = new RangeObservableCollection<FolderInfo>();
+                         }
                          _currentFolder.ChildNodes.Add(newFolderInfo);
                      };
                     this.Invoke(a);
