@@ -547,9 +547,8 @@ namespace ZennoRo.ViewModels
         /// <summary>
         /// Ticks each path. While any tracked load thread is still alive, the paths are only queued
         /// in defaultCheckedItems without duplicates, and SetDefaultCheckedItems applies them after
-        /// a RunLoadTask. Otherwise they are applied at once. On the immediate branch a path that
-        /// is neither an existing directory nor an existing file is ignored, while a queued one
-        /// falls through to SetShellItem.
+        /// a RunLoadTask. Otherwise they are applied at once. Either way a path that is neither an
+        /// existing directory nor an existing file is handled by SetShellItem.
         /// </summary>
         internal void SetCheckedItems(IEnumerable<string> checkedItems)
         {
@@ -591,6 +590,10 @@ namespace ZennoRo.ViewModels
                     else if (CommonProvider.File.Exists(item))
                     {
                         SetFile(item, true);
+                    }
+                    else
+                    {
+                        SetShellItem(item, true);
                     }
                 }
             }
