@@ -84,7 +84,7 @@ namespace NBNetworkLib
 
                 if (null != mInfo)
                 {
-                    object result = mInfo.Invoke(Instance);
+                    object result = mInfo.Invoke(Instance, resp);
                     // Void methods write no body. A null non-stream result writes an empty body; a
                     // null stream result writes nothing.
                     if (mInfo.ReturnType != typeof(void))
@@ -168,15 +168,20 @@ namespace NBNetworkLib
             }
 
             /// <summary>
-            /// An exception thrown by the method is swallowed and looks the same as returning null.
+            /// A call that fails returns null and sets an error status: 400 when the arguments
+            /// could not be bound (Parameters is null), 500 when the method throws.
             /// </summary>
-            public object Invoke(object obj)
+            public object Invoke(object obj, IListenerResponse response)
             {
                 try
                 {
                     return Method.Invoke(obj, Parameters);
                 }
-                catch (Exception ) { return null; }
+                catch (Exception )
+                {
+                    response.StatusCode = null == Parameters ? HttpStatusCode.BadRequest : HttpStatusCode.InternalServerError;
+                    return null;
+                }
             }
         }
 
