@@ -126,6 +126,10 @@ namespace NBNetworkLib
                         }
                     }
                 }
+                else
+                {
+                    resp.StatusCode = HttpStatusCode.NotFound;
+                }
                 resp.Close();
             }
             catch (Exception) {}

@@ -273,6 +273,16 @@ namespace TalriZa.Tests.NBWcfRestLib
             Assert.Equal("xyz", File.ReadAllText(Path.Combine(devicePath, "c.bin")));
         }
 
+        [Theory]
+        [InlineData("GET", "no_such_api", null, HttpStatusCode.NotFound)]
+        [InlineData("POST", "chunked_upload?upload_id=", "abc", HttpStatusCode.BadRequest)]
+        [InlineData("POST", "create_device", "{\"device_name\":\"\"}", HttpStatusCode.InternalServerError)]
+        public void AnUnknownPathAMissingArgumentAndAFailedMethodAreNotAnsweredWithOk(string method, string pathAndQuery, string body, HttpStatusCode expected)
+        {
+            string answer;
+            Assert.Equal(expected, Send(method, pathAndQuery, body, out answer));
+        }
+
         [Fact]
         public void ParameterChecksRejectEmptyAndEscapingPaths()
         {
