@@ -129,6 +129,7 @@ namespace NBWcfRestLib.Files
             catch (Exception ex)
             {
                 System.Diagnostics.Trace.WriteLine(ex);
+                throw;
             }
 
             return metadata;

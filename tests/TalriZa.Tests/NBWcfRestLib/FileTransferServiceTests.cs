@@ -178,6 +178,21 @@ namespace TalriZa.Tests.NBWcfRestLib
         }
 
         [Fact]
+        public void ACommitOntoAnExistingFileAnswersNoMetadata()
+        {
+            string answer;
+            string devicePath = CreateDevice("chunks-3");
+            File.WriteAllText(Path.Combine(devicePath, "big.bin"), "old");
+
+            string first = Post("chunked_upload?upload_id=&offset=0", "new");
+            string uploadId = first.Substring(first.IndexOf("\"upload_id\":\"") + 13, 32);
+            Send("POST", "commit_chunked_upload", "{\"device_name\":\"chunks-3\",\"path\":\"big.bin\",\"upload_id\":\"" + uploadId + "\"}", out answer);
+
+            Assert.DoesNotContain("\"bytes\"", answer);
+            Assert.Equal("old", File.ReadAllText(Path.Combine(devicePath, "big.bin")));
+        }
+
+        [Fact]
         public void AChunkLongerThanOneReadIsStoredWhole()
         {
             string devicePath = CreateDevice("chunks-2");
