@@ -485,6 +485,7 @@ namespace NBWcfRestLib.Files
             }
             catch (Exception)
             { 
+                WriteWebReponseStatus(ErrorCode.Unknown);
             }
 
             return null;

@@ -178,7 +178,7 @@ namespace TalriZa.Tests.NBWcfRestLib
         }
 
         [Fact]
-        public void ACommitOntoAnExistingFileAnswersNoMetadata()
+        public void ACommitOntoAnExistingFileAnswersAnError()
         {
             string answer;
             string devicePath = CreateDevice("chunks-3");
@@ -186,7 +186,7 @@ namespace TalriZa.Tests.NBWcfRestLib
 
             string first = Post("chunked_upload?upload_id=&offset=0", "new");
             string uploadId = first.Substring(first.IndexOf("\"upload_id\":\"") + 13, 32);
-            Send("POST", "commit_chunked_upload", "{\"device_name\":\"chunks-3\",\"path\":\"big.bin\",\"upload_id\":\"" + uploadId + "\"}", out answer);
+            Assert.Equal(HttpStatusCode.InternalServerError, Send("POST", "commit_chunked_upload", "{\"device_name\":\"chunks-3\",\"path\":\"big.bin\",\"upload_id\":\"" + uploadId + "\"}", out answer));
 
             Assert.DoesNotContain("\"bytes\"", answer);
             Assert.Equal("old", File.ReadAllText(Path.Combine(devicePath, "big.bin")));
